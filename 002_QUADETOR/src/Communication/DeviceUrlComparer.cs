@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using QUADETOR.Lib;
 using log4net;
-using QUADETOR.Communication.DLMS;
-using QUADETOR.Communication.HDLC;
-using QUADETOR.Communication.DLMS.Connectivities;
-using QUADETOR.Communication.IEC870;
 
 namespace QUADETOR.Communication
 {

@@ -1,13 +1,7 @@
 using System;
 using QUADETOR.Lib;
-using QUADETOR.Lib.Exceptions;
-using QUADETOR.Lib.Helper;
-using QUADETOR.Structures.SMA;
 using QUADETOR.Structures.SMU;
-using QUADETOR.Structures.OLD;
-using QUADETOR.Database.Data;
 using QUADETOR.Communication;
-using EXDB;
 using DevExpress.Xpo;
 using log4net;
 

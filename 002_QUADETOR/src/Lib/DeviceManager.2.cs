@@ -8,8 +8,6 @@ using interfaces = QUADETOR.Structures;
 using types = QUADETOR.Types;
 using QUADETOR.Structures;
 using QUADETOR.Structures.SMP;
-using QUADETOR.Structures.SMM;
-using QUADETOR.Structures.SMC;
 
 using DevExpress.Xpo;
 using log4net;

@@ -5,7 +5,6 @@ using QUADETOR.Structures.SMP;
 using QUADETOR.Lib.Resources;
 using QUADETOR.Structures.SMU;
 using System.Data.SqlClient;
-using QUADETOR.Database;
 
 namespace QUADETOR.Types
 {

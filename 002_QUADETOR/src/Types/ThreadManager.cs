@@ -5,7 +5,6 @@ using System.ComponentModel;
 using QUADETOR.Remoting;
 using QUADETOR.Remoting.Structures;
 using System.Threading;
-using QUADETOR.Database;
 using System.Runtime.CompilerServices;
 
 namespace QUADETOR.Types

@@ -13,7 +13,7 @@ namespace QUADETOR.Remoting.Structures
         /// </summary>
         [System.Xml.Serialization.XmlElement("DeviceUrl")]
         public QUADETOR.Communication.DeviceUrl DevUrl { get; set; }
-        public QUADETOR.AlarmsTypes.AlarmTypes AlarmType { get; set; }
+        public AlarmsTypes.AlarmTypes AlarmType { get; set; }
         public Int32 Time { get; set; }
         public String OwnName { get; set; }
         public String OwnQuantity { get; set; }

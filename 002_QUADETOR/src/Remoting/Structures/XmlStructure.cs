@@ -1,9 +1,6 @@
 using QUADETOR.Communication;
 using QUADETOR.Structures.KWZ;
-using QUADETOR.Database.Data;
-using QUADETOR.Database;
 using QUADETOR.Lib;
-using QUADETOR.Lib.Exceptions;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 

@@ -1,9 +1,5 @@
 using QUADETOR.Lib;
 using DevExpress.Xpo;
-using QUADETOR.XpoDB;
-using QUADETOR.Properties;
-using QUADETOR.Novar.Parser;
-using QUADETOR.Lib.Params;
 
 namespace QUADETOR.Structures.Novar
 {

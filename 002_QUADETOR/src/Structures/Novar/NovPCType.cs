@@ -2,8 +2,6 @@ using System;
 using QUADETOR.Types;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using DevExpress.Data.Filtering;
-using DevExpress.Xpo.DB.Helpers;
 
 namespace QUADETOR.Structures.Novar
 {

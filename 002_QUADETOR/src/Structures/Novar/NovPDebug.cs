@@ -1,10 +1,7 @@
 using System;
 using QUADETOR.Types;
-using QUADETOR.Types.SIunitPrefix;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
-using DevExpress.Data.Filtering;
-using DevExpress.Xpo.DB.Helpers;
 
 namespace QUADETOR.Structures.Novar
 {

@@ -1,5 +1,4 @@
 using QUADETOR.Lib;
-using QUADETOR.Lib.Params;
 
 namespace QUADETOR.Structures.Novar
 {

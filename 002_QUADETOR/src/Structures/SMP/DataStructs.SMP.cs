@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
-using DevExpress.Data.Filtering;
 using QUADETOR.Communication;
 using System.Data;
 

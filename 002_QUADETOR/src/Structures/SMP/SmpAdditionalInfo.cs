@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using DevExpress.Xpo;
-using DevExpress.Data.Filtering;
 
 using QUADETOR.Types;
 using QUADETOR.Communication;

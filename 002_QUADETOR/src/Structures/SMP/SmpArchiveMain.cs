@@ -4,7 +4,6 @@ using System.Linq;
 using QUADETOR.Communication;
 using QUADETOR.Types;
 using QUADETOR.Lib;
-using QUADETOR.Utilities;
 using DevExpress.Xpo;
 
 namespace QUADETOR.Structures.SMP

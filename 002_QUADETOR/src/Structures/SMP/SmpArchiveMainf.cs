@@ -1,5 +1,4 @@
 using System;
-using QUADETOR.Communication.SMPcommProtocol.Commands;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
 

@@ -1,5 +1,4 @@
 using System;
-using QUADETOR.Communication.SMPcommProtocol;
 
 namespace QUADETOR.Structures.SMP
 {

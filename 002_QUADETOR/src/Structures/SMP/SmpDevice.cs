@@ -1,16 +1,10 @@
 using System;
 using QUADETOR.Lib;
-using QUADETOR.Structures.SMA;
 using log4net;
-using QUADETOR.Communication.HDLC;
 using QUADETOR.Lib.Resources;
-using QUADETOR.Lib.Exceptions;
 using QUADETOR.Types;
 using QUADETOR.Structures.SMP;
 using QUADETOR.Structures.SMU;
-using QUADETOR.Database;
-using QUADETOR.Database.Data;
-using QUADETOR.Lib.Helper;
 
 namespace QUADETOR.Structures.SMP
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Net.NetworkInformation;
 using DevExpress.Xpo;
-using QUADETOR.Database;
 using QUADETOR.Remoting.Structures;
 using QUADETOR.Types;
 

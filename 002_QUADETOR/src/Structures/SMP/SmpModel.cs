@@ -1,6 +1,4 @@
 using DevExpress.Xpo;
-using QUADETOR.Structures.SMP.Ukaz;
-using QUADETOR.Staty;
 
 namespace QUADETOR.Structures.SMP  {
     public enum AnalogValueType : byte {

@@ -1,7 +1,4 @@
 using System;
-using QUADETOR.Database;
-using QUADETOR.Lib.Helper;
-using QUADETOR.Database.Data;
 
 namespace QUADETOR.Structures.SMU
 {

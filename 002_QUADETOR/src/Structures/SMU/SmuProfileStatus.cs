@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DevExpress.Xpo;
-using DevExpress.Data.Filtering;
 
 namespace QUADETOR.Structures.SMU
 {

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using DevExpress.Xpo;
 using DevExpress.Xpo.Metadata;
-using DevExpress.Data.Filtering;
 using QUADETOR.Communication;
 
 namespace QUADETOR.Structures.SMY_Z

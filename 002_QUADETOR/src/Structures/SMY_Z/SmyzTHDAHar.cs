@@ -1,5 +1,4 @@
 using QUADETOR.Lib;
-using QUADETOR.Lib.Helper;
 
 namespace QUADETOR.Structures.SMY_Z
 {

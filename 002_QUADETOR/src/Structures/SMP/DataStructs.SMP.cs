@@ -647,5 +647,6 @@ namespace QUADETOR.Structures.SMP
 			}
 			this.Result = SmpAdjustTime.EResult.Error;
 		}
+		public override ByteArray toByteArray() { throw new NotImplementedException(""); }
 	}
 }

@@ -35,6 +35,16 @@ namespace QUADETOR.Structures.SMP
 	}
 
 	/// <summary>
+	/// Archive type byte of the download status header (the codes of SmpArchiveTypes); DEBUG is
+	/// EArchiveType.DebugArchive.
+	/// </summary>
+	public enum eGetRangeFlag : byte
+	{
+		MAIN = 0, SMPROFILE, MPROFILE, LOG, PQMAIN, PQEVENT, ELMER, PMAX, PQOSCILLOGRAM, PQEVENTARCHIVE,
+		DEBUG = 50
+	}
+
+	/// <summary>
 	/// Byte-backed harmonic quantity selector. The implicit order 0 to 8 is the index.
 	/// </summary>
 	public enum HarmType : byte

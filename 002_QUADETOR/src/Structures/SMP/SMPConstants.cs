@@ -141,7 +141,7 @@ namespace QUADETOR.Structures.SMP
 
         public ushort calHarmFi { get; set; }
 
-        CIdentification _identifikation = new CIdentification(0, 0);
+        CIdentification _identifikation = new CIdentification((ushort)0, (ushort)0);
         public CIdentification identifikation {
             get { return _identifikation; }
             // Setting the identification also copies its device type, so the two stay the same

@@ -25,7 +25,7 @@ namespace QUADETOR.Structures.SMP
             set { base.SetPropertyValue<UInt32>("DeviceNo", ref _DeviceNo, value); }
         }
 
-        private QUADETOR.Lib.CIdentification _Identification = new QUADETOR.Lib.CIdentification(0, 0);
+        private QUADETOR.Lib.CIdentification _Identification = new QUADETOR.Lib.CIdentification((ushort)0, (ushort)0);
 
         /// <summary>
         /// The structure contains information about device type and properties
@@ -38,7 +38,7 @@ namespace QUADETOR.Structures.SMP
                 // A null value is replaced with an empty identification, so the getter never
                 // returns null.
                 if (value == null) 
-                    this._Identification = new QUADETOR.Lib.CIdentification(0,0); 
+                    this._Identification = new QUADETOR.Lib.CIdentification((ushort)0, (ushort)0); 
                 else 
                     this._Identification = value; 
             }

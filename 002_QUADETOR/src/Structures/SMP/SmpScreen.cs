@@ -57,5 +57,7 @@ namespace QUADETOR.Structures.SMP
             // allocated on the line above.
             data = structure.read_ByteArray(4 * 1200/3).bytes;
         }
+
+        public override ByteArray toByteArray() { return new ByteArray(data); }
     }
 }

@@ -14,6 +14,14 @@ namespace QUADETOR.Structures.MBUS
         #region public types
 
         /// <summary>
+        /// Medium codes of the fixed header (the decoder accepts electricity only).
+        /// </summary>
+        public class MBUSmedium
+        {
+            public const byte electricity = 0x02;
+        }
+
+        /// <summary>
         /// One data record of an M-Bus variable data telegram; the constructor reads DIF, DIFEs,
         /// VIF, VIFEs and the value from the current read position.
         /// </summary>

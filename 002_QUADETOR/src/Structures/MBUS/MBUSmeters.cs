@@ -30,6 +30,12 @@ namespace QUADETOR.Structures.MBUS
 			fromByteArray(ba);
 		}
 
+		// Read only: a meter's telegram is never sent back.
+		public override ByteArray toByteArray()
+		{
+			return null;
+		}
+
 		public override void fromByteArray(ByteArray ba)
 		{
 			decodedData = new MBUSdecoder();

@@ -398,7 +398,7 @@ namespace QUADETOR.Structures.Novar
         /// </summary>
         public ByteArray toByteArray(bool old)
         {
-            ByteArray ret = new ByteArray(old?66:100);
+            ByteArray ret = new ByteArray((ushort)(old?66:100));
             ret.counter = 0;
             ret.append_u8(RegMode);
             ret.append_u8(SwitchBlockDelay2);

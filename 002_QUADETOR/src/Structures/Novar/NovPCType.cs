@@ -88,7 +88,7 @@ namespace QUADETOR.Structures.Novar
 
         public override void fromByteArray(ByteArray ba)
         {
-            QUADETOR.Types.ByteArray.checkNullAndLength(ba, this.ClassInfo.FullName, GetLength());
+            QUADETOR.Structures.ByteArray.checkNullAndLength(ba, this.ClassInfo.FullName, GetLength());
             ba.counter = 0;
 
             RegMode = ba.read_u32_BE();

@@ -56,7 +56,7 @@ namespace QUADETOR.Structures.Novar
 
         public override void fromByteArray(ByteArray ba)
         {
-            QUADETOR.Types.ByteArray.checkNullAndLength(ba, this.ClassInfo.FullName, GetLength());
+            QUADETOR.Structures.ByteArray.checkNullAndLength(ba, this.ClassInfo.FullName, GetLength());
             ba.counter = 0;
 
             Con_ActualSwitchState = ba.read_u32_BE();

@@ -63,7 +63,7 @@ namespace QUADETOR.Structures.Novar
 			// Only packets of 35, 60 or 135 bytes are accepted. 35 is the short form, which lacks
 			// voltage, frequency and per-phase data, 60 is the full form, and 135 is the full form
 			// plus 75 bytes of per-phase data.
-			QUADETOR.Types.ByteArray.checkNullAndLength(structure, "NovState", new int[] { 35, 60, 135 });
+			QUADETOR.Structures.ByteArray.checkNullAndLength(structure, "NovState", new int[] { 35, 60, 135 });
 			structure.counter = 0;
 			bool shortMeasForSitech = structure.bytes.Length == 35;
 

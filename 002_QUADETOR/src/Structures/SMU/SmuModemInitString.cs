@@ -26,7 +26,7 @@ namespace QUADETOR.Structures.SMU
         public override void fromByteArray(ByteArray structure)
         {
             // The field is a fixed 32-byte slot at offset 0.
-            QUADETOR.Lib.Helper.ByteArray.checkNullAndLength(structure, "SmuModemInitString", 32);
+            QUADETOR.Structures.ByteArray.checkNullAndLength(structure, "SmuModemInitString", 32);
             structure.counter = 0;
 
             modemInitString = ByteArray.bytesToString(structure.read_ByteArray(structure.counter, (ushort)(structure.counter + 32)).bytes);

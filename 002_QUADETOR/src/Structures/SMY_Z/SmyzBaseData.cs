@@ -8,7 +8,7 @@ namespace QUADETOR.Structures.SMY_Z
 	/// Co-ordinates data base record.
 	/// </summary>
 	[NonPersistent]
-	public class SmyzBaseData : QuadetorStructure
+	public abstract class SmyzBaseData : QuadetorStructure
      {
 		public SmyzBaseData()
           {

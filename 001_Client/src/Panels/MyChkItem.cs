@@ -2,11 +2,8 @@ using System.Resources;
 
 using System.Windows.Forms;
 
-using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
-using DevExpress.LookAndFeel;
-using DevExpress.Skins;
 
 using ENVIS.Model;
 using Client.Panels;

@@ -11,11 +11,7 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 
 using DevExpress.XtraTreeList;
-using DevExpress.Utils;
-using DevExpress.LookAndFeel;
 using DevExpress.XtraEditors;
-using DevExpress.Skins;
-using DevExpress.Utils.Menu;
 using log4net;
 
 namespace Client.Panels

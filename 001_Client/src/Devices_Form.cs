@@ -1,0 +1,95 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using QUADETOR.Lib;
+using QUADETOR.Remoting.Message;
+using Client.Panels;
+using Client.Resources;
+
+namespace Client
+{
+    /// <summary>
+    /// Main window: a menu that opens the settings, licence and data export dialogs, the operations
+    /// panel, and the service connection (queues) whose replies go to the open dialog.
+    /// </summary>
+    public class Devices_Form : Form
+    {
+        public string AppName = "ENVIS";
+        /// <summary>
+        /// Connection to the ENVIS service; its address is the registry value ServiceAddress (this
+        /// machine by default) and ServicePort.
+        /// </summary>
+        public Queues queues;
+        public OperationsPanel operationsPanel;
+        private MenuStrip menu;
+
+        public Devices_Form()
+        {
+            Text = AppName;
+            Size = new Size(900, 600);
+            operationsPanel = new OperationsPanel();
+            operationsPanel.Dock = DockStyle.Fill;
+            Controls.Add(operationsPanel);
+            menu = new MenuStrip();
+            menu.Items.Add(Translation.Configuration, null, Settings_Click);
+            menu.Items.Add(Translation.PurchLic, null, License_Click);
+            menu.Items.Add(Translation.DataExport, null, DBExport_Click);
+            Controls.Add(menu);
+            MainMenuStrip = menu;
+            queues = new Queues(RegENVIS.Read("ServiceAddress", "127.0.0.1"), RegENVIS.Read("ServicePort", 9631));
+            queues.Received += Route;
+        }
+
+        private void Settings_Click(object sender, EventArgs e)
+        {
+            using (FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, Thread.CurrentThread.CurrentUICulture.Name, this, 0))
+            {
+                if (setup.ShowDialog(this) == DialogResult.Retry)
+                {
+                    // Application.Restart does not work under Mono: the program starts itself again and ends.
+                    Process.Start(new ProcessStartInfo(Application.ExecutablePath) { UseShellExecute = false });
+                    Application.Exit();
+                }
+            }
+        }
+
+        private void License_Click(object sender, EventArgs e)
+        {
+            using (License_Form license = new License_Form())
+                license.ShowDialog(this);
+        }
+
+        private void DBExport_Click(object sender, EventArgs e)
+        {
+            using (FRM_DBExport export = new FRM_DBExport(this))
+                export.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// Hands a reply of the service to the open dialog or panel that asked for it, on the UI thread.
+        /// </summary>
+        private void Route(Msg Mes)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<Msg>(Route), Mes);
+                return;
+            }
+            FRM_ApplicationSetup setup = Application.OpenForms.OfType<FRM_ApplicationSetup>().FirstOrDefault();
+            switch (Mes.hd.Req)
+            {
+                case "GETMAILNTF":
+                    if (setup != null)
+                        setup.MailConfig = Mes.bd.MailStruct;
+                    break;
+                case "GETDRIVESINFO":
+                    if (setup != null)
+                        setup.DriveSetting = Mes.bd.DrivesInfo;
+                    break;
+            }
+        }
+    }
+}

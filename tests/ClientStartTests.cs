@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using Client;
+using QUADETOR.Lib;
+using QUADETOR.Remoting.Message;
+using QUADETOR.Remoting.Structures;
+using Xunit;
+
+namespace ENVIS.Tests
+{
+    public class ClientStartTests
+    {
+        // Jobs 1 and 2: the main form's queues store mail settings in a service stand-in on a free loopback
+        // port (registry ServicePort), and the settings dialog shows what GETMAILNTF brings back.
+        [Fact]
+        public void SettingsDialogShowsMailSettingsStoredInTheService()
+        {
+            string statePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() => new EnvisService.Service(statePath).Run(listener)) { IsBackground = true }.Start();
+            object oldPort = RegENVIS.Read("ServicePort");
+            RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
+            try
+            {
+                using (Devices_Form main = new Devices_Form())
+                {
+                    main.Show();
+                    MsgBody body = new MsgBody();
+                    body.MailStruct = new MailStruct { sender = "envis@example.com", smtp_IP = "smtp.example.com", smtp_Port = 587, login = "user", PasswordD = "secret" };
+                    main.queues.Send("SETMAILNTF", body);
+                    using (FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, "en-GB", main, 0))
+                    {
+                        setup.Show();
+                        DateTime end = DateTime.Now.AddSeconds(10);
+                        while (setup.MailConfig.sender != "envis@example.com" && DateTime.Now < end)
+                        {
+                            Application.DoEvents();
+                            Thread.Sleep(20);
+                        }
+                        MailStruct shown = setup.MailConfig;
+                        Assert.Equal("envis@example.com", shown.sender);
+                        Assert.Equal("smtp.example.com", shown.smtp_IP);
+                        Assert.Equal(587, shown.smtp_Port);
+                        Assert.Equal("secret", shown.PasswordD);
+                    }
+                }
+            }
+            finally
+            {
+                listener.Stop();
+                if (oldPort is int)
+                    RegENVIS.writeInt("ServicePort", (int)oldPort);
+                else
+                    RegENVIS.RemoveValue(null, "ServicePort");
+                File.Delete(statePath);
+            }
+        }
+
+        // Job 16: a Msg with a body survives the XML round trip, and the mail password travels encrypted.
+        [Fact]
+        public void MsgWithBodyRoundTripsThroughXml()
+        {
+            Msg mes = new Msg();
+            mes.hd.Req = "SETMAILNTF";
+            mes.hd.msgID = 7;
+            mes.bd.MailStruct = new MailStruct { sender = "envis@example.com", PasswordD = "secret" };
+            mes.bd.Int = 500;
+            XmlSerializer serializer = new XmlSerializer(typeof(Msg));
+            StringWriter xml = new StringWriter();
+            serializer.Serialize(xml, mes);
+            Assert.DoesNotContain("secret", xml.ToString());
+
+            Msg back = (Msg)serializer.Deserialize(new StringReader(xml.ToString()));
+            Assert.Equal("SETMAILNTF", back.hd.Req);
+            Assert.Equal(7, back.hd.msgID);
+            Assert.Equal("envis@example.com", back.bd.MailStruct.sender);
+            Assert.Equal("secret", back.bd.MailStruct.PasswordD);
+            Assert.Equal(500, back.bd.Int);
+        }
+    }
+}

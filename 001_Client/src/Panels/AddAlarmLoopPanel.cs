@@ -101,11 +101,11 @@ namespace Client.Panels
             ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["EquD"]).Items.Add(Resources.Translation.OnChange);
 
             ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["Equ1"]).Items.Add("<");
-            ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["Equ1"]).Items.Add("=");
             ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["Equ1"]).Items.Add(">");
+            ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["Equ1"]).Items.Add("=");
 
-            ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["TrigAt"]).Items.Add(AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Danger));
-            ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["TrigAt"]).Items.Add(AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Warning));
+            ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["TrigAt"]).Items.Add(AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Every));
+            ((DataGridViewComboBoxColumn)DGV_AlarmsDigit.Columns["TrigAt"]).Items.Add(AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.First));
 
             // Clicking any repeat-time spinner goes through the same edit-mode prompt as the
             // notification boxes.
@@ -191,7 +191,7 @@ namespace Client.Panels
                     "0",
                     "",
                     "<",
-                    AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Danger)
+                    AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Every)
                 };
 
 
@@ -216,7 +216,7 @@ namespace Client.Panels
                     "-", "0",
                     "100",
                     "=",
-                    AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Danger)
+                    AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Every)
                 };
 
 
@@ -311,7 +311,7 @@ namespace Client.Panels
                     row.Cells["EnblD"].Value = false;
                     row.Cells["ActualValueD"].Value = "-";
                     row.Cells["EquD"].Value = "0";
-                    row.Cells["TrigAt"].Value = AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Danger);
+                    row.Cells["TrigAt"].Value = AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Every);
                 }
 
 
@@ -332,9 +332,9 @@ namespace Client.Panels
 
                                 row.Cells["EnblD"].Value = al.Enabled;
                                 row.Cells["TrigAt"].Value = AlarmsTypes.TriggerAtToString(al.TrigAt);
-                                // Here a type counts as digital only when its number lies strictly
-                                // between 200 and 300. This decides which cells the row receives.
-                                if ((int)al.AlarmType > 200 && (int)al.AlarmType < 300)
+                                // The same digital test as CreateRow and Generate decides which
+                                // cells the row receives.
+                                if (AlarmsTypes.IsDigital(al.AlarmType))
                                 {
                                     //if Discret
                                     if (al.Enabled && al.ActualValueDigital >= 0)
@@ -449,7 +449,8 @@ namespace Client.Panels
         {
             // Example: 1 h 2 min 3 s gives 3600 + 120 + 3 = 3723 seconds. decimal.ToInt32 drops
             // any fraction.
-            int seconds = decimal.ToInt32(PANEL_repeattime.HoursUD.Value) * Hours +
+            int seconds = decimal.ToInt32(PANEL_repeattime.DaysUD.Value) * Days +
+                decimal.ToInt32(PANEL_repeattime.HoursUD.Value) * Hours +
                 decimal.ToInt32(PANEL_repeattime.MinutesUD.Value) * Minutes +
                 decimal.ToInt32(PANEL_repeattime.SecondsUD.Value);
             return seconds;
@@ -496,7 +497,7 @@ namespace Client.Panels
 
                         if (al != null)
                         {
-                            if (al.isDigital)
+                            if (AlarmsTypes.IsDigital(al.AlarmType))
                             {
                                 if (row.Cells["ActualValueD"].Value != null)
                                 {
@@ -599,7 +600,7 @@ namespace Client.Panels
                             }
                         }
                         
-                        ret.Alarms.Add(al);
+                        if (al != null) ret.Alarms.Add(al);
                     }
 
                 }
@@ -799,7 +800,7 @@ namespace Client.Panels
                     // choice, or an edit in another column, unlocks the trigger again.
                     if (cell.Value.ToString() == Resources.Translation.OnChange)
                     {
-                        DGV_AlarmsDigit["TrigAt", e.RowIndex].Value = AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.Warning);
+                        DGV_AlarmsDigit["TrigAt", e.RowIndex].Value = AlarmsTypes.TriggerAtToString(AlarmsTypes.TriggerAt.First);
                         DGV_AlarmsDigit["TrigAt", e.RowIndex].ReadOnly = true;
                     }
                     else

@@ -217,6 +217,7 @@ namespace Client.Panels
             this.OperationsTable.RowHeadersVisible = false;
             this.OperationsTable.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.OperationsTable.ColumnDisplayIndexChanged += new System.Windows.Forms.DataGridViewColumnEventHandler(this.OperationsTable_ColumnDisplayIndexChanged);
+            this.OperationsTable.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OperationsTable_MouseDown);
             // 
             // ID
             // 

@@ -10,7 +10,6 @@ using DevExpress.XtraTab;
 using DevExpress.LookAndFeel;
 using DevExpress.Skins;
 
-using ENVIS.Model;
 using Client.Panels;
 using DevExpress.XtraEditors.Controls;
 
@@ -50,9 +49,9 @@ namespace Client
                 // source; a failure here still lets the form close.
                 if (PNL_DBExport.DataSource != null)
                 {
-                    DataLayerHelper.DALSession.Disconnect();
-                    DataLayerHelper.DALSession.Dispose();
-                    DataLayerHelper.DefaultSessionInit();
+                    DevExpress.Xpo.XpoDefault.Session.Disconnect();
+                    DevExpress.Xpo.XpoDefault.Session.Dispose();
+                    QUADETOR.Lib.DbInitialization.DefaultSessionInit();
                     PNL_DBExport.DataSource.Close();
                 }
             }

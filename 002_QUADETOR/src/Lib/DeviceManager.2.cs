@@ -796,7 +796,7 @@ namespace QUADETOR.Lib
                     // question delegate is given.
                     if (BadCounter > 3 && TASBRSWAQ != null && !DR.SkipBadRecords)
                     {
-                        DelegateQuestionResult qr = TASBRSWAQ(Resources.Translation.DeviceIsNotAnsweringCorrectly, Resources.Translation.TryAgainDownloadSameRecordsSkipAllBadArchivesOrSkipCurrentArchive);
+                        DelegateQuestionResult qr = (DelegateQuestionResult)TASBRSWAQ(Resources.Translation.DeviceIsNotAnsweringCorrectly, Resources.Translation.TryAgainDownloadSameRecordsSkipAllBadArchivesOrSkipCurrentArchive);
                         switch(qr)
                         {
                             case DelegateQuestionResult.TryAgain:

@@ -66,6 +66,14 @@ namespace QUADETOR.Structures
         }
         #endregion zamenitelnost dat
 
+        /// <summary>
+        /// A whole frame: as many bytes as the length byte gives and a matching checksum.
+        /// </summary>
+        public override bool isAnswer()
+        {
+            return bytes.Length == messageLength + 1 && checkSum();
+        }
+
         #region Tvoreni Zprav
         /// <summary>
         /// With a PIN the frame gets an extra body byte 0x01 and length 4 instead of 3. The command

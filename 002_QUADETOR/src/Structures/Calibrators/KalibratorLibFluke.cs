@@ -81,15 +81,15 @@ namespace QUADETOR.Structures.Calibrators
 
 
         /// <summary>
-        /// Tries two fixed addresses in turn and keeps the first that answers *IDN? with a reply
-        /// containing "Fluke".
+        /// Tries the addresses in turn and keeps the first that answers *IDN? with a reply
+        /// containing "Fluke". The addresses and the port are registry settings (RegENVIS key
+        /// "Fluke", values "IP" and "Port"); without them the two fixed addresses and port 1234.
         /// </summary>
         public static bool OpenPort(int Addr)
         {
-            if (OpenPort_Int(Addr,"10.0.0.70"))
-            { return true; }
-            if (OpenPort_Int(Addr, "10.0.0.80"))
-            { return true; }
+            foreach (string IP in RegENVIS.Read("Fluke", "IP", new string[] { "10.0.0.70", "10.0.0.80" }))
+                if (OpenPort_Int(Addr, IP))
+                { return true; }
             return false;
         }
         public static bool OpenPort_Int(int Addr, string IP)
@@ -98,7 +98,7 @@ namespace QUADETOR.Structures.Calibrators
             if (FlukeKalibrator.Globls.cm != null)
             { FlukeKalibrator.Globls.cm.close(); }
             
-            FlukeKalibrator.Globls.cm = new TcpIpIO(IP, 1234);
+            FlukeKalibrator.Globls.cm = new TcpIpIO(IP, (ushort)RegENVIS.Read("Fluke", "Port", 1234));
             FlukeKalibrator.Globls.cm.Timeout_Connection = 2000;
             FlukeKalibrator.Globls.cm.Timeout_Byte = 2000;
             try
@@ -146,7 +146,7 @@ namespace QUADETOR.Structures.Calibrators
             try
             {
 
-                QUADETOR.Communication.ByteArray res = FlukeKalibrator.Globls.cm.readAllData(null, true);
+                ByteArray res = FlukeKalibrator.Globls.cm.readAllData(null, true);
                 if (res == null)
                 { return null; }
 

@@ -146,7 +146,7 @@ namespace QUADETOR.Structures.Calibrators
             try
             {
 
-                ByteArray res = FlukeKalibrator.Globls.cm.readAllData(null, true);
+                QUADETOR.Structures.ByteArray res = FlukeKalibrator.Globls.cm.readAllData(null, true);
                 if (res == null)
                 { return null; }
 

@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.IO.Ports;
+using QUADETOR.Lib;
 using QUADETOR.Structures;
 using QUADETOR.Structures.ESmodule;
 
@@ -33,7 +34,9 @@ namespace QUADETOR.Communication
                 s.SendTimeout = 3000;//timeout na zapis
                 s.EnableBroadcast = true;// povolit vysilani
                 //Odeslani vyzvy na zarizeni s Prvni linkou
-                s.SendTo(Creator, new IPEndPoint(IPAddress.Broadcast, 23));
+                // The target is a registry setting (RegENVIS key "ESmodule", values "LocateIP" and
+                // "LocatePort"); without it the broadcast address, port 23.
+                s.SendTo(Creator, new IPEndPoint(IPAddress.Parse(RegENVIS.Read("ESmodule", "LocateIP", IPAddress.Broadcast.ToString())), RegENVIS.Read("ESmodule", "LocatePort", 23)));
 
                 // Replies are drained only once after this pause, so later ones are not read.
                 Thread.Sleep(1000);

@@ -43,7 +43,7 @@ namespace QUADETOR.Structures.ESmodule
                 // holds at least 29 bytes.
                 if (ba.bytes.Length >= 29)
                 {
-                    ByteArray bIdent = ba.read_ByteArray(14, (ushort)ba.bytes.Length);
+                    ByteArray bIdent = ba.read_ByteArray(14, 29);
                     Ident = new QUADETOR.Structures.SMP.SmpIdentify(bIdent);
                     if (ba.bytes.Length >= 37)  // read MAC
                     {

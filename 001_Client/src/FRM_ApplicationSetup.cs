@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Globalization;
 using QUADETOR.Remoting.Message;
-using ENVIS.Model;
 using QUADETOR.Lib;
 using QUADETOR.Remoting.Structures;
 using System.ServiceProcess;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 
-using ENVIS.Model;
 using Client.Panels;
 using DevExpress.XtraEditors.Controls;
 

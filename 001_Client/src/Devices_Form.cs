@@ -89,6 +89,12 @@ namespace Client
                     if (setup != null)
                         setup.DriveSetting = Mes.bd.DrivesInfo;
                     break;
+                case "GETDBEXPORT":
+                case "SETDBEXPORT":
+                    FRM_DBExport export = Application.OpenForms.OfType<FRM_DBExport>().FirstOrDefault();
+                    if (export != null)
+                        export.PNL_DBExport.Setting = Mes.bd.DBExport;
+                    break;
             }
         }
     }

@@ -1,6 +1,8 @@
 // Stands in for the ENVIS data-acquisition service, which is another program and not in this repository.
 // It listens on loopback TCP and answers the client's requests from its own state, kept in
-// EnvisService.state.xml beside it. It holds no licence and talks to no device.
+// EnvisService.state.xml beside it, and its device list from EnvisService.devices.xml beside it (a list of
+// AvailableDevice as XmlSerializer writes it; none when the file is missing). It holds no licence and talks to
+// no device.
 // Framing (the same as the client's Queues): one XML document, a Msg written by XmlSerializer, per TCP
 // connection each way. The client ends its request by shutting down its sending side; the service ends
 // its reply by closing the connection.
@@ -13,6 +15,7 @@ using System.Net.Sockets;
 using System.Xml.Serialization;
 using QUADETOR.Remoting.Message;
 using QUADETOR.Remoting.Structures;
+using QUADETOR.Types;
 
 namespace EnvisService
 {
@@ -23,6 +26,7 @@ namespace EnvisService
     {
         public MailStruct MailStruct;
         public int DriveSpaceLimit = 100;
+        public DBExport DBExport;
     }
 
     public class Service
@@ -31,6 +35,10 @@ namespace EnvisService
         private static readonly XmlSerializer stateSerializer = new XmlSerializer(typeof(State));
         private readonly string statePath;
         private State state = new State();
+        /// <summary>
+        /// The devices the service holds, read from the devices file beside the state file.
+        /// </summary>
+        public List<AvailableDevice> Devices = new List<AvailableDevice>();
 
         public static void Main(string[] args)
         {
@@ -47,6 +55,10 @@ namespace EnvisService
             if (File.Exists(statePath))
                 using (FileStream f = File.OpenRead(statePath))
                     state = (State)stateSerializer.Deserialize(f);
+            string devicesPath = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(statePath)), "EnvisService.devices.xml");
+            if (File.Exists(devicesPath))
+                using (FileStream f = File.OpenRead(devicesPath))
+                    Devices = (List<AvailableDevice>)new XmlSerializer(typeof(List<AvailableDevice>)).Deserialize(f);
         }
 
         /// <summary>
@@ -115,11 +127,38 @@ namespace EnvisService
                     state.DriveSpaceLimit = request.bd.Int;
                     Save();
                     break;
+                case "GETDBEXPORT":
+                    reply.bd.DBExport = state.DBExport;
+                    break;
+                case "SETDBEXPORT":
+                    state.DBExport = request.bd.DBExport;
+                    Export(state.DBExport);
+                    Save();
+                    reply.bd.DBExport = state.DBExport;
+                    break;
                 default:
                     Console.Error.WriteLine("Unknown request " + request.hd.Req);
                     break;
             }
             return reply;
+        }
+
+        /// <summary>
+        /// Carries an export job out: the service holds no measurements, so the file gets the object list
+        /// (its devices) when the job asks for it, one line each, separated by ';' (csv) or tabs (other types).
+        /// </summary>
+        private void Export(DBExport job)
+        {
+            string separator = job.FileType == EFileType.csv ? ";" : "\t";
+            using (StreamWriter w = new StreamWriter(job.filename))
+            {
+                w.WriteLine(string.Join(separator, "DeviceUrl", "Device"));
+                if (job.InstrumentList)
+                    foreach (AvailableDevice device in Devices)
+                        w.WriteLine(string.Join(separator, device.DeviceUrl, device));
+            }
+            job.LastFileName = job.filename;
+            job.LastTime = DateTime.Now;
         }
 
         private void Save()

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Ports;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using NovarKalibrator.Structures;
+using QUADETOR.Lib;
+using QUADETOR.Structures.Calibrators;
+using Xunit;
+
+namespace ENVIS.Tests
+{
+    public class CalibratorTests
+    {
+        /// <summary>Reads SCPI lines on the peer end and answers queries from the table.</summary>
+        static Task ScpiPeer(SerialPort peer, List<string> heard, string last, Dictionary<string, string> answers)
+        {
+            return Task.Run(() =>
+            {
+                string line;
+                do
+                {
+                    line = peer.ReadLine().Trim();
+                    lock (heard) heard.Add(line);
+                    if (answers.ContainsKey(line)) peer.WriteLine(answers[line]);
+                } while (line != last);
+            });
+        }
+
+        [Fact]
+        public void FlukeOpensOverTcpAtTheAddressSetInTheRegistry()
+        {
+            string got = null;
+            using (TcpPeer peer = new TcpPeer(s =>
+            {
+                StringBuilder sb = new StringBuilder();
+                while (!sb.ToString().EndsWith("\n")) sb.Append((char)TcpPeer.Read(s, 1)[0]);
+                got = sb.ToString();
+                s.Send(Encoding.ASCII.GetBytes("Fluke,6105A,0,1.0\n"));
+                TcpPeer.Read(s, 1); // hold the line until the caller closes
+            }))
+            {
+                RegENVIS.writeStringArray("Fluke", "IP", new[] { "127.0.0.1" });
+                RegENVIS.writeInt("Fluke", "Port", peer.Port);
+                try
+                {
+                    Assert.True(FlukeKalibrator.OpenPort(18));
+                    Assert.True(FlukeKalibrator.Globls.connected);
+                    Assert.Equal("*IDN?\n", got);
+                }
+                finally
+                {
+                    FlukeKalibrator.Globls.cm.close();
+                    FlukeKalibrator.Globls.connected = false;
+                    RegENVIS.RemoveValue("Fluke", "IP");
+                    RegENVIS.RemoveValue("Fluke", "Port");
+                }
+            }
+        }
+
+        [Fact]
+        public void MeatestIsIdentifiedAndSetUpOverSerial()
+        {
+            using (SerialPair pair = SerialPair.Start(Path.GetTempPath(), "envis-mt-a-" + Guid.NewGuid().ToString("N"), "envis-mt-b-" + Guid.NewGuid().ToString("N")))
+            {
+                if (pair == null) return; // no pseudo-terminal serial line here
+                SerialPort peer = pair.Peer;
+                List<string> heard = new List<string>();
+                Task t = ScpiPeer(peer, heard, "PAC:FREQ 50", new Dictionary<string, string> { { "*IDN?", "MEATEST,M133C,1234,1.0" } });
+                try
+                {
+                    Assert.Equal(CalibratorsBasic.ETyp_Kalibratoru.Meatest_New, MeatestNewKalibrator.OpenPort(pair.A, 9600));
+                    Assert.True(t.Wait(5000));
+                    // Each command first discards the output still queued, so on a line that
+                    // buffers output (as Linux ttys do) only the query and the last command
+                    // surely arrive.
+                    Assert.Contains("*IDN?", heard);
+                    Assert.Equal("PAC:FREQ 50", heard[heard.Count - 1]);
+                }
+                finally
+                {
+                    MeatestNewKalibrator.Close();
+                    MeatestNewKalibrator.Globls.connected = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void NovarCalibratorTalksOverSerial()
+        {
+            // The port name goes into a device url, which takes 4 to 16 letters or digits: the
+            // link is made in the working directory under such a name.
+            string name = "envisNV" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (SerialPair pair = SerialPair.Start(Environment.CurrentDirectory, name, name + "p"))
+            {
+                if (pair == null) return; // no pseudo-terminal serial line here
+                SerialPort peer = pair.Peer;
+                List<string> heard = new List<string>();
+                Task t = ScpiPeer(peer, heard, "OUT ON", new Dictionary<string, string> { { "*IDN?", "NOVAR,CM,77\r" } });
+                CMKalibrator cal = new CMKalibrator();
+                Assert.True(cal.Connect(name, 9600));
+                Assert.Equal("NOVAR,CM,77", cal.Comunicate("*IDN?"));
+                Assert.Equal("Necekam Odpoved", cal.Comunicate("OUT ON"));
+                Assert.True(t.Wait(5000));
+                cal.Disconnect();
+                Assert.Equal(new[] { "*IDN?", "OUT ON" }, heard);
+            }
+        }
+    }
+}

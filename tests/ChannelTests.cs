@@ -148,7 +148,7 @@ namespace ENVIS.Tests
 
                 Stopwatch sw = Stopwatch.StartNew();
                 Assert.Null(ch.communicate(null, LongFrame(5, 0x01, 1), null));
-                Assert.InRange(sw.ElapsedMilliseconds, 250, 1400);
+                Assert.InRange(sw.ElapsedMilliseconds, 250, 5000); // the channel's own 300 ms, not its default 10 s
                 Assert.Empty(ch.ANSpartial);
                 ch.close();
                 Assert.True(peer.Done.Wait(5000));

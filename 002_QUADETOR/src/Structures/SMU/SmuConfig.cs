@@ -45,9 +45,7 @@ namespace QUADETOR.Structures.SMU
             RemoteBdRate = structure.read_u8();
             Protocol = structure.read_u8();
             IPAddress = structure.read_u32_BE();
-            // Port is read with read_u16 but written with append_u16_BE. These agree only if
-            // read_u16 is also big-endian.
-            Port = structure.read_u16();
+            Port = structure.read_u16_BE();
             NomU = structure.read_float_be();
             NomPwr = structure.read_float_be();
             DisplayManner = structure.read_u8();

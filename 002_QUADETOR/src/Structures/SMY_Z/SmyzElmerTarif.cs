@@ -1,6 +1,5 @@
 using System;
 using DevExpress.Xpo;
-using QUADETOR.Communication;
 
 namespace QUADETOR.Structures.SMY_Z
 {

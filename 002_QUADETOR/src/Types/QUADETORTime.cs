@@ -149,7 +149,7 @@ namespace QUADETOR.Types
                 DateTime thirdMilleniumStarts = new DateTime(2000, 1, 1, 0, 0, 0);
                 // There are 10,000 ticks per millisecond. Very large values overflow the long or
                 // exceed DateTime.MaxValue, and the resulting exception lands in the catch.
-                long longMiliseconds = (long)miliseconds * 10000;
+                long longMiliseconds = checked((long)miliseconds * 10000);
                 longMiliseconds = longMiliseconds + thirdMilleniumStarts.Ticks;
                 DateTime time = new DateTime(longMiliseconds);
                 return time;

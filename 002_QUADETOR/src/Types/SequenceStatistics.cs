@@ -26,6 +26,8 @@ namespace QUADETOR.Types
             Array.Sort(data);
             int size = data.Length;
             Median = data[size / 2];
+            Minimum = data[0];
+            Maximum = data[size - 1];
 
             double sum = 0.0d;
             foreach (double number in data)

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
 
-using ENVIS.Model;
 using Client.Panels;
 using DevExpress.XtraEditors.Controls;
 
@@ -47,9 +46,9 @@ namespace Client
                 // source; a failure here still lets the form close.
                 if (PNL_DBExport.DataSource != null)
                 {
-                    DataLayerHelper.DALSession.Disconnect();
-                    DataLayerHelper.DALSession.Dispose();
-                    DataLayerHelper.DefaultSessionInit();
+                    DevExpress.Xpo.XpoDefault.Session.Disconnect();
+                    DevExpress.Xpo.XpoDefault.Session.Dispose();
+                    QUADETOR.Lib.DbInitialization.DefaultSessionInit();
                     PNL_DBExport.DataSource.Close();
                 }
             }

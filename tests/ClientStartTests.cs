@@ -13,6 +13,7 @@ using Xunit;
 
 namespace ENVIS.Tests
 {
+    [Collection("ServicePort")]
     public class ClientStartTests
     {
         // Jobs 1 and 2: the main form's queues store mail settings in a service stand-in on a free loopback

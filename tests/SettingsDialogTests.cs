@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using Client;
+using Client.Resources;
+using QUADETOR.Lib;
+using log4net.Core;
+using Xunit;
+
+namespace ENVIS.Tests
+{
+    /// <summary>
+    /// Job 2: the settings dialog as the main window opens it, against the service stand-in on a free
+    /// loopback port (registry ServicePort, read when the main window is made).
+    /// </summary>
+    [Collection("ServicePort")]
+    public class SettingsDialogTests : IDisposable
+    {
+        private readonly string statePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly Devices_Form main;
+        // OK stores the language and sets the thread's UI culture; both are put back after each test.
+        private readonly string oldLanguage = RegENVIS.Read("Language", null);
+        private readonly System.Globalization.CultureInfo oldCulture = Thread.CurrentThread.CurrentUICulture;
+
+        public SettingsDialogTests()
+        {
+            Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-GB");
+            listener.Start();
+            new Thread(() => new EnvisService.Service(statePath).Run(listener)) { IsBackground = true }.Start();
+            object oldPort = RegENVIS.Read("ServicePort");
+            RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
+            main = new Devices_Form();
+            if (oldPort is int)
+                RegENVIS.writeInt("ServicePort", (int)oldPort);
+            else
+                RegENVIS.RemoveValue(null, "ServicePort");
+            main.Show();
+        }
+
+        public void Dispose()
+        {
+            main.Dispose();
+            listener.Stop();
+            File.Delete(statePath);
+            Thread.CurrentThread.CurrentUICulture = oldCulture;
+            if (oldLanguage != null)
+                RegENVIS.writeString("Language", oldLanguage);
+            else
+                RegENVIS.RemoveValue(null, "Language");
+        }
+
+        private FRM_ApplicationSetup Open()
+        {
+            FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, Thread.CurrentThread.CurrentUICulture.Name, main, 0);
+            setup.Show();
+            // GETDRIVESINFO goes after GETMAILNTF, so both replies are in once the drives are shown.
+            WaitFor(() => Get<Control>(setup, "xtraScrollableControl1").Controls.Count > 0);
+            return setup;
+        }
+
+        private static T Get<T>(object o, string field)
+        {
+            return (T)o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>Clicks OK; each message box it shows is answered with its first button (OK, Yes) and its text returned.</summary>
+        private static List<string> ClickOK(FRM_ApplicationSetup setup)
+        {
+            List<string> texts = new List<string>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    texts.Add(Get<string>(box, "msgbox_text"));
+                    box.Controls.OfType<Button>().First().PerformClick();
+                }
+            };
+            timer.Start();
+            Get<Button>(setup, "BTN_OK").PerformClick();
+            timer.Dispose();
+            return texts;
+        }
+
+        /// <summary>What the service keeps, once the SETDRIVESINFO that OK sends last has been stored.</summary>
+        private EnvisService.State ServiceState()
+        {
+            WaitFor(() => File.Exists(statePath));
+            Thread.Sleep(200);
+            using (FileStream f = File.OpenRead(statePath))
+                return (EnvisService.State)new XmlSerializer(typeof(EnvisService.State)).Deserialize(f);
+        }
+
+        [Fact]
+        public void ChangedLanguageIsStoredAppliedAndRestartIsOffered()
+        {
+            using (FRM_ApplicationSetup setup = Open())
+            {
+                DevExpress.XtraEditors.ComboBoxEdit list = Get<DevExpress.XtraEditors.ComboBoxEdit>(setup, "CB_Lng");
+                Assert.Equal(SystemInfo.SupportedLanguage.Length, list.Properties.Items.Count);
+                Assert.Equal(0, list.SelectedIndex);
+                list.SelectedIndex = Array.IndexOf(SystemInfo.SupportedLanguage, "de-DE");
+
+                Assert.Equal(new[] { Translation.SomeChangesRequireApplicationRestart }, ClickOK(setup));
+                Assert.Equal(DialogResult.Retry, setup.DialogResult);
+                Assert.Equal("de-DE", RegENVIS.Read("Language", null));
+                Assert.Equal("de-DE", Thread.CurrentThread.CurrentUICulture.Name);
+            }
+        }
+
+        [Fact]
+        public void SelectedLoggerShowsItsLevelAndOKSavesAndAppliesIt()
+        {
+            string key = @"LOG\ENVIS.Online.Client";
+            string old = RegENVIS.Read(key, "Level", null);
+            try
+            {
+                RegENVIS.writeString(key, "Level", "INFO");
+                using (FRM_ApplicationSetup setup = Open())
+                {
+                    DevExpress.XtraEditors.RadioGroup levels = Get<DevExpress.XtraEditors.RadioGroup>(setup, "RG_levels");
+                    Get<ListBox>(setup, "LB_Logs").SelectedIndex = 3;
+                    Assert.True(levels.Visible);
+                    Assert.Equal(Level.Info, levels.EditValue);
+
+                    levels.EditValue = Level.Debug;
+                    Assert.Empty(ClickOK(setup));
+                    Assert.Equal("DEBUG", RegENVIS.Read(key, "Level", null));
+                    Assert.Equal("ERROR", RegENVIS.Read(@"LOG\ENVIS.Daq", "Level", null));
+                    Assert.Equal(Level.Debug, ((log4net.Repository.Hierarchy.Logger)log4net.LogManager.GetLogger("ENVIS.Online.Client").Logger).Level);
+                }
+            }
+            finally
+            {
+                RegENVIS.writeString(key, "Level", old ?? "ERROR");
+            }
+        }
+
+        [Fact]
+        public void MailSettingsGoToTheServiceAndShowWhenReopened()
+        {
+            using (FRM_ApplicationSetup setup = Open())
+            {
+                Get<TextBox>(setup, "TXB_sender").Text = "envis@example.com";
+                Get<TextBox>(setup, "SMTPTxb").Text = "smtp.example.com";
+                Get<DevExpress.XtraEditors.SpinEdit>(setup, "UD_Port").Value = 587;
+                Get<TextBox>(setup, "UserTxb").Text = "user";
+                Get<TextBox>(setup, "PassTxb").Text = "secret";
+                Assert.Empty(ClickOK(setup));
+            }
+            using (FRM_ApplicationSetup setup = Open())
+            {
+                Assert.Equal("envis@example.com", Get<TextBox>(setup, "TXB_sender").Text);
+                Assert.Equal("smtp.example.com", Get<TextBox>(setup, "SMTPTxb").Text);
+                Assert.Equal(587, Get<DevExpress.XtraEditors.SpinEdit>(setup, "UD_Port").Value);
+                Assert.Equal("user", Get<TextBox>(setup, "UserTxb").Text);
+                Assert.Equal("secret", Get<TextBox>(setup, "PassTxb").Text);
+            }
+        }
+
+        [Theory]
+        [InlineData("envis.example.com", "smtp.example.com", "WrongMailFormat")]
+        [InlineData("envis@example.com", "no smtp host", "WrongSMTPFormat")]
+        public void WrongSenderOrSmtpShowsItsMessageAndSendsNothing(string sender, string smtp, string message)
+        {
+            using (FRM_ApplicationSetup setup = Open())
+            {
+                Get<TextBox>(setup, "TXB_sender").Text = sender;
+                Get<TextBox>(setup, "SMTPTxb").Text = smtp;
+                Assert.Equal(new[] { Translation.ResourceManager.GetString(message) }, ClickOK(setup));
+            }
+            Assert.Null(ServiceState().MailStruct);
+        }
+
+        [Fact]
+        public void DrivesAndLimitAreListedAndOKSendsTheLimit()
+        {
+            using (FRM_ApplicationSetup setup = Open())
+            {
+                Assert.Equal(DriveInfo.GetDrives().Count(d => d.DriveType == DriveType.Fixed && d.IsReady),
+                    Get<Control>(setup, "xtraScrollableControl1").Controls.Count);
+                DevExpress.XtraEditors.SpinEdit limit = Get<DevExpress.XtraEditors.SpinEdit>(setup, "spinEdit1");
+                Assert.Equal(100, limit.Value);
+                limit.Value = 2000;
+                Assert.Empty(ClickOK(setup));
+            }
+            Assert.Equal(2000, ServiceState().DriveSpaceLimit);
+            using (FRM_ApplicationSetup setup = Open())
+                Assert.Equal(2000, Get<DevExpress.XtraEditors.SpinEdit>(setup, "spinEdit1").Value);
+        }
+    }
+}

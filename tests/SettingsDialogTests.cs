@@ -57,9 +57,9 @@ namespace ENVIS.Tests
                 RegENVIS.RemoveValue(null, "Language");
         }
 
-        private FRM_ApplicationSetup Open()
+        private FRM_ApplicationSetup Open(int tab = 0)
         {
-            FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, Thread.CurrentThread.CurrentUICulture.Name, main, 0);
+            FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, Thread.CurrentThread.CurrentUICulture.Name, main, tab);
             setup.Show();
             // GETDRIVESINFO goes after GETMAILNTF, so both replies are in once the drives are shown.
             WaitFor(() => Get<Control>(setup, "xtraScrollableControl1").Controls.Count > 0);
@@ -131,11 +131,11 @@ namespace ENVIS.Tests
         public void SelectedLoggerShowsItsLevelAndOKSavesAndAppliesIt()
         {
             string key = @"LOG\ENVIS.Online.Client";
-            string old = RegENVIS.Read(key, "Level", null);
+            string old = RegENVIS.Read(key, "Level", (string)null);
             try
             {
                 RegENVIS.writeString(key, "Level", "INFO");
-                using (FRM_ApplicationSetup setup = Open())
+                using (FRM_ApplicationSetup setup = Open(2))
                 {
                     DevExpress.XtraEditors.RadioGroup levels = Get<DevExpress.XtraEditors.RadioGroup>(setup, "RG_levels");
                     Get<ListBox>(setup, "LB_Logs").SelectedIndex = 3;
@@ -144,8 +144,8 @@ namespace ENVIS.Tests
 
                     levels.EditValue = Level.Debug;
                     Assert.Empty(ClickOK(setup));
-                    Assert.Equal("DEBUG", RegENVIS.Read(key, "Level", null));
-                    Assert.Equal("ERROR", RegENVIS.Read(@"LOG\ENVIS.Daq", "Level", null));
+                    Assert.Equal("DEBUG", RegENVIS.Read(key, "Level", (string)null));
+                    Assert.Equal("ERROR", RegENVIS.Read(@"LOG\ENVIS.Daq", "Level", (string)null));
                     Assert.Equal(Level.Debug, ((log4net.Repository.Hierarchy.Logger)log4net.LogManager.GetLogger("ENVIS.Online.Client").Logger).Level);
                 }
             }

@@ -234,11 +234,11 @@ namespace Client.Panels
                 int ind = DGV_AlarmsDigit.Rows.Add(arr);
 
 
-                DGV_AlarmsDigit.Rows[ind].Cells["Thresh"] = cell;
+                ReplaceCell(DGV_AlarmsDigit.Rows[ind], "Thresh", cell);
                 // The Thresh column is made visible whenever an analog row is created or
                 // refreshed.
                 DGV_AlarmsDigit.Columns["Thresh"].Visible = true;
-                DGV_AlarmsDigit.Rows[ind].Cells["EquD"] = cell2;
+                ReplaceCell(DGV_AlarmsDigit.Rows[ind], "EquD", cell2);
             }
 
 
@@ -402,10 +402,10 @@ namespace Client.Panels
                                     
                                     cell.ToolTipText = Resources.Translation.LimitingValue + ": " + less_greater_equal + ((al.TresholdPercents/100f)*al.TresholdValue).ToString();
 
-                                    row.Cells["Thresh"] = cell;
+                                    ReplaceCell(row, "Thresh", cell);
                                     DGV_AlarmsDigit.Columns["Thresh"].Visible = true;
-                                    row.Cells["EquD"] = cell2;
-                                    row.Cells["ActualValueD"] = comboCellNumAct;
+                                    ReplaceCell(row, "EquD", cell2);
+                                    ReplaceCell(row, "ActualValueD", comboCellNumAct);
 
                                     // Analog equation: negative LowerThen gives "<", positive
                                     // gives ">", zero gives "=".
@@ -436,6 +436,18 @@ namespace Client.Panels
             catch (Exception)
             {
             }
+        }
+
+        /// <summary>
+        /// Puts a new cell in the row's column. Mono's cell collection inserts on an indexer set
+        /// instead of replacing, so the old cell, shifted one place right, is removed then.
+        /// </summary>
+        private static void ReplaceCell(DataGridViewRow row, string column, DataGridViewCell cell)
+        {
+            int count = row.Cells.Count;
+            row.Cells[column] = cell;
+            if (row.Cells.Count > count)
+                row.Cells.RemoveAt(row.Cells.IndexOf(cell) + 1);
         }
 
         private void AddAlarmLoopPanel_Load(object sender, EventArgs e)

@@ -12,6 +12,7 @@ namespace QUADETOR.Remoting.Message
         public AlarmsStruct AlarmsStruct { get; set; } // AddAlarmLoopPanel
         public int Int { get; set; } // SETDRIVESINFO drive space limit (FRM_ApplicationSetup)
         public List<MyDriveInfo> DrivesInfo { get; set; } // GETDRIVESINFO reply (FRM_ApplicationSetup.DriveSetting)
+        public List<AvailableDevice> AvailableDevices { get; set; } // GETDEVICES reply (Devices_Form: device of the AddAlarmLoopPanel)
 
         public MsgBody()
         {

@@ -13,6 +13,7 @@ namespace QUADETOR.Remoting.Message
         public int Int { get; set; } // SETDRIVESINFO drive space limit (FRM_ApplicationSetup)
         public List<MyDriveInfo> DrivesInfo { get; set; } // GETDRIVESINFO reply (FRM_ApplicationSetup.DriveSetting)
         public DBExport DBExport { get; set; } // GETDBEXPORT reply, SETDBEXPORT (PNL_DBExport)
+        public List<AvailableDevice> AvailableDevices { get; set; } // GETDEVICES reply (Devices_Form: device of the AddAlarmLoopPanel)
 
         public MsgBody()
         {

@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using System.IO;
 using QUADETOR.Structures;
 using Client.Resources;
+using QUADETOR.Lib;
 
 namespace Client
 {
@@ -38,6 +39,7 @@ namespace Client
 
         private List<Byte[]> MacList = new List<byte[]>();
         private List<uint[]> LicensedList = new List<uint[]>();
+        private List<uint[]> UsedList = new List<uint[]>();
         private List<string> VersionList = new List<string>();
         
 
@@ -437,7 +439,9 @@ namespace Client
 
         private void BTN_UndoChngs_Click(object sender, EventArgs e)
         {
-            // Only the counter is reset. Rows already removed from DGV_Licensed are not restored.
+            // Restores the rows removed from DGV_Licensed with their usage, and resets the counter.
+            SetLicensedList(LicensedList);
+            SetUsedList(UsedList);
             LBL_RemDevs.Text = "0";
         }
 
@@ -499,8 +503,7 @@ namespace Client
             reqdevs = this.GetReqDevices();
             lincdevs = this.GetLicDevices();
 
-            // Company strings are appended to VersionList on every click, so repeated clicks
-            // without AddServiceVersion in between add the company lines more than once.
+            // Company strings replace those of an earlier click; the version lines stay.
             this.AddCompanyInfo();
             // Without MAC addresses the click does nothing and shows no message. CreateFile
             // repeats the same guard.
@@ -551,6 +554,7 @@ namespace Client
             {
                 lock (VersionList)
                 {
+                    VersionList.RemoveAll(s => !s.StartsWith("#$VERSION$#"));
                     VersionList.AddRange(list);
                 }
             }
@@ -568,12 +572,10 @@ namespace Client
             OFD_openlicfile.FileName = "";
             if (OFD_openlicfile.ShowDialog() == DialogResult.OK)
             {
-                // ReadAllBytes sits outside the try, so an unreadable file throws from the click
-                // handler.
-                byte[] buff = File.ReadAllBytes(OFD_openlicfile.FileName);
                 LicStruct lic=null;
                 try
                 {
+                    byte[] buff = File.ReadAllBytes(OFD_openlicfile.FileName);
                     QUADETOR.Remoting.Structures.EncryptDecryptLicense lic_handler = new EncryptDecryptLicense();
 
                     
@@ -615,6 +617,7 @@ namespace Client
                 }
             
 
+                UsedList = useddev;
                 // rownum is declared outside the loop, so it keeps its last value between entries;
                 // only row_exists is reset for each entry.
                 int rownum = 0;
@@ -691,10 +694,7 @@ namespace Client
                       
                         else
                         {
-                            // Unlike the other three copies, this branch drops the bracketed
-                            // codes, so every unrecognised used entry shares the single name
-                            // "Unknown".
-                            rw[0] = STRING_Unknown;
+                            rw[0] = STRING_Unknown + "[" + dev[0] + "]" + "[" + dev[1] + "]";
                         }
                      
                         rw[1] = dev[2].ToString();
@@ -717,17 +717,16 @@ namespace Client
 
                             if (row_exists)
                             {
-                                // FormattedValue is read instead of Value because an empty Used
-                                // cell formats as "0" through the column's NullValue, so the first
-                                // addition starts from zero.
-                                DGV_Licensed.Rows[rownum].Cells["Used"].Value = int.Parse(DGV_Licensed.Rows[rownum].Cells["Used"].FormattedValue.ToString()) + int.Parse(rw[1]);
+                                // An empty Used cell counts as the column's NullValue "0", so the
+                                // first addition starts from zero (Mono's FormattedValue gives "").
+                                DGV_Licensed.Rows[rownum].Cells["Used"].Value = int.Parse((DGV_Licensed.Rows[rownum].Cells["Used"].Value ?? Used.DefaultCellStyle.NullValue).ToString()) + int.Parse(rw[1]);
                             }
                             else
                             {
                                 // When no row matches, rownum still holds the index from an
                                 // earlier match, or 0. That row's Used value is written back
                                 // unchanged.
-                                DGV_Licensed.Rows[rownum].Cells["Used"].Value = int.Parse(DGV_Licensed.Rows[rownum].Cells["Used"].FormattedValue.ToString());
+                                DGV_Licensed.Rows[rownum].Cells["Used"].Value = int.Parse((DGV_Licensed.Rows[rownum].Cells["Used"].Value ?? Used.DefaultCellStyle.NullValue).ToString());
                             }
                         }
                     }
@@ -859,9 +858,10 @@ namespace Client
 
             if (licensdev != null && licensdev.Count > 0)
             {
-                // The grid is rebuilt from scratch, so any rows removed with BTN_RmvLic reappear.
-                // LBL_RemDevs is not reset here.
+                // The grid is rebuilt from scratch, so any rows removed with BTN_RmvLic reappear
+                // and the removal count starts again.
                 DGV_Licensed.Rows.Clear();
+                LBL_RemDevs.Text = "0";
                 foreach (uint[] d in licensdev)
                 {
                     String[] rw = new String[d.Length - 1];

@@ -4,13 +4,9 @@ using System.Resources;
 
 using System.Windows.Forms;
 
-using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
-using DevExpress.LookAndFeel;
-using DevExpress.Skins;
 
-using ENVIS.Model;
 using Client.Panels;
 using DevExpress.XtraEditors.Controls;
 
@@ -50,9 +46,9 @@ namespace Client
                 // source; a failure here still lets the form close.
                 if (PNL_DBExport.DataSource != null)
                 {
-                    DataLayerHelper.DALSession.Disconnect();
-                    DataLayerHelper.DALSession.Dispose();
-                    DataLayerHelper.DefaultSessionInit();
+                    DevExpress.Xpo.XpoDefault.Session.Disconnect();
+                    DevExpress.Xpo.XpoDefault.Session.Dispose();
+                    QUADETOR.Lib.DbInitialization.DefaultSessionInit();
                     PNL_DBExport.DataSource.Close();
                 }
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -59,7 +60,26 @@ namespace Client
         private void License_Click(object sender, EventArgs e)
         {
             using (License_Form license = new License_Form())
+            {
+                license.BTN_loadlcsfile.Click += delegate { LoadLicenseFile(license); };
+                queues.Send("GETLICENSE");
                 license.ShowDialog(this);
+            }
+        }
+
+        /// <summary>
+        /// Offers a licence file to the service (LOADLICENSE); its reply says whether it was taken.
+        /// </summary>
+        private void LoadLicenseFile(License_Form license)
+        {
+            license.OFD_openlicfile.Filter = "License file|*.*";
+            license.OFD_openlicfile.FileName = "";
+            if (license.OFD_openlicfile.ShowDialog() == DialogResult.OK)
+            {
+                MsgBody body = new MsgBody();
+                body.LicenseFile = File.ReadAllBytes(license.OFD_openlicfile.FileName);
+                queues.Send("LOADLICENSE", body);
+            }
         }
 
         private void DBExport_Click(object sender, EventArgs e)
@@ -88,6 +108,24 @@ namespace Client
                 case "GETDRIVESINFO":
                     if (setup != null)
                         setup.DriveSetting = Mes.bd.DrivesInfo;
+                    break;
+                case "GETLICENSE":
+                    foreach (License_Form license in Application.OpenForms.OfType<License_Form>())
+                    {
+                        license.SetMacList(Mes.bd.MACs);
+                        license.AddServiceVersion(Mes.bd.ServiceVersion);
+                        license.SetLicensedList(Mes.bd.LicensedDevices);
+                        license.SetUsedList(Mes.bd.UsedDevices);
+                    }
+                    break;
+                case "LOADLICENSE":
+                    foreach (License_Form license in Application.OpenForms.OfType<License_Form>())
+                    {
+                        if (Mes.bd.LicenseLoaded)
+                            queues.Send("GETLICENSE");
+                        else
+                            license.SetErrorLabel(Translation.LicsNotLoad);
+                    }
                     break;
             }
         }

@@ -11,6 +11,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml.Serialization;
+using QUADETOR.Communication;
+using QUADETOR.Lib;
 using QUADETOR.Remoting.Message;
 using QUADETOR.Remoting.Structures;
 
@@ -23,6 +25,7 @@ namespace EnvisService
     {
         public MailStruct MailStruct;
         public int DriveSpaceLimit = 100;
+        public List<uint[]> Devices = new List<uint[]>(); // {device type, props type} of each device it holds (GETLICENSE used devices)
     }
 
     public class Service
@@ -114,6 +117,35 @@ namespace EnvisService
                 case "SETDRIVESINFO":
                     state.DriveSpaceLimit = request.bd.Int;
                     Save();
+                    break;
+                case "GETLICENSE":
+                    reply.bd.MACs = new List<byte[]>();
+                    foreach (MyEthInterface eth in new MyETH().ETH)
+                        reply.bd.MACs.Add(eth.MAC.GetAddressBytes());
+                    reply.bd.ServiceVersion = "ENVIS service stand-in, " + VersionInformation.FullVersionInfo;
+                    // It holds no licence: no device is licensed.
+                    reply.bd.LicensedDevices = new List<uint[]>();
+                    reply.bd.UsedDevices = new List<uint[]>();
+                    foreach (uint[] dev in state.Devices)
+                    {
+                        uint[] used = reply.bd.UsedDevices.Find(u => u[0] == dev[0] && u[1] == dev[1]);
+                        if (used == null)
+                            reply.bd.UsedDevices.Add(new uint[] { dev[0], dev[1], 1 });
+                        else
+                            used[2]++;
+                    }
+                    break;
+                case "LOADLICENSE":
+                    // A licence stand-in: the file is read as a licence, and whatever it holds it is refused.
+                    try
+                    {
+                        new EncryptDecryptLicense().Decrypt_DeserializeLicense(request.bd.LicenseFile);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.Error.WriteLine("Licence file not readable: " + ex.Message);
+                    }
+                    reply.bd.LicenseLoaded = false;
                     break;
                 default:
                     Console.Error.WriteLine("Unknown request " + request.hd.Req);

@@ -12,6 +12,12 @@ namespace QUADETOR.Remoting.Message
         public AlarmsStruct AlarmsStruct { get; set; } // AddAlarmLoopPanel
         public int Int { get; set; } // SETDRIVESINFO drive space limit (FRM_ApplicationSetup)
         public List<MyDriveInfo> DrivesInfo { get; set; } // GETDRIVESINFO reply (FRM_ApplicationSetup.DriveSetting)
+        public List<byte[]> MACs { get; set; } // GETLICENSE reply: the service machine's MAC addresses (License_Form.SetMacList)
+        public string ServiceVersion { get; set; } // GETLICENSE reply (License_Form.AddServiceVersion)
+        public List<uint[]> LicensedDevices { get; set; } // GETLICENSE reply (License_Form.SetLicensedList)
+        public List<uint[]> UsedDevices { get; set; } // GETLICENSE reply (License_Form.SetUsedList)
+        public byte[] LicenseFile { get; set; } // LOADLICENSE: licence file offered to the service (License_Form.BTN_loadlcsfile)
+        public bool LicenseLoaded { get; set; } // LOADLICENSE reply; false is shown with License_Form.SetErrorLabel
 
         public MsgBody()
         {

@@ -1,4 +1,5 @@
 using System;
+using QUADETOR.Structures.SMP;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -89,9 +90,11 @@ namespace ENVIS.Tests
         /// </summary>
         static void WithLicenseDialog(List<uint[]> devices, Action<License_Form> body)
         {
-            string statePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            using (FileStream f = File.Create(statePath))
-                new XmlSerializer(typeof(EnvisService.State)).Serialize(f, new EnvisService.State { Devices = devices });
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string statePath = Path.Combine(dir, "EnvisService.state.xml");
+            List<AvailableDevice> held = devices.ConvertAll(d => new AvailableDevice { Identify = new SmpIdentify { Identifycation = new CIdentification((ushort)d[0], (ushort)d[1]) } });
+            using (FileStream f = File.Create(Path.Combine(dir, "EnvisService.devices.xml")))
+                new XmlSerializer(typeof(List<AvailableDevice>)).Serialize(f, held);
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             new Thread(() => new EnvisService.Service(statePath).Run(listener)) { IsBackground = true }.Start();

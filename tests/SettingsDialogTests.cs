@@ -158,7 +158,7 @@ namespace ENVIS.Tests
         [Fact]
         public void MailSettingsGoToTheServiceAndShowWhenReopened()
         {
-            using (FRM_ApplicationSetup setup = Open())
+            using (FRM_ApplicationSetup setup = Open(1))
             {
                 Get<TextBox>(setup, "TXB_sender").Text = "envis@example.com";
                 Get<TextBox>(setup, "SMTPTxb").Text = "smtp.example.com";
@@ -167,7 +167,7 @@ namespace ENVIS.Tests
                 Get<TextBox>(setup, "PassTxb").Text = "secret";
                 Assert.Empty(ClickOK(setup));
             }
-            using (FRM_ApplicationSetup setup = Open())
+            using (FRM_ApplicationSetup setup = Open(1))
             {
                 Assert.Equal("envis@example.com", Get<TextBox>(setup, "TXB_sender").Text);
                 Assert.Equal("smtp.example.com", Get<TextBox>(setup, "SMTPTxb").Text);
@@ -182,7 +182,7 @@ namespace ENVIS.Tests
         [InlineData("envis@example.com", "no smtp host", "WrongSMTPFormat")]
         public void WrongSenderOrSmtpShowsItsMessageAndSendsNothing(string sender, string smtp, string message)
         {
-            using (FRM_ApplicationSetup setup = Open())
+            using (FRM_ApplicationSetup setup = Open(1))
             {
                 Get<TextBox>(setup, "TXB_sender").Text = sender;
                 Get<TextBox>(setup, "SMTPTxb").Text = smtp;
@@ -196,6 +196,9 @@ namespace ENVIS.Tests
         {
             using (FRM_ApplicationSetup setup = Open())
             {
+                // The user turns to the tab after the drives came in.
+                Get<DevExpress.XtraTab.XtraTabControl>(setup, "xtraTabControl1").SelectedTabPageIndex = 3;
+                Application.DoEvents();
                 Assert.Equal(DriveInfo.GetDrives().Count(d => d.DriveType == DriveType.Fixed && d.IsReady),
                     Get<Control>(setup, "xtraScrollableControl1").Controls.Count);
                 DevExpress.XtraEditors.SpinEdit limit = Get<DevExpress.XtraEditors.SpinEdit>(setup, "spinEdit1");
@@ -204,7 +207,7 @@ namespace ENVIS.Tests
                 Assert.Empty(ClickOK(setup));
             }
             Assert.Equal(2000, ServiceState().DriveSpaceLimit);
-            using (FRM_ApplicationSetup setup = Open())
+            using (FRM_ApplicationSetup setup = Open(3))
                 Assert.Equal(2000, Get<DevExpress.XtraEditors.SpinEdit>(setup, "spinEdit1").Value);
         }
     }

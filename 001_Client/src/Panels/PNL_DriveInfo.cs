@@ -19,7 +19,7 @@ namespace Client.Panels
             const double GB = 1024.0 * 1024.0 * 1024.0;
             Size = new Size(360, 44);
             LBL_Name.SetBounds(4, 4, 150, 16);
-            LBL_Name.Text = drive.Name + " " + drive.VolumeLabel;
+            LBL_Name.Text = drive.VolumeLabel == drive.Name ? drive.Name : drive.Name + " " + drive.VolumeLabel;
             LBL_Space.SetBounds(160, 4, 190, 16);
             LBL_Space.Text = string.Format("{0:0.0} GB free of {1:0.0} GB", drive.TotalFreeSpace / GB, drive.TotalSize / GB);
             PB_Used.SetBounds(4, 22, 340, 14);

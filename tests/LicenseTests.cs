@@ -17,6 +17,7 @@ using Xunit;
 
 namespace ENVIS.Tests
 {
+    [Collection("ServicePort")]
     public class LicenseTests
     {
         static object Get(object o, string name)

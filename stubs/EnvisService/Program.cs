@@ -13,6 +13,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml.Serialization;
+using QUADETOR.Communication;
+using QUADETOR.Lib;
 using QUADETOR.Remoting.Message;
 using QUADETOR.Remoting.Structures;
 using QUADETOR.Types;
@@ -135,6 +137,38 @@ namespace EnvisService
                     Export(state.DBExport);
                     Save();
                     reply.bd.DBExport = state.DBExport;
+                    break;
+                case "GETLICENSE":
+                    reply.bd.MACs = new List<byte[]>();
+                    foreach (MyEthInterface eth in new MyETH().ETH)
+                        reply.bd.MACs.Add(eth.MAC.GetAddressBytes());
+                    reply.bd.ServiceVersion = "ENVIS service stand-in, " + VersionInformation.FullVersionInfo;
+                    // It holds no licence: no device is licensed.
+                    reply.bd.LicensedDevices = new List<uint[]>();
+                    reply.bd.UsedDevices = new List<uint[]>();
+                    foreach (AvailableDevice device in Devices)
+                    {
+                        if (device.Identify == null)
+                            continue;
+                        uint[] dev = { device.Identify.Identifycation.deviceType, (uint)device.Identify.Identifycation.propsType };
+                        uint[] used = reply.bd.UsedDevices.Find(u => u[0] == dev[0] && u[1] == dev[1]);
+                        if (used == null)
+                            reply.bd.UsedDevices.Add(new uint[] { dev[0], dev[1], 1 });
+                        else
+                            used[2]++;
+                    }
+                    break;
+                case "LOADLICENSE":
+                    // A licence stand-in: the file is read as a licence, and whatever it holds it is refused.
+                    try
+                    {
+                        new EncryptDecryptLicense().Decrypt_DeserializeLicense(request.bd.LicenseFile);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.Error.WriteLine("Licence file not readable: " + ex.Message);
+                    }
+                    reply.bd.LicenseLoaded = false;
                     break;
                 default:
                     Console.Error.WriteLine("Unknown request " + request.hd.Req);

@@ -51,14 +51,7 @@ namespace DevExpress.XtraEditors
 
   public class XtraScrollableControl : ScrollableControl
   {
-    /// <summary>AutoScroll goes on once the control is shown: Mono's scroll bar recalculation throws when
-    /// a hidden tab page shows docked children for the first time.</summary>
-    protected override void OnVisibleChanged(EventArgs e)
-    {
-      base.OnVisibleChanged(e);
-      if (Visible)
-        AutoScroll = true;
-    }
+    public XtraScrollableControl() { AutoScroll = true; }
   }
 
   public class ComboBoxEdit : ComboBox

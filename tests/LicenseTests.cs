@@ -13,6 +13,7 @@ using Client.Resources;
 using QUADETOR.Communication;
 using QUADETOR.Lib;
 using QUADETOR.Remoting.Structures;
+using QUADETOR.Structures.SMP;
 using Xunit;
 
 namespace ENVIS.Tests
@@ -87,14 +88,13 @@ namespace ENVIS.Tests
         /// Opens the licence dialog from the main window's menu, with a service stand-in holding devices on a
         /// free loopback port, and runs body while it is open.
         /// </summary>
-        static void WithLicenseDialog(List<uint[]> devices, Action<License_Form> body)
+        static void WithLicenseDialog(List<AvailableDevice> devices, Action<License_Form> body)
         {
-            string statePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            using (FileStream f = File.Create(statePath))
-                new XmlSerializer(typeof(EnvisService.State)).Serialize(f, new EnvisService.State { Devices = devices });
+            EnvisService.Service service = new EnvisService.Service(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml"));
+            service.Devices = devices;
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            new Thread(() => new EnvisService.Service(statePath).Run(listener)) { IsBackground = true }.Start();
+            new Thread(() => service.Run(listener)) { IsBackground = true }.Start();
             object oldPort = RegENVIS.Read("ServicePort");
             RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
             Exception error = null;
@@ -132,7 +132,6 @@ namespace ENVIS.Tests
                     RegENVIS.writeInt("ServicePort", (int)oldPort);
                 else
                     RegENVIS.RemoveValue(null, "ServicePort");
-                File.Delete(statePath);
             }
             if (error != null)
                 throw error;
@@ -178,7 +177,7 @@ namespace ENVIS.Tests
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".lrf");
             try
             {
-                WithLicenseDialog(new List<uint[]>(), lf =>
+                WithLicenseDialog(new List<AvailableDevice>(), lf =>
                 {
                     ((ComboBox)Get(lf, "CB_devtype")).SelectedItem = License_Form.STRING_SML_M_N;
                     ((NumericUpDown)Get(lf, "UD_quantity")).Value = 4;
@@ -251,11 +250,13 @@ namespace ENVIS.Tests
             try
             {
                 File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
-                List<uint[]> devices = new List<uint[]> { new uint[] { 0x4000, 0x30 }, new uint[] { 0x2000, 0x30 }, new uint[] { 0x4000, 0x30 } };
+                List<AvailableDevice> devices = new List<AvailableDevice>();
+                foreach (ushort type in new ushort[] { 0x4000, 0x1000, 0x4000 })
+                    devices.Add(new AvailableDevice { Identify = new SmpIdentify { Identifycation = new CIdentification((ushort)0x30, type) } });
                 WithLicenseDialog(devices, lf =>
                 {
                     Assert.Equal(0, ((DataGridView)Get(lf, "DGV_Licensed")).Rows.Count);
-                    Assert.Equal(new[] { new uint[] { 0x4000, 0x30, 2 }, new uint[] { 0x2000, 0x30, 1 } }, (List<uint[]>)Get(lf, "UsedList"));
+                    Assert.Equal(new[] { new uint[] { 0x4000, 0x30, 2 }, new uint[] { 0x1000, 0x30, 1 } }, (List<uint[]>)Get(lf, "UsedList"));
                     Answer(lf.OFD_openlicfile, file, lf.BTN_loadlcsfile.PerformClick);
                     Label error = (Label)Get(lf, "LBL_Error");
                     WaitFor(() => error.Text == Translation.LicsNotLoad);

@@ -127,6 +127,12 @@ namespace Client
                             license.SetErrorLabel(Translation.LicsNotLoad);
                     }
                     break;
+                case "GETDBEXPORT":
+                case "SETDBEXPORT":
+                    FRM_DBExport export = Application.OpenForms.OfType<FRM_DBExport>().FirstOrDefault();
+                    if (export != null)
+                        export.PNL_DBExport.Setting = Mes.bd.DBExport;
+                    break;
             }
         }
     }

@@ -18,6 +18,8 @@ namespace QUADETOR.Remoting.Message
         public List<uint[]> UsedDevices { get; set; } // GETLICENSE reply (License_Form.SetUsedList)
         public byte[] LicenseFile { get; set; } // LOADLICENSE: licence file offered to the service (License_Form.BTN_loadlcsfile)
         public bool LicenseLoaded { get; set; } // LOADLICENSE reply; false is shown with License_Form.SetErrorLabel
+        public DBExport DBExport { get; set; } // GETDBEXPORT reply, SETDBEXPORT (PNL_DBExport)
+        public List<AvailableDevice> AvailableDevices { get; set; } // GETDEVICES reply (Devices_Form: device of the AddAlarmLoopPanel)
 
         public MsgBody()
         {

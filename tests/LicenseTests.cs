@@ -268,29 +268,30 @@ namespace ENVIS.Tests
             }
         }
 
-        // Removing a licensed row adds its quantity to LBL_RemDevs; Undo brings the rows and their usage back
-        // and resets the count.
+        // Usage goes onto the licensed rows, unknown types included; removing a licensed row adds its quantity
+        // to LBL_RemDevs; Undo brings the rows and their usage back and resets the count.
         [Fact]
         public void RemovedLicensedRowIsCountedAndUndone()
         {
             using (License_Form lf = new License_Form())
             {
                 lf.Show();
-                lf.SetLicensedList(new List<uint[]> { new uint[] { 0x4000, 0x30, 5 }, new uint[] { 0x2000, 0x30, 2 } });
-                lf.SetUsedList(new List<uint[]> { new uint[] { 0x4000, 0x30, 3 } });
+                lf.SetLicensedList(new List<uint[]> { new uint[] { 0x4000, 0x30, 5 }, new uint[] { 0x2000, 0x30, 2 }, new uint[] { 4660, 48, 1 } });
+                lf.SetUsedList(new List<uint[]> { new uint[] { 0x4000, 0x30, 3 }, new uint[] { 4660, 48, 1 } });
                 DataGridView dgv = (DataGridView)Get(lf, "DGV_Licensed");
                 Label removed = (Label)Get(lf, "LBL_RemDevs");
                 Assert.Equal("3", dgv.Rows[0].Cells["Used"].Value.ToString());
+                Assert.Equal("1", dgv.Rows[2].Cells["Used"].Value.ToString());
 
                 dgv.ClearSelection();
                 dgv.Rows[0].Selected = true;
                 ((Button)Get(lf, "BTN_RmvLic")).PerformClick();
                 Assert.Equal("5", removed.Text);
-                Assert.Equal(new[] { "SMU=2" }, Rows(dgv));
+                Assert.Equal(new[] { "SMU=2", "Unknown[4660][48]=1" }, Rows(dgv));
 
                 lf.BTN_UndoChngs.PerformClick();
                 Assert.Equal("0", removed.Text);
-                Assert.Equal(new[] { "SMP/PQ/V=5", "SMU=2" }, Rows(dgv));
+                Assert.Equal(new[] { "SMP/PQ/V=5", "SMU=2", "Unknown[4660][48]=1" }, Rows(dgv));
                 Assert.Equal("3", dgv.Rows[0].Cells["Used"].Value.ToString());
             }
         }

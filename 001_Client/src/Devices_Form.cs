@@ -109,6 +109,12 @@ namespace Client
                     if (setup != null)
                         setup.DriveSetting = Mes.bd.DrivesInfo;
                     break;
+                case "GETDBEXPORT":
+                case "SETDBEXPORT":
+                    FRM_DBExport export = Application.OpenForms.OfType<FRM_DBExport>().FirstOrDefault();
+                    if (export != null)
+                        export.PNL_DBExport.Setting = Mes.bd.DBExport;
+                    break;
                 case "GETLICENSE":
                     foreach (License_Form license in Application.OpenForms.OfType<License_Form>())
                     {
@@ -126,12 +132,6 @@ namespace Client
                         else
                             license.SetErrorLabel(Translation.LicsNotLoad);
                     }
-                    break;
-                case "GETDBEXPORT":
-                case "SETDBEXPORT":
-                    FRM_DBExport export = Application.OpenForms.OfType<FRM_DBExport>().FirstOrDefault();
-                    if (export != null)
-                        export.PNL_DBExport.Setting = Mes.bd.DBExport;
                     break;
             }
         }

@@ -129,6 +129,15 @@ namespace EnvisService
                     state.DriveSpaceLimit = request.bd.Int;
                     Save();
                     break;
+                case "GETDBEXPORT":
+                    reply.bd.DBExport = state.DBExport;
+                    break;
+                case "SETDBEXPORT":
+                    state.DBExport = request.bd.DBExport;
+                    Export(state.DBExport);
+                    Save();
+                    reply.bd.DBExport = state.DBExport;
+                    break;
                 case "GETLICENSE":
                     reply.bd.MACs = new List<byte[]>();
                     foreach (MyEthInterface eth in new MyETH().ETH)
@@ -137,15 +146,14 @@ namespace EnvisService
                     // It holds no licence: no device is licensed.
                     reply.bd.LicensedDevices = new List<uint[]>();
                     reply.bd.UsedDevices = new List<uint[]>();
-                    // The devices it holds, counted per {device type, props type}.
                     foreach (AvailableDevice device in Devices)
                     {
                         if (device.Identify == null)
                             continue;
-                        CIdentification ident = device.Identify.Identifycation;
-                        uint[] used = reply.bd.UsedDevices.Find(u => u[0] == ident.deviceType && u[1] == (ushort)ident.propsType);
+                        uint[] dev = { device.Identify.Identifycation.deviceType, (uint)device.Identify.Identifycation.propsType };
+                        uint[] used = reply.bd.UsedDevices.Find(u => u[0] == dev[0] && u[1] == dev[1]);
                         if (used == null)
-                            reply.bd.UsedDevices.Add(new uint[] { ident.deviceType, (ushort)ident.propsType, 1 });
+                            reply.bd.UsedDevices.Add(new uint[] { dev[0], dev[1], 1 });
                         else
                             used[2]++;
                     }
@@ -161,15 +169,6 @@ namespace EnvisService
                         Console.Error.WriteLine("Licence file not readable: " + ex.Message);
                     }
                     reply.bd.LicenseLoaded = false;
-                    break;
-                case "GETDBEXPORT":
-                    reply.bd.DBExport = state.DBExport;
-                    break;
-                case "SETDBEXPORT":
-                    state.DBExport = request.bd.DBExport;
-                    Export(state.DBExport);
-                    Save();
-                    reply.bd.DBExport = state.DBExport;
                     break;
                 default:
                     Console.Error.WriteLine("Unknown request " + request.hd.Req);

@@ -1,5 +1,4 @@
 using System;
-using QUADETOR.Structures.SMP;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -14,11 +13,11 @@ using Client.Resources;
 using QUADETOR.Communication;
 using QUADETOR.Lib;
 using QUADETOR.Remoting.Structures;
+using QUADETOR.Structures.SMP;
 using Xunit;
 
 namespace ENVIS.Tests
 {
-    [Collection("ServicePort")]
     public class LicenseTests
     {
         static object Get(object o, string name)
@@ -89,16 +88,13 @@ namespace ENVIS.Tests
         /// Opens the licence dialog from the main window's menu, with a service stand-in holding devices on a
         /// free loopback port, and runs body while it is open.
         /// </summary>
-        static void WithLicenseDialog(List<uint[]> devices, Action<License_Form> body)
+        static void WithLicenseDialog(List<AvailableDevice> devices, Action<License_Form> body)
         {
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
-            string statePath = Path.Combine(dir, "EnvisService.state.xml");
-            List<AvailableDevice> held = devices.ConvertAll(d => new AvailableDevice { Identify = new SmpIdentify { Identifycation = new CIdentification((ushort)d[0], (ushort)d[1]) } });
-            using (FileStream f = File.Create(Path.Combine(dir, "EnvisService.devices.xml")))
-                new XmlSerializer(typeof(List<AvailableDevice>)).Serialize(f, held);
+            EnvisService.Service service = new EnvisService.Service(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml"));
+            service.Devices = devices;
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            new Thread(() => new EnvisService.Service(statePath).Run(listener)) { IsBackground = true }.Start();
+            new Thread(() => service.Run(listener)) { IsBackground = true }.Start();
             object oldPort = RegENVIS.Read("ServicePort");
             RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
             Exception error = null;
@@ -136,7 +132,6 @@ namespace ENVIS.Tests
                     RegENVIS.writeInt("ServicePort", (int)oldPort);
                 else
                     RegENVIS.RemoveValue(null, "ServicePort");
-                File.Delete(statePath);
             }
             if (error != null)
                 throw error;
@@ -182,7 +177,7 @@ namespace ENVIS.Tests
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".lrf");
             try
             {
-                WithLicenseDialog(new List<uint[]>(), lf =>
+                WithLicenseDialog(new List<AvailableDevice>(), lf =>
                 {
                     ((ComboBox)Get(lf, "CB_devtype")).SelectedItem = License_Form.STRING_SML_M_N;
                     ((NumericUpDown)Get(lf, "UD_quantity")).Value = 4;
@@ -255,11 +250,13 @@ namespace ENVIS.Tests
             try
             {
                 File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
-                List<uint[]> devices = new List<uint[]> { new uint[] { 0x4000, 0x30 }, new uint[] { 0x2000, 0x30 }, new uint[] { 0x4000, 0x30 } };
+                List<AvailableDevice> devices = new List<AvailableDevice>();
+                foreach (ushort type in new ushort[] { 0x4000, 0x1000, 0x4000 })
+                    devices.Add(new AvailableDevice { Identify = new SmpIdentify { Identifycation = new CIdentification((ushort)0x30, type) } });
                 WithLicenseDialog(devices, lf =>
                 {
                     Assert.Equal(0, ((DataGridView)Get(lf, "DGV_Licensed")).Rows.Count);
-                    Assert.Equal(new[] { new uint[] { 0x4000, 0x30, 2 }, new uint[] { 0x2000, 0x30, 1 } }, (List<uint[]>)Get(lf, "UsedList"));
+                    Assert.Equal(new[] { new uint[] { 0x4000, 0x30, 2 }, new uint[] { 0x1000, 0x30, 1 } }, (List<uint[]>)Get(lf, "UsedList"));
                     Answer(lf.OFD_openlicfile, file, lf.BTN_loadlcsfile.PerformClick);
                     Label error = (Label)Get(lf, "LBL_Error");
                     WaitFor(() => error.Text == Translation.LicsNotLoad);
@@ -271,29 +268,30 @@ namespace ENVIS.Tests
             }
         }
 
-        // Removing a licensed row adds its quantity to LBL_RemDevs; Undo brings the rows and their usage back
-        // and resets the count.
+        // Usage goes onto the licensed rows, unknown types included; removing a licensed row adds its quantity
+        // to LBL_RemDevs; Undo brings the rows and their usage back and resets the count.
         [Fact]
         public void RemovedLicensedRowIsCountedAndUndone()
         {
             using (License_Form lf = new License_Form())
             {
                 lf.Show();
-                lf.SetLicensedList(new List<uint[]> { new uint[] { 0x4000, 0x30, 5 }, new uint[] { 0x2000, 0x30, 2 } });
-                lf.SetUsedList(new List<uint[]> { new uint[] { 0x4000, 0x30, 3 } });
+                lf.SetLicensedList(new List<uint[]> { new uint[] { 0x4000, 0x30, 5 }, new uint[] { 0x2000, 0x30, 2 }, new uint[] { 4660, 48, 1 } });
+                lf.SetUsedList(new List<uint[]> { new uint[] { 0x4000, 0x30, 3 }, new uint[] { 4660, 48, 1 } });
                 DataGridView dgv = (DataGridView)Get(lf, "DGV_Licensed");
                 Label removed = (Label)Get(lf, "LBL_RemDevs");
                 Assert.Equal("3", dgv.Rows[0].Cells["Used"].Value.ToString());
+                Assert.Equal("1", dgv.Rows[2].Cells["Used"].Value.ToString());
 
                 dgv.ClearSelection();
                 dgv.Rows[0].Selected = true;
                 ((Button)Get(lf, "BTN_RmvLic")).PerformClick();
                 Assert.Equal("5", removed.Text);
-                Assert.Equal(new[] { "SMU=2" }, Rows(dgv));
+                Assert.Equal(new[] { "SMU=2", "Unknown[4660][48]=1" }, Rows(dgv));
 
                 lf.BTN_UndoChngs.PerformClick();
                 Assert.Equal("0", removed.Text);
-                Assert.Equal(new[] { "SMP/PQ/V=5", "SMU=2" }, Rows(dgv));
+                Assert.Equal(new[] { "SMP/PQ/V=5", "SMU=2", "Unknown[4660][48]=1" }, Rows(dgv));
                 Assert.Equal("3", dgv.Rows[0].Cells["Used"].Value.ToString());
             }
         }

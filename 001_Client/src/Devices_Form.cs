@@ -6,6 +6,7 @@ using System.Threading;
 using System.Windows.Forms;
 using QUADETOR.Lib;
 using QUADETOR.Remoting.Message;
+using QUADETOR.Remoting.Structures;
 using Client.Panels;
 using Client.Resources;
 
@@ -25,6 +26,12 @@ namespace Client
         public Queues queues;
         public OperationsPanel operationsPanel;
         private MenuStrip menu;
+        /// <summary>
+        /// Alarm loop of the device chosen in alarmDevices (the service's device list); it takes the
+        /// operations panel's place from its Alarms button until its Back button.
+        /// </summary>
+        public AddAlarmLoopPanel alarmLoopPanel;
+        private ComboBox alarmDevices;
 
         public Devices_Form()
         {
@@ -33,6 +40,22 @@ namespace Client
             operationsPanel = new OperationsPanel();
             operationsPanel.Dock = DockStyle.Fill;
             Controls.Add(operationsPanel);
+            alarmLoopPanel = new AddAlarmLoopPanel();
+            alarmLoopPanel.Dock = DockStyle.Fill;
+            alarmLoopPanel.Visible = false;
+            Controls.Add(alarmLoopPanel);
+            alarmDevices = new ComboBox();
+            alarmDevices.Dock = DockStyle.Top;
+            alarmDevices.DropDownStyle = ComboBoxStyle.DropDownList;
+            alarmDevices.Visible = false;
+            alarmDevices.SelectedIndexChanged += AlarmDevice_Changed;
+            Controls.Add(alarmDevices);
+            operationsPanel.TS_BTN_Alarms.Click += (s, e) => ShowAlarms(true);
+            alarmLoopPanel.BTN_back.Click += (s, e) => ShowAlarms(false);
+            alarmLoopPanel.BTN_Set.Click += AlarmSet_Click;
+            // While the panel is read-only its timer asks every second for the loop's state, which
+            // FillPanel shows with the countdown to the next check.
+            alarmLoopPanel.timer1.Tick += (s, e) => RequestAlarms();
             menu = new MenuStrip();
             menu.Items.Add(Translation.Configuration, null, Settings_Click);
             menu.Items.Add(Translation.PurchLic, null, License_Click);
@@ -68,6 +91,39 @@ namespace Client
                 export.ShowDialog(this);
         }
 
+        private void ShowAlarms(bool show)
+        {
+            operationsPanel.Visible = !show;
+            alarmLoopPanel.Visible = alarmDevices.Visible = show;
+            if (show)
+                queues.Send("GETDEVICES");
+        }
+
+        private void AlarmDevice_Changed(object sender, EventArgs e)
+        {
+            AvailableDevice dev = alarmDevices.SelectedItem as AvailableDevice;
+            alarmLoopPanel.SetAvailableAlarms(dev == null ? null : dev.Identify);
+            RequestAlarms();
+        }
+
+        private void RequestAlarms()
+        {
+            AvailableDevice dev = alarmDevices.SelectedItem as AvailableDevice;
+            if (dev != null && alarmLoopPanel.Visible)
+                queues.Send("GETALARMS", new MsgBody { AlarmsStruct = new AlarmsStruct { DevUrl = dev.DeviceUrl } });
+        }
+
+        private void AlarmSet_Click(object sender, EventArgs e)
+        {
+            AvailableDevice dev = alarmDevices.SelectedItem as AvailableDevice;
+            AlarmsStruct alarms = alarmLoopPanel.Generate();
+            if (dev != null && alarms != null)
+            {
+                alarms.DevUrl = dev.DeviceUrl;
+                queues.Send("SETALARMS", new MsgBody { AlarmsStruct = alarms });
+            }
+        }
+
         /// <summary>
         /// Hands a reply of the service to the open dialog or panel that asked for it, on the UI thread.
         /// </summary>
@@ -88,6 +144,20 @@ namespace Client
                 case "GETDRIVESINFO":
                     if (setup != null)
                         setup.DriveSetting = Mes.bd.DrivesInfo;
+                    break;
+                case "GETDEVICES":
+                    alarmDevices.Items.Clear();
+                    alarmDevices.Items.AddRange(Mes.bd.AvailableDevices.ToArray());
+                    if (alarmDevices.Items.Count > 0)
+                        alarmDevices.SelectedIndex = 0;
+                    else
+                        alarmLoopPanel.SetAvailableAlarms(null);
+                    break;
+                case "GETALARMS":
+                case "SETALARMS":
+                    AvailableDevice dev = alarmDevices.SelectedItem as AvailableDevice;
+                    if (dev != null && !alarmLoopPanel.inEditMode && Mes.bd.AlarmsStruct.DevUrl.UrlString == dev.DeviceUrl.UrlString)
+                        alarmLoopPanel.FillPanel(Mes);
                     break;
             }
         }

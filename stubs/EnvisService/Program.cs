@@ -1,6 +1,7 @@
 // Stands in for the ENVIS data-acquisition service, which is another program and not in this repository.
 // It listens on loopback TCP and answers the client's requests from its own state, kept in
-// EnvisService.state.xml beside it. It holds no licence and talks to no device.
+// EnvisService.state.xml beside it, and reports the devices listed in EnvisService.devices.xml there.
+// It holds no licence and talks to no device.
 // Framing (the same as the client's Queues): one XML document, a Msg written by XmlSerializer, per TCP
 // connection each way. The client ends its request by shutting down its sending side; the service ends
 // its reply by closing the connection.
@@ -23,6 +24,7 @@ namespace EnvisService
     {
         public MailStruct MailStruct;
         public int DriveSpaceLimit = 100;
+        public List<AlarmsStruct> Alarms = new List<AlarmsStruct>(); // alarm loop of each device, by DevUrl
     }
 
     public class Service
@@ -31,6 +33,7 @@ namespace EnvisService
         private static readonly XmlSerializer stateSerializer = new XmlSerializer(typeof(State));
         private readonly string statePath;
         private State state = new State();
+        private List<AvailableDevice> devices = new List<AvailableDevice>(); // from EnvisService.devices.xml beside the state
 
         public static void Main(string[] args)
         {
@@ -47,6 +50,10 @@ namespace EnvisService
             if (File.Exists(statePath))
                 using (FileStream f = File.OpenRead(statePath))
                     state = (State)stateSerializer.Deserialize(f);
+            string devicesPath = Path.Combine(Path.GetDirectoryName(statePath), "EnvisService.devices.xml");
+            if (File.Exists(devicesPath))
+                using (FileStream f = File.OpenRead(devicesPath))
+                    devices = (List<AvailableDevice>)new XmlSerializer(typeof(List<AvailableDevice>)).Deserialize(f);
         }
 
         /// <summary>
@@ -114,6 +121,32 @@ namespace EnvisService
                 case "SETDRIVESINFO":
                     state.DriveSpaceLimit = request.bd.Int;
                     Save();
+                    break;
+                case "GETDEVICES":
+                    reply.bd.AvailableDevices = devices;
+                    break;
+                case "SETALARMS":
+                    // The loop starts again now; this stand-in reaches no device, so it has no readings.
+                    AlarmsStruct set = request.bd.AlarmsStruct;
+                    state.Alarms.RemoveAll(a => a.DevUrl.UrlString == set.DevUrl.UrlString);
+                    set.LastCheckTime = DateTime.Now.Ticks;
+                    foreach (Alarms al in set.Alarms)
+                    {
+                        al.ActualValue = float.NegativeInfinity;
+                        al.ActualValueDigital = 255;
+                    }
+                    state.Alarms.Add(set);
+                    Save();
+                    goto case "GETALARMS";
+                case "GETALARMS":
+                    AlarmsStruct alarms = state.Alarms.Find(a => a.DevUrl.UrlString == request.bd.AlarmsStruct.DevUrl.UrlString);
+                    if (alarms == null)
+                        alarms = new AlarmsStruct { DevUrl = request.bd.AlarmsStruct.DevUrl, Alarms = new List<Alarms>() };
+                    // The loop checks every LoopRepeatTime seconds: the last check is the latest one due.
+                    long period = TimeSpan.TicksPerSecond * alarms.LoopRepeatTime, now = DateTime.Now.Ticks;
+                    if (period > 0 && now - alarms.LastCheckTime >= period)
+                        alarms.LastCheckTime = now - (now - alarms.LastCheckTime) % period;
+                    reply.bd.AlarmsStruct = alarms;
                     break;
                 default:
                     Console.Error.WriteLine("Unknown request " + request.hd.Req);

@@ -29,6 +29,7 @@ namespace EnvisService
         public MailStruct MailStruct;
         public int DriveSpaceLimit = 100;
         public DBExport DBExport;
+        public List<AlarmsStruct> Alarms = new List<AlarmsStruct>(); // alarm loop of each device, by DevUrl
     }
 
     public class Service
@@ -169,6 +170,32 @@ namespace EnvisService
                         Console.Error.WriteLine("Licence file not readable: " + ex.Message);
                     }
                     reply.bd.LicenseLoaded = false;
+                    break;
+                case "GETDEVICES":
+                    reply.bd.AvailableDevices = Devices;
+                    break;
+                case "SETALARMS":
+                    // The loop starts again now; this stand-in reaches no device, so it has no readings.
+                    AlarmsStruct set = request.bd.AlarmsStruct;
+                    state.Alarms.RemoveAll(a => a.DevUrl.UrlString == set.DevUrl.UrlString);
+                    set.LastCheckTime = DateTime.Now.Ticks;
+                    foreach (Alarms al in set.Alarms)
+                    {
+                        al.ActualValue = float.NegativeInfinity;
+                        al.ActualValueDigital = 255;
+                    }
+                    state.Alarms.Add(set);
+                    Save();
+                    goto case "GETALARMS";
+                case "GETALARMS":
+                    AlarmsStruct alarms = state.Alarms.Find(a => a.DevUrl.UrlString == request.bd.AlarmsStruct.DevUrl.UrlString);
+                    if (alarms == null)
+                        alarms = new AlarmsStruct { DevUrl = request.bd.AlarmsStruct.DevUrl, Alarms = new List<Alarms>() };
+                    // The loop checks every LoopRepeatTime seconds: the last check is the latest one due.
+                    long period = TimeSpan.TicksPerSecond * alarms.LoopRepeatTime, now = DateTime.Now.Ticks;
+                    if (period > 0 && now - alarms.LastCheckTime >= period)
+                        alarms.LastCheckTime = now - (now - alarms.LastCheckTime) % period;
+                    reply.bd.AlarmsStruct = alarms;
                     break;
                 default:
                     Console.Error.WriteLine("Unknown request " + request.hd.Req);

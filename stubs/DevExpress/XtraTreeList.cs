@@ -29,6 +29,14 @@ namespace DevExpress.XtraTreeList
 
     void ISupportInitialize.BeginInit() { BeginUpdate(); }
     void ISupportInitialize.EndInit() { EndUpdate(); }
+
+    /// <summary>As in DevExpress (auto width), the columns share the whole width.</summary>
+    protected override void OnSizeChanged(System.EventArgs e)
+    {
+      base.OnSizeChanged(e);
+      foreach (ColumnHeader h in base.Columns)
+        h.Width = ClientSize.Width / base.Columns.Count;
+    }
   }
 }
 
@@ -42,15 +50,19 @@ namespace DevExpress.XtraTreeList.Columns
     public bool ReadOnly { get; set; }
   }
 
-  /// <summary>A column; its header shows the FieldName, as a DevExpress column with no caption does.</summary>
+  /// <summary>A column; its header shows the Caption (set from the designer's resources), else the FieldName.</summary>
   public class TreeListColumn : Component
   {
     readonly TreeListOptionsColumn optionsColumn = new TreeListOptionsColumn();
     internal readonly ColumnHeader Header = new ColumnHeader();
+    string caption = "", fieldName = "";
 
     public string Name { get; set; }
-    public string FieldName { get { return Header.Text; } set { Header.Text = value; } }
+    public string FieldName { get { return fieldName; } set { fieldName = value ?? ""; ShowHeader(); } }
+    public string Caption { get { return caption; } set { caption = value ?? ""; ShowHeader(); } }
     public TreeListOptionsColumn OptionsColumn { get { return optionsColumn; } }
+
+    void ShowHeader() { Header.Text = caption.Length > 0 ? caption : fieldName; }
   }
 
   public class TreeListColumnCollection : Collection<TreeListColumn>

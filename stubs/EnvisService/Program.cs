@@ -13,6 +13,8 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Xml.Serialization;
+using QUADETOR.Communication;
+using QUADETOR.Lib;
 using QUADETOR.Remoting.Message;
 using QUADETOR.Remoting.Structures;
 using QUADETOR.Types;
@@ -27,6 +29,7 @@ namespace EnvisService
         public MailStruct MailStruct;
         public int DriveSpaceLimit = 100;
         public DBExport DBExport;
+        public List<AlarmsStruct> Alarms = new List<AlarmsStruct>(); // alarm loop of each device, by DevUrl
     }
 
     public class Service
@@ -135,6 +138,64 @@ namespace EnvisService
                     Export(state.DBExport);
                     Save();
                     reply.bd.DBExport = state.DBExport;
+                    break;
+                case "GETLICENSE":
+                    reply.bd.MACs = new List<byte[]>();
+                    foreach (MyEthInterface eth in new MyETH().ETH)
+                        reply.bd.MACs.Add(eth.MAC.GetAddressBytes());
+                    reply.bd.ServiceVersion = "ENVIS service stand-in, " + VersionInformation.FullVersionInfo;
+                    // It holds no licence: no device is licensed.
+                    reply.bd.LicensedDevices = new List<uint[]>();
+                    reply.bd.UsedDevices = new List<uint[]>();
+                    foreach (AvailableDevice device in Devices)
+                    {
+                        if (device.Identify == null)
+                            continue;
+                        uint[] dev = { device.Identify.Identifycation.deviceType, (uint)device.Identify.Identifycation.propsType };
+                        uint[] used = reply.bd.UsedDevices.Find(u => u[0] == dev[0] && u[1] == dev[1]);
+                        if (used == null)
+                            reply.bd.UsedDevices.Add(new uint[] { dev[0], dev[1], 1 });
+                        else
+                            used[2]++;
+                    }
+                    break;
+                case "LOADLICENSE":
+                    // A licence stand-in: the file is read as a licence, and whatever it holds it is refused.
+                    try
+                    {
+                        new EncryptDecryptLicense().Decrypt_DeserializeLicense(request.bd.LicenseFile);
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.Error.WriteLine("Licence file not readable: " + ex.Message);
+                    }
+                    reply.bd.LicenseLoaded = false;
+                    break;
+                case "GETDEVICES":
+                    reply.bd.AvailableDevices = Devices;
+                    break;
+                case "SETALARMS":
+                    // The loop starts again now; this stand-in reaches no device, so it has no readings.
+                    AlarmsStruct set = request.bd.AlarmsStruct;
+                    state.Alarms.RemoveAll(a => a.DevUrl.UrlString == set.DevUrl.UrlString);
+                    set.LastCheckTime = DateTime.Now.Ticks;
+                    foreach (Alarms al in set.Alarms)
+                    {
+                        al.ActualValue = float.NegativeInfinity;
+                        al.ActualValueDigital = 255;
+                    }
+                    state.Alarms.Add(set);
+                    Save();
+                    goto case "GETALARMS";
+                case "GETALARMS":
+                    AlarmsStruct alarms = state.Alarms.Find(a => a.DevUrl.UrlString == request.bd.AlarmsStruct.DevUrl.UrlString);
+                    if (alarms == null)
+                        alarms = new AlarmsStruct { DevUrl = request.bd.AlarmsStruct.DevUrl, Alarms = new List<Alarms>() };
+                    // The loop checks every LoopRepeatTime seconds: the last check is the latest one due.
+                    long period = TimeSpan.TicksPerSecond * alarms.LoopRepeatTime, now = DateTime.Now.Ticks;
+                    if (period > 0 && now - alarms.LastCheckTime >= period)
+                        alarms.LastCheckTime = now - (now - alarms.LastCheckTime) % period;
+                    reply.bd.AlarmsStruct = alarms;
                     break;
                 default:
                     Console.Error.WriteLine("Unknown request " + request.hd.Req);

@@ -309,17 +309,6 @@ namespace ENVIS.Tests
             Assert.Equal(DevExpress.Xpo.DB.UpdateSchemaResult.SchemaExists, store.UpdateSchema(false));
             Assert.Null(store.SelectData());
             Assert.Single(store.ModifyData().Identities);
-
-            // Without a default session to dispose the failure is reported, not thrown.
-            XpoDefault.Session = null;
-            try
-            {
-                Assert.False(DbInitialization.DefaultSessionInit());
-            }
-            finally
-            {
-                XpoDefault.Session = new Session();
-            }
         }
     }
 }

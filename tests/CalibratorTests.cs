@@ -65,7 +65,7 @@ namespace ENVIS.Tests
         {
             using (SerialPair pair = SerialPair.Start(Path.GetTempPath(), "envis-mt-a-" + Guid.NewGuid().ToString("N"), "envis-mt-b-" + Guid.NewGuid().ToString("N")))
             {
-                if (pair == null) return; // no pseudo-terminal serial line here
+                Assert.NotNull(pair); // socat's pseudo-terminal pair, opened through the preloaded tests/ptyshim.c
                 SerialPort peer = pair.Peer;
                 List<string> heard = new List<string>();
                 Task t = ScpiPeer(peer, heard, "PAC:FREQ 50", new Dictionary<string, string> { { "*IDN?", "MEATEST,M133C,1234,1.0" } });
@@ -95,7 +95,7 @@ namespace ENVIS.Tests
             string name = "envisNV" + Guid.NewGuid().ToString("N").Substring(0, 8);
             using (SerialPair pair = SerialPair.Start(Environment.CurrentDirectory, name, name + "p"))
             {
-                if (pair == null) return; // no pseudo-terminal serial line here
+                Assert.NotNull(pair); // socat's pseudo-terminal pair, opened through the preloaded tests/ptyshim.c
                 SerialPort peer = pair.Peer;
                 List<string> heard = new List<string>();
                 Task t = ScpiPeer(peer, heard, "OUT ON", new Dictionary<string, string> { { "*IDN?", "NOVAR,CM,77\r" } });

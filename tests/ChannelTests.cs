@@ -47,7 +47,7 @@ namespace ENVIS.Tests
     /// <summary>
     /// Two linked pseudo-terminals from socat, the peer end B already open. Null when socat is not
     /// installed or when this runtime's SerialPort cannot open a pseudo-terminal (Mono 6.8 asks a
-    /// pty for its modem lines, which Linux refuses).
+    /// pty for its modem lines, which Linux refuses unless tests/ptyshim.c is preloaded).
     /// </summary>
     sealed class SerialPair : IDisposable
     {
@@ -161,7 +161,7 @@ namespace ENVIS.Tests
         {
             using (SerialPair pair = SerialPair.Start(Path.GetTempPath(), "envis-comm-a-" + Guid.NewGuid().ToString("N"), "envis-comm-b-" + Guid.NewGuid().ToString("N")))
             {
-                if (pair == null) return; // no pseudo-terminal serial line here
+                Assert.NotNull(pair); // socat's pseudo-terminal pair, opened through the preloaded tests/ptyshim.c
                 SerialPort peer = pair.Peer;
                 Task t = Task.Run(() =>
                 {

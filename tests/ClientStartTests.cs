@@ -13,7 +13,6 @@ using Xunit;
 
 namespace ENVIS.Tests
 {
-    [Collection("ServicePort")]
     public class ClientStartTests
     {
         // Jobs 1 and 2: the main form's queues store mail settings in a service stand-in on a free loopback
@@ -22,16 +21,11 @@ namespace ENVIS.Tests
         public void SettingsDialogShowsMailSettingsStoredInTheService()
         {
             string statePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            new Thread(() => new EnvisService.Service(statePath).Run(listener)) { IsBackground = true }.Start();
-            object oldPort = RegENVIS.Read("ServicePort");
-            RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
             try
             {
-                using (Devices_Form main = new Devices_Form())
+                using (ServiceStandIn service = new ServiceStandIn(statePath))
                 {
-                    main.Show();
+                    Devices_Form main = service.Main;
                     MsgBody body = new MsgBody();
                     body.MailStruct = new MailStruct { sender = "envis@example.com", smtp_IP = "smtp.example.com", smtp_Port = 587, login = "user", PasswordD = "secret" };
                     main.queues.Send("SETMAILNTF", body);
@@ -54,11 +48,6 @@ namespace ENVIS.Tests
             }
             finally
             {
-                listener.Stop();
-                if (oldPort is int)
-                    RegENVIS.writeInt("ServicePort", (int)oldPort);
-                else
-                    RegENVIS.RemoveValue(null, "ServicePort");
                 File.Delete(statePath);
             }
         }

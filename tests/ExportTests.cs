@@ -14,7 +14,6 @@ using Xunit;
 
 namespace ENVIS.Tests
 {
-    [Collection("ServicePort")]
     public class ExportTests
     {
         /// <summary>
@@ -22,30 +21,11 @@ namespace ENVIS.Tests
         /// </summary>
         static void WithExportWindow(string dir, Action<FRM_DBExport> body)
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            new Thread(() => new EnvisService.Service(Path.Combine(dir, "EnvisService.state.xml")).Run(listener)) { IsBackground = true }.Start();
-            object oldPort = RegENVIS.Read("ServicePort");
-            RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
-            try
+            using (ServiceStandIn service = new ServiceStandIn(Path.Combine(dir, "EnvisService.state.xml")))
+            using (FRM_DBExport export = new FRM_DBExport(service.Main))
             {
-                using (Devices_Form main = new Devices_Form())
-                {
-                    main.Show();
-                    using (FRM_DBExport export = new FRM_DBExport(main))
-                    {
-                        export.Show();
-                        body(export);
-                    }
-                }
-            }
-            finally
-            {
-                listener.Stop();
-                if (oldPort is int)
-                    RegENVIS.writeInt("ServicePort", (int)oldPort);
-                else
-                    RegENVIS.RemoveValue(null, "ServicePort");
+                export.Show();
+                body(export);
             }
         }
 

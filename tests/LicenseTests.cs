@@ -90,48 +90,30 @@ namespace ENVIS.Tests
         /// </summary>
         static void WithLicenseDialog(List<AvailableDevice> devices, Action<License_Form> body)
         {
-            EnvisService.Service service = new EnvisService.Service(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml"));
-            service.Devices = devices;
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            new Thread(() => service.Run(listener)) { IsBackground = true }.Start();
-            object oldPort = RegENVIS.Read("ServicePort");
-            RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
             Exception error = null;
-            try
+            using (ServiceStandIn service = new ServiceStandIn(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml"), devices))
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
             {
-                using (Devices_Form main = new Devices_Form())
-                using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+                Devices_Form main = service.Main;
+                timer.Tick += delegate
                 {
-                    main.Show();
-                    timer.Tick += delegate
+                    License_Form lf = Application.OpenForms.OfType<License_Form>().FirstOrDefault();
+                    if (lf == null)
+                        return;
+                    timer.Stop();
+                    try
                     {
-                        License_Form lf = Application.OpenForms.OfType<License_Form>().FirstOrDefault();
-                        if (lf == null)
-                            return;
-                        timer.Stop();
-                        try
-                        {
-                            WaitFor(() => ((List<byte[]>)Get(lf, "MacList")).Count > 0);
-                            body(lf);
-                        }
-                        catch (Exception ex)
-                        {
-                            error = ex;
-                        }
-                        lf.Close();
-                    };
-                    timer.Start();
-                    main.MainMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == Translation.PurchLic).PerformClick();
-                }
-            }
-            finally
-            {
-                listener.Stop();
-                if (oldPort is int)
-                    RegENVIS.writeInt("ServicePort", (int)oldPort);
-                else
-                    RegENVIS.RemoveValue(null, "ServicePort");
+                        WaitFor(() => ((List<byte[]>)Get(lf, "MacList")).Count > 0);
+                        body(lf);
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    lf.Close();
+                };
+                timer.Start();
+                main.MainMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == Translation.PurchLic).PerformClick();
             }
             if (error != null)
                 throw error;

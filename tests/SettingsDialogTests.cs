@@ -20,11 +20,10 @@ namespace ENVIS.Tests
     /// Job 2: the settings dialog as the main window opens it, against the service stand-in on a free
     /// loopback port (registry ServicePort, read when the main window is made).
     /// </summary>
-    [Collection("ServicePort")]
     public class SettingsDialogTests : IDisposable
     {
         private readonly string statePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly ServiceStandIn service;
         private readonly Devices_Form main;
         // OK stores the language and sets the thread's UI culture; both are put back after each test.
         private readonly string oldLanguage = RegENVIS.Read("Language", null);
@@ -33,22 +32,13 @@ namespace ENVIS.Tests
         public SettingsDialogTests()
         {
             Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-GB");
-            listener.Start();
-            new Thread(() => new EnvisService.Service(statePath).Run(listener)) { IsBackground = true }.Start();
-            object oldPort = RegENVIS.Read("ServicePort");
-            RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
-            main = new Devices_Form();
-            if (oldPort is int)
-                RegENVIS.writeInt("ServicePort", (int)oldPort);
-            else
-                RegENVIS.RemoveValue(null, "ServicePort");
-            main.Show();
+            service = new ServiceStandIn(statePath);
+            main = service.Main;
         }
 
         public void Dispose()
         {
-            main.Dispose();
-            listener.Stop();
+            service.Dispose();
             File.Delete(statePath);
             Thread.CurrentThread.CurrentUICulture = oldCulture;
             if (oldLanguage != null)

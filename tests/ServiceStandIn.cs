@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Client;
+using QUADETOR.Lib;
+using QUADETOR.Remoting.Structures;
+
+namespace ENVIS.Tests
+{
+    /// <summary>
+    /// The service stand-in (its state in statePath) answering on a free loopback port, and a shown main window
+    /// that reached it through the registry's ServicePort, which is read when the window is made and put back
+    /// at once.
+    /// </summary>
+    sealed class ServiceStandIn : IDisposable
+    {
+        readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        public readonly EnvisService.Service Service;
+        public readonly Devices_Form Main;
+
+        public ServiceStandIn(string statePath, List<AvailableDevice> devices = null)
+        {
+            Service = new EnvisService.Service(statePath);
+            if (devices != null)
+                Service.Devices = devices;
+            listener.Start();
+            new Thread(() => Service.Run(listener)) { IsBackground = true }.Start();
+            object oldPort = RegENVIS.Read("ServicePort");
+            RegENVIS.writeInt("ServicePort", ((IPEndPoint)listener.LocalEndpoint).Port);
+            try
+            {
+                Main = new Devices_Form();
+            }
+            finally
+            {
+                if (oldPort is int)
+                    RegENVIS.writeInt("ServicePort", (int)oldPort);
+                else
+                    RegENVIS.RemoveValue(null, "ServicePort");
+            }
+            Main.Show();
+        }
+
+        public void Dispose()
+        {
+            Main.Dispose();
+            listener.Stop();
+        }
+    }
+}

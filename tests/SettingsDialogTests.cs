@@ -51,8 +51,9 @@ namespace ENVIS.Tests
         {
             FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, Thread.CurrentThread.CurrentUICulture.Name, main, tab);
             setup.Show();
-            // GETDRIVESINFO goes after GETMAILNTF, so both replies are in once the drives are shown.
-            WaitFor(() => Get<Control>(setup, "xtraScrollableControl1").Controls.Count > 0);
+            // GETDRIVESINFO goes after GETMAILNTF, so both replies are in once the drive list is (a machine
+            // may have no fixed drive to show).
+            WaitFor(() => setup._DriveSetting != null);
             return setup;
         }
 

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
-using System.Windows.Forms;
 using System.Xml.Serialization;
 using Client;
 using QUADETOR.Lib;
@@ -32,12 +30,7 @@ namespace ENVIS.Tests
                     using (FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, "en-GB", main, 0))
                     {
                         setup.Show();
-                        DateTime end = DateTime.Now.AddSeconds(10);
-                        while (setup.MailConfig.sender != "envis@example.com" && DateTime.Now < end)
-                        {
-                            Application.DoEvents();
-                            Thread.Sleep(20);
-                        }
+                        Ui.WaitFor(() => setup.MailConfig.sender == "envis@example.com");
                         MailStruct shown = setup.MailConfig;
                         Assert.Equal("envis@example.com", shown.sender);
                         Assert.Equal("smtp.example.com", shown.smtp_IP);

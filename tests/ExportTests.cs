@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
-using System.Windows.Forms;
 using System.Xml.Serialization;
 using Client;
 using QUADETOR.Communication;
@@ -29,16 +27,6 @@ namespace ENVIS.Tests
             }
         }
 
-        static void WaitFor(Func<bool> condition, int seconds = 10)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
-
         // Job 4: the window shows the service's export job, and the job saved from it produces its file at the
         // service, with the service's object list.
         [Fact]
@@ -55,11 +43,11 @@ namespace ENVIS.Tests
 
             WithExportWindow(dir, export =>
             {
-                WaitFor(() => export.PNL_DBExport.TXB_File.Text == target);
+                Ui.WaitFor(() => export.PNL_DBExport.TXB_File.Text == target);
                 Assert.Equal(target, export.PNL_DBExport.TXB_File.Text);
                 export.PNL_DBExport.CHK_InstrumentList.Checked = true;
                 export.PNL_DBExport.BTN_Save.PerformClick();
-                WaitFor(() => File.Exists(target) && export.PNL_DBExport.Setting.LastFileName == target);
+                Ui.WaitFor(() => File.Exists(target) && export.PNL_DBExport.Setting.LastFileName == target);
             });
             string[] lines = File.ReadAllLines(target);
             Assert.Equal(2, lines.Length);
@@ -78,7 +66,7 @@ namespace ENVIS.Tests
                 export.PNL_DBExport.TXB_File.Text = " ";
                 export.PNL_DBExport.BTN_Save.PerformClick();
                 Assert.Equal(Client.Resources.Translation.NoFileIsSet, export.PNL_DBExport.LBL_Error.Text);
-                WaitFor(() => false, 1);
+                Ui.WaitFor(() => false, 1);
             });
             Assert.False(File.Exists(Path.Combine(dir, "EnvisService.state.xml")));
             Directory.Delete(dir, true);

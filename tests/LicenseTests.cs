@@ -38,13 +38,7 @@ namespace ENVIS.Tests
 
         static void WaitFor(Func<bool> done)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            Assert.True(done());
+            Assert.True(Ui.WaitFor(done));
         }
 
         static string[] Rows(DataGridView dgv)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Windows.Forms;
 using Client;
 using QUADETOR.Lib;
 using QUADETOR.Remoting.Structures;
@@ -47,6 +48,21 @@ namespace ENVIS.Tests
         {
             Main.Dispose();
             listener.Stop();
+        }
+    }
+
+    static class Ui
+    {
+        /// <summary>Runs the message loop until done() holds or the seconds are up; returns done().</summary>
+        public static bool WaitFor(Func<bool> done, int seconds = 10)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return done();
         }
     }
 }

@@ -64,13 +64,7 @@ namespace ENVIS.Tests
 
         private static void WaitFor(Func<bool> done)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            Assert.True(done());
+            Assert.True(Ui.WaitFor(done));
         }
 
         /// <summary>Clicks OK; each message box it shows is answered with its first button (OK, Yes) and its text returned.</summary>

@@ -41,6 +41,17 @@ namespace ENVIS.Tests
             Assert.Equal(19.9f, p.Err100, 3);
             // Both 95 % limits are left at 0, so every positive reading is a violation.
             Assert.Equal(100f, p.Err95, 3);
+
+            // A tail kept with count 0 reports that side's extreme; the other tail keeps its own list.
+            Percentile low = new Percentile(100, 5, 0);
+            Percentile high = new Percentile(100, 0, 5);
+            foreach (int x in Shuffled(Enumerable.Range(1, 100).ToArray()))
+            {
+                low.Add((float)x);
+                high.Add((float)x);
+            }
+            Assert.Equal(new[] { 100f, 5f, 5f, 100f }, new[] { low.Acnt, low.minT.Count, low.MinP, low.MaxP });
+            Assert.Equal(new[] { 100f, 5f, 1f, 96f }, new[] { high.Acnt, high.maxT.Count, high.MinP, high.MaxP });
         }
 
         [Fact]

@@ -125,17 +125,11 @@ namespace QUADETOR.Lib
                 if (x > Limit95max)
                     Err95cnt++;
 
-                // With no lower tail kept, MinP and MaxP are simply the extremes. This branch
-                // depends on minCnt alone.
+                // A tail that keeps no values reports that side's extreme.
                 if (minCnt == 0)
-                {
                     MinP = Min;
-                    MaxP = Max;
-                    Acnt++;
-                    return;
-                }
                 // While filling, minT is kept in ascending order by insertion.
-                if (Acnt < minCnt)
+                else if (Acnt < minCnt)
                 {
                     bool ins = false;
                     for (int i = 0; i < minT.Count; i++)
@@ -171,7 +165,9 @@ namespace QUADETOR.Lib
                 
                 // maxT is also ascending. maxT[0] is the smallest kept maximum and is dropped when
                 // a larger value arrives.
-                if (Acnt < maxCnt)
+                if (maxCnt == 0)
+                    MaxP = Max;
+                else if (Acnt < maxCnt)
                 {
                     bool ins = false;
                     for (int i = maxT.Count-1; i >=0; i--)
@@ -210,9 +206,11 @@ namespace QUADETOR.Lib
                     minIndex = minT.Count - 1;
                 if (maxIndex >= maxT.Count)
                     maxIndex = maxT.Count - 1;
-                MinP = minT[minIndex];
+                if (minCnt > 0)
+                    MinP = minT[minIndex];
                 // Counted from the end because maxT is ascending.
-                MaxP = maxT[maxT.Count-1 - maxIndex];
+                if (maxCnt > 0)
+                    MaxP = maxT[maxT.Count-1 - maxIndex];
 
             }
             catch (Exception)

@@ -125,6 +125,15 @@ namespace ENVIS.Tests
         }
 
         [Fact]
+        public void LinearRegression_RunTestOfTheResidualSigns()
+        {
+            LinearRegression r = new LinearRegression();
+            // 3 + 3 signs in 6 runs: E = 4, V = 1.2. 4 + 1 signs in 3 runs: E = 2.6, V = 0.24.
+            Assert.Equal(2 / Math.Sqrt(1.2), r.RunTest(new double[] { 1, -2, 3, -1, 2, -3 }), 9);
+            Assert.Equal(0.4 / Math.Sqrt(0.24), r.RunTest(new double[] { 1, 2, -1, 3, 4 }), 9);
+        }
+
+        [Fact]
         public void QuadetorTime_PackedMillisecondAndBcdFormsRoundTrip()
         {
             DateTime t = new DateTime(2023, 6, 15, 14, 34, 56);

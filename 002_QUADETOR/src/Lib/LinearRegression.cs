@@ -331,7 +331,10 @@ namespace QUADETOR.Lib
                 if (X[I] * X[I - 1] < 0)
                     NPT++;
             }
-            return 1;
+            int N = NPS + NNG;
+            double E = 2.0 * NPS * NNG / N + 1;
+            double V = (E - 1) * (E - 2) / (N - 1);
+            return (NPT - E) / Math.Sqrt(V);
         }
     }
 }

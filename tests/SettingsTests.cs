@@ -219,6 +219,9 @@ namespace ENVIS.Tests
             try
             {
                 Assert.Equal(file, QUADETOR.Lib.log.GetLogRollingFileName(LogManager.GetLogger(repo, "ENVIS.Daq")));
+                // A logger between ("ENVIS", as LogSetting.SetLog makes it) has no appender of its own.
+                LogManager.GetLogger(repo, "ENVIS");
+                Assert.Equal(file, QUADETOR.Lib.log.GetLogRollingFileName(LogManager.GetLogger(repo, "ENVIS.Daq")));
                 Assert.Null(QUADETOR.Lib.log.GetLogRollingFileName(null));
             }
             finally

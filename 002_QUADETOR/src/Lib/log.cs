@@ -17,18 +17,19 @@ namespace QUADETOR.Lib
                     return null;
 
                 Logger logerror = log.Logger as Logger;
-                if (logerror == null ||
-                    logerror.Parent == null ||
-                    logerror.Parent.Appenders.Count == 0)
+                if (logerror == null)
                 {
                     return null;
                 }
 
-                foreach (IAppender appender in logerror.Parent.Appenders)
+                for (Logger parent = logerror.Parent; parent != null; parent = parent.Parent)
                 {
-                    RollingFileAppender localFileAppender = appender as RollingFileAppender;
-                    if (localFileAppender != null)
-                        return localFileAppender.File; //log file name   
+                    foreach (IAppender appender in parent.Appenders)
+                    {
+                        RollingFileAppender localFileAppender = appender as RollingFileAppender;
+                        if (localFileAppender != null)
+                            return localFileAppender.File; //log file name   
+                    }
                 }
             }
             catch (Exception eror)

@@ -3,12 +3,14 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using DevExpress.Xpo;
 using log4net;
 using log4net.Appender;
 using log4net.Config;
 using log4net.Layout;
+using log4net.Repository.Hierarchy;
 using QUADETOR.Communication;
 using QUADETOR.Lib;
 using QUADETOR.Types;
@@ -312,6 +314,29 @@ namespace ENVIS.Tests
             Assert.Equal(DevExpress.Xpo.DB.UpdateSchemaResult.SchemaExists, store.UpdateSchema(false));
             Assert.Null(store.SelectData());
             Assert.Single(store.ModifyData().Identities);
+        }
+
+        [Fact]
+        public void SmoHelper_StartServerNamesTheInstanceService()
+        {
+            // No SQL Server (nor service manager) here: the service that StartServer addresses shows in its log.
+            Logger logger = (Logger)QUADETOR.SMO.SmoHelper.log.Logger;
+            bool configured = logger.Repository.Configured;
+            MemoryAppender mem = new MemoryAppender();
+            logger.AddAppender(mem);
+            logger.Repository.Configured = true;
+            try
+            {
+                QUADETOR.SMO.SmoHelper.StartServer("envis-nohost");
+                QUADETOR.SMO.SmoHelper.StartServer(@"envis-nohost\ENVIS");
+                Assert.Equal(new[] { "Can't start SQLServer:MSSQLSERVER", "Can't start SQLServer:MSSQL$ENVIS" },
+                    mem.GetEvents().Select(e => e.RenderedMessage));
+            }
+            finally
+            {
+                logger.RemoveAppender(mem);
+                logger.Repository.Configured = configured;
+            }
         }
     }
 }

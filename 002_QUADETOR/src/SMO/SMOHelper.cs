@@ -463,7 +463,7 @@ namespace QUADETOR.SMO
                 }
                 string[] parts = Server.Split('\\');
                 string machine = parts.Length > 1 ? parts[0] : Environment.MachineName;
-                sqlStr = "MSSQL$" + parts[parts.Length - 1];
+                sqlStr = parts.Length > 1 ? "MSSQL$" + parts[parts.Length - 1] : "MSSQLSERVER";
                 ServiceController sCont = new ServiceController(sqlStr, machine);
                 ServiceControllerStatus stat = sCont.Status;
                 if (stat == ServiceControllerStatus.Running || stat == ServiceControllerStatus.StartPending)

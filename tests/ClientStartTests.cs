@@ -45,25 +45,25 @@ namespace ENVIS.Tests
             }
         }
 
-        // Job 16: a Msg with a body survives the XML round trip, and the mail password travels encrypted.
+        // Job 16: a Msg with a body survives the XML round trip, and the mail password travels encrypted and comes back as typed.
         [Fact]
         public void MsgWithBodyRoundTripsThroughXml()
         {
             Msg mes = new Msg();
             mes.hd.Req = "SETMAILNTF";
             mes.hd.msgID = 7;
-            mes.bd.MailStruct = new MailStruct { sender = "envis@example.com", PasswordD = "secret" };
+            mes.bd.MailStruct = new MailStruct { sender = "envis@example.com", PasswordD = "Heslo-é42" };
             mes.bd.Int = 500;
             XmlSerializer serializer = new XmlSerializer(typeof(Msg));
             StringWriter xml = new StringWriter();
             serializer.Serialize(xml, mes);
-            Assert.DoesNotContain("secret", xml.ToString());
+            Assert.DoesNotContain("Heslo", xml.ToString());
 
             Msg back = (Msg)serializer.Deserialize(new StringReader(xml.ToString()));
             Assert.Equal("SETMAILNTF", back.hd.Req);
             Assert.Equal(7, back.hd.msgID);
             Assert.Equal("envis@example.com", back.bd.MailStruct.sender);
-            Assert.Equal("secret", back.bd.MailStruct.PasswordD);
+            Assert.Equal("Heslo-é42", back.bd.MailStruct.PasswordD);
             Assert.Equal(500, back.bd.Int);
         }
     }

@@ -135,7 +135,7 @@ namespace QUADETOR.Remoting.Structures
                     {
                         using (CryptoStream cryptoStream = new CryptoStream(memoryStream, encryptor, CryptoStreamMode.Write))
                         {
-                            using (StreamWriter writer = new StreamWriter(cryptoStream, Encoding.ASCII))
+                            using (StreamWriter writer = new StreamWriter(cryptoStream, new UTF8Encoding(false)))
                             {
                                 writer.Write(input);
                             }
@@ -169,7 +169,7 @@ namespace QUADETOR.Remoting.Structures
                         cryptoStream.Write(encrypted, 0, encrypted.Length);
                         cryptoStream.Close();
 
-                        descrypted = Encoding.ASCII.GetString(memoryStream.ToArray());
+                        descrypted = Encoding.UTF8.GetString(memoryStream.ToArray());
                     }
                 }
             }

@@ -11,6 +11,7 @@ using log4net.Config;
 using log4net.Layout;
 using QUADETOR.Communication;
 using QUADETOR.Lib;
+using QUADETOR.Remoting.Structures;
 using QUADETOR.Types;
 using Xunit;
 
@@ -309,6 +310,13 @@ namespace ENVIS.Tests
             Assert.Equal(DevExpress.Xpo.DB.UpdateSchemaResult.SchemaExists, store.UpdateSchema(false));
             Assert.Null(store.SelectData());
             Assert.Single(store.ModifyData().Identities);
+        }
+
+        [Fact]
+        public void Alarms_IsDigitalAgreesWithAlarmsTypesForEveryType()
+        {
+            foreach (AlarmsTypes.AlarmTypes type in Enum.GetValues(typeof(AlarmsTypes.AlarmTypes)))
+                Assert.True(AlarmsTypes.IsDigital(type) == new Alarms { AlarmType = type }.isDigital, type.ToString());
         }
     }
 }

@@ -37,15 +37,12 @@ namespace QUADETOR.Remoting.Structures
 			get;
 			set;
 		}
-		/// <summary>
-		/// True only for alarm type codes 202 to 299; 201 and 300 count as analog.
-		/// </summary>
 		public bool isDigital
 		{
 			get
 			{
 				bool result = false;
-				if ((int)this.AlarmType > 201 && (int)this.AlarmType < 300)
+				if (AlarmsTypes.IsDigital(this.AlarmType))
 				{
 					result = true;
 				}

@@ -318,5 +318,16 @@ namespace ENVIS.Tests
             foreach (AlarmsTypes.AlarmTypes type in Enum.GetValues(typeof(AlarmsTypes.AlarmTypes)))
                 Assert.True(AlarmsTypes.IsDigital(type) == new Alarms { AlarmType = type }.isDigital, type.ToString());
         }
+
+        [Fact]
+        public void ReportSetting_SortDescendingTimePutsNewestFirst()
+        {
+            DateTime day = new DateTime(2021, 3, 4);
+            var results = new System.Collections.Generic.List<Result>();
+            foreach (int hour in new[] { 10, 9, 11 })
+                results.Add(new Result { Time = day.AddHours(hour) });
+            results.Sort(new ReportSetting().SortDescendingTime);
+            Assert.Equal(new[] { 11, 10, 9 }, results.ConvertAll(r => r.Time.Hour));
+        }
     }
 }

@@ -285,9 +285,8 @@ namespace QUADETOR.Remoting.Structures
         #region EXTRA FUNCTIONS
 
         /// <summary>
-        /// Comparison for List.Sort over results. Nulls sort first; otherwise earlier times come
-        /// first, so despite the name the order is ascending by time. Example: results at 10:00 and
-        /// 09:00 sort as 09:00, 10:00.
+        /// Comparison for List.Sort over results. Nulls sort first; otherwise later times come
+        /// first. Example: results at 09:00 and 10:00 sort as 10:00, 09:00.
         /// </summary>
         public int SortDescendingTime(Result x, Result y)
         {
@@ -307,10 +306,10 @@ namespace QUADETOR.Remoting.Structures
                     // Ticks are compared directly, so two times with different DateTimeKind but
                     // equal ticks compare as equal.
                     if (x.Time.Ticks > y.Time.Ticks)
-                        return 1;
+                        return -1;
 
                     if (y.Time.Ticks > x.Time.Ticks)
-                        return -1;
+                        return 1;
 
                     return 0;
                 }

@@ -83,6 +83,25 @@ namespace ENVIS.Tests
         }
 
         [Fact]
+        public void Identification_CloneHasListsOfItsOwn()
+        {
+            var source = new CIdentification(0x0030, 0x4000);
+            CIdentification clone = source.Clone();
+            clone.aList.list.Clear();
+            clone.CreatePropsTypes(0x0030, 0x0900, 0);
+            Assert.True(clone.isDeviceType(EDeviceType.DT1_SMY));
+            Assert.True(source.isDeviceType(EDeviceType.DT1_SMP_SMP) && !source.isDeviceType(EDeviceType.DT1_SMY));
+            Assert.NotEmpty(source.aList.list);
+
+            var ident = new SmpIdentify(new ByteArray(Identify(1234, 0x0030, 0x4000)));
+            SmpIdentify copy = ident.Clone();
+            copy.SoftwareModules = 1;
+            copy.Identifycation.SetByIdent(copy);
+            Assert.True(copy.Identifycation.isDeviceType(EDeviceType.DT2_SMP_SMP_PLUS));
+            Assert.False(ident.Identifycation.isDeviceType(EDeviceType.DT2_SMP_SMP_PLUS));
+        }
+
+        [Fact]
         public void Status_DecodesArchiveCountersAndArcConfig()
         {
             var ac = new SmpArcConfig { RecInterval = 600, uLN = 0x0F, iL = 0x0207, flicker = 0x11, MainStartRecTime = T0 };

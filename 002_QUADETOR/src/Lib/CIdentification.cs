@@ -1093,12 +1093,12 @@ namespace QUADETOR.Lib
 		}
 		#region Clone
 
-		/// <summary>
-		/// Shallow copy: the clone shares deviceTypes and aList with the source, so changing one
-		/// list changes both.
-		/// </summary>
 		public CIdentification Clone() {
-			return MemberwiseClone() as CIdentification;
+			CIdentification result = MemberwiseClone() as CIdentification;
+			result.deviceTypes = new List<EDeviceType>(deviceTypes);
+			result.aList = new ArchiveList();
+			result.aList.list.AddRange(aList.list);
+			return result;
 		}
 
 		#endregion

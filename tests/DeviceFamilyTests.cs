@@ -208,6 +208,15 @@ namespace ENVIS.Tests
         }
 
         [Fact]
+        public void UInt16MaxValueTime_IsTheTenByteRecordItReads()
+        {
+            byte[] b = BE((ushort)0x1234, (uint)0, (uint)1000000);
+            UInt16MaxValueTime v = new UInt16MaxValueTime(new ByteArray(b));
+            Assert.Equal(0x1234, v.value);
+            Assert.Equal(b, v.toByteArray().bytes);
+        }
+
+        [Fact]
         public void WrongLengths_AreRefused()
         {
             Assert.Throws<InvalidStructureException>(() => new SmyzAllActData(new ByteArray(new byte[217])));

@@ -1053,7 +1053,7 @@ namespace QUADETOR.Types
         public ByteArray toByteArray()
         {
             // The writes follow the same order as the ByteArray constructor reads.
-            ByteArray str = new ByteArray((UInt16)12);
+            ByteArray str = new ByteArray((UInt16)10);
             str.counter = 0;
             str.append_u16_BE(this.value);
             str.append_u64_BE(QUADETORTime.timeToMiliseconds(this.Time));

@@ -12,6 +12,7 @@ using QUADETOR.Communication;
 using QUADETOR.Lib;
 using QUADETOR.Structures;
 using QUADETOR.Structures.ESmodule;
+using QUADETOR.Structures.SMP;
 using Xunit;
 
 namespace ENVIS.Tests
@@ -154,6 +155,18 @@ namespace ENVIS.Tests
                 Assert.True(peer.Done.Wait(5000));
                 Assert.Equal(7, received); // only the good frame went out
             }
+        }
+
+        [Fact]
+        public void ShortFrameCarriesSelectionAndOneChecksumByte()
+        {
+            MessageQuadetorShort m = MessageQuadetorShort.getActualData(5, new SmpMsgCfgInt(0x0A0B0C1F));
+            Assert.Equal(new byte[] { 0x0A, 0x0B, 0x0C, 0x1F }, m.getMessageBodyQUADETORShort());
+            Assert.True(m.isAnswer());
+            Assert.Equal(m.bytes[7], m.messageCheckSum);
+            m.messageCheckSum = 0x42;
+            Assert.Equal(8, m.bytes.Length);
+            Assert.Equal(0x42, m.bytes[7]);
         }
 
         [Fact]

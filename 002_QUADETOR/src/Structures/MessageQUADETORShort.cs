@@ -54,14 +54,14 @@ namespace QUADETOR.Structures
         {
             get
             {
-                if ((messageLength + 1) >= bytes.Length)
+                if ((messageLength + 1) > bytes.Length)
                     throw new IndexOutOfRangeException();
                 else
                     return read_u8((ushort)messageLength);
             }
             set
             {
-                append_u16_BE((ushort)messageLength, value);
+                append_u8((ushort)messageLength, (byte)value);
             }
         }
         #endregion zamenitelnost dat
@@ -142,7 +142,7 @@ namespace QUADETOR.Structures
                 msgCfgInt = new SmpMsgCfgInt(0xffffffff);
             byte[] bytes = { address, 0x07, 0x3A, 0x00, 0x00, 0x00, 0x00, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
-            retVal.append_u32_BE(4, msgCfgInt.Value);
+            retVal.append_u32_BE(3, msgCfgInt.Value);
             retVal.genSum();
             return retVal;
         }

@@ -158,6 +158,35 @@ namespace ENVIS.Tests
         }
 
         [Fact]
+        public void BodyTimeOutKeepsThePartialFrame()
+        {
+            byte[] partial = { 7, 0, 10, 1, 1, 2, 3 }; // header of a 10-byte body, then 3 of its bytes
+            using (TcpPeer peer = new TcpPeer(s => { TcpPeer.Read(s, 7); s.Send(partial); Thread.Sleep(1000); }))
+            {
+                TcpIpIO ch = new TcpIpIO("127.0.0.1", (ushort)peer.Port);
+                ch.open();
+                ch.setTimeOuts(300);
+                Assert.Null(ch.communicate(null, LongFrame(7, 0x01, 1), null));
+                Assert.Equal(partial, Assert.Single(ch.ANSpartial).bytes);
+                ch.close();
+                Assert.True(peer.Done.Wait(5000));
+            }
+        }
+
+        [Fact]
+        public void RefusedConnectionFailsTheConnect()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            DeviceManager devM = new DeviceManager();
+            devM.AssignDevice(new DeviceUrl("tcp://127.0.0.1:" + port + "/1"));
+            Assert.False(devM.Connect(false, false));
+            Assert.Equal(DeviceManager.EConnectionState.Disconect, devM.ConnectedState);
+        }
+
+        [Fact]
         public void ShortFrameCarriesSelectionAndOneChecksumByte()
         {
             MessageQuadetorShort m = MessageQuadetorShort.getActualData(5, new SmpMsgCfgInt(0x0A0B0C1F));

@@ -181,6 +181,7 @@ namespace QUADETOR.Communication
                             _socket = null;
                             throw new ApplicationException("Connection to " + ipEndPoint.ToString() + " failed.");
                         }
+                        socket.EndConnect(result);
                         ConnectionError = 0;
                     }
                 }
@@ -459,10 +460,9 @@ namespace QUADETOR.Communication
                                 int av = socket.Available;
                                 if (av > 0)
                                 {
-                                    // On timeout, the partial body goes after the header. The
-                                    // partial frame is built with length av, not 4+av.
+                                    // On timeout, the partial body goes after the header.
                                     socket.Receive(data, 4, av, SocketFlags.None);
-                                    messages.Add(new MessageQuadetorLong(data, 0, (ushort)av));
+                                    messages.Add(new MessageQuadetorLong(data, 0, (ushort)(4 + av)));
                                     OnData_Received(new ByteArray(data));
                                 }
                                 throw new TimeoutException("Timed out while reading message body.");

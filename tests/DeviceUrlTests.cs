@@ -21,6 +21,11 @@ namespace ENVIS.Tests
             Assert.Equal(u.UrlString, back.UrlString);
             Assert.True(back.isSameDevice(u));
             Assert.False(new DeviceUrl("tcp://127.0.0.1:2101/8").isSameDevice(u));
+            u.TimeOut_Connection = 70000;
+            u.TimeOut_Byte = 40000;
+            back = new DeviceUrl(u.UrlString);
+            Assert.Equal(70000, back.TimeOut_Connection);
+            Assert.Equal(40000, back.TimeOut_Byte);
 
             DeviceUrl com = new DeviceUrl("Com://COM3:9600/1");
             Assert.False(com.isTCP);

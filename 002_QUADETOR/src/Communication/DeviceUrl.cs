@@ -266,9 +266,7 @@ namespace QUADETOR.Communication
                 {
                     try
                     {
-                        // Convert.ToInt16 limits the timeouts to 32767. A larger value, such as a
-                        // read-back of a bigger int, throws here.
-                        TimeOut_Connection = Convert.ToInt16(parts[4]);
+                        TimeOut_Connection = Convert.ToInt32(parts[4]);
                     }
                     catch (Exception ex)
                     {
@@ -280,7 +278,7 @@ namespace QUADETOR.Communication
                 {
                     try
                     {
-                        TimeOut_Byte = Convert.ToInt16(parts[5]);
+                        TimeOut_Byte = Convert.ToInt32(parts[5]);
                     }
                     catch (Exception ex)
                     {

@@ -4,6 +4,7 @@ using System.Linq;
 using QUADETOR.Communication;
 using QUADETOR.Lib;
 using QUADETOR.Structures;
+using QUADETOR.Structures.KWZ;
 using QUADETOR.Structures.SMP;
 using QUADETOR.Types;
 using Xunit;
@@ -266,7 +267,8 @@ namespace ENVIS.Tests
         /// <summary>The caller's device-operations layer: answers from a device held in memory.</summary>
         class MemoryDevice : IQuadetorDeviceOperations
         {
-            public byte[] IdentifyBytes, NotebookBytes;
+            public byte[] IdentifyBytes, NotebookBytes, ModbusBytes;
+            public Action During; // runs while the notebook is read
             public List<byte[]> Elmer = new List<byte[]>();
             public int ArchiveRequests;
             public CommunicationControl ComControl { get; set; }
@@ -277,6 +279,7 @@ namespace ENVIS.Tests
             }
             public T GetData<T>(DeviceManager devM)
             {
+                if (During != null) During();
                 return (T)(object)(typeof(T) == typeof(SmpNotebook) ? new SmpNotebook(new ByteArray(NotebookBytes)) : null);
             }
             public List<SmpArchiveBase> getSmpArchive(DownloadRequest DR)
@@ -302,7 +305,7 @@ namespace ENVIS.Tests
             public QuadetorStructure GetSmyData(DeviceUrl deviceUrl, Type typ) { return null; }
             public QuadetorStructure GetSmyData(DeviceUrl deviceUrl, Type typ, object InputData) { throw new NotSupportedException(); }
             public bool SetSmyData(DeviceUrl deviceUrl, object InputData) { throw new NotSupportedException(); }
-            public ByteArray GetModbusData(DeviceUrl deviceUrl, int fnc, int start, int cnt) { throw new NotSupportedException(); }
+            public ByteArray GetModbusData(DeviceUrl deviceUrl, int fnc, int start, int cnt) { return new ByteArray(ModbusBytes); }
             public bool SetModbusData(DeviceUrl deviceUrl, int start, object data) { throw new NotSupportedException(); }
         }
 
@@ -317,6 +320,7 @@ namespace ENVIS.Tests
             devM.deviceUrl = new DeviceUrl("com://com1:115200/1");
             Assert.False(devM.IdentifyDevice(false, false).isDeviceType(EDeviceType.DT1_SMP));   // not connected yet
             devM.ConnectedState = DeviceManager.EConnectionState.Connect;
+            dev.During = () => devM.IdentifyDevice(false, false);   // a second call while this one runs changes nothing
             CIdentification id = devM.IdentifyDevice(false, false);
             Assert.True(id.isDeviceType(EDeviceType.DT1_SMP_SIMON_PQ));
             Assert.Equal(4321u, devM.ident.DeviceNo);
@@ -347,6 +351,27 @@ namespace ENVIS.Tests
             Assert.Contains(": 6", report);
             Assert.Contains("Download Started", dowM.downloadReport.Hlavicka);
             Assert.Contains(devM.deviceUrl.UrlString, dowM.downloadReport.Hlavicka);
+        }
+
+        [Fact]
+        public void DeviceManager_MbusAttemptAndMeterRegisters()
+        {
+            var dev = new MemoryDevice { ModbusBytes = new byte[] { 0x05, 0x39, 0x7F, 0xB1 } };   // 87654321
+            var devM = new DeviceManager(dev, null, null, null, "ENVIS.Tests", "1.0") { ConnectedState = DeviceManager.EConnectionState.Connect };
+            devM.deviceUrl = new DeviceUrl("-ID:MBUS$com://com1:115200/1");
+            devM.IdentifyDevice(false, false);   // the meter does not answer
+            Assert.False(new DeviceManager().DeviceConnected.isDeviceType(EDeviceType.DT4_CM_EL_MBUS));
+
+            var block = new UniversalElmeterData.DataSource.Block { fnc = 3, Count = 2 };
+            block.items.Add(new UniversalElmeterData.DataSource.Element { convert = UniversalElmeterData.DataSource.EConversionType.u32_be });
+            devM.e_uds = new UniversalElmeterData.DataSource { PropsType = 0x0030, DeviceType = 0x1000 };
+            devM.e_uds.list.Add(block);
+            foreach (string url in new[] { "-ID:KWZ$com://com1:115200/1", "-ID:MODBUS$com://com1:115200/1" })
+            {
+                devM.deviceUrl = new DeviceUrl(url);
+                devM.IdentifyDevice(false, false);
+                Assert.Equal(87654321u, devM.ident.DeviceNo);
+            }
         }
     }
 }

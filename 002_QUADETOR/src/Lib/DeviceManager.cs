@@ -176,10 +176,10 @@ namespace QUADETOR.Lib
         /// </summary>
         public CIdentification IdentifyDevice(bool Asynchronous, bool CreateEvent)
         {
+            if (Identificating) return DeviceConnected;
             // Clearing ident also resets DeviceConnected and aList to the "none" identification
             // and raises IdentifyChangedEvent.
             ident = null;
-            if (Identificating) return DeviceConnected;
             Identificating  = true;
             if (ConnectedState != EConnectionState.Connect)
             {
@@ -288,7 +288,7 @@ namespace QUADETOR.Lib
                                             // buffer counter counts bytes, so register 3 starts at
                                             // byte 6.
                                             ba.counter = (ushort)(elem.RelativeAddr * 2);     // byte to ushort pointer
-                                            float value;
+                                            double value;
                                             switch (elem.convert)
                                             {
                                                 case UniversalElmeterData.DataSource.EConversionType.u16_be:
@@ -364,8 +364,7 @@ namespace QUADETOR.Lib
                 if (deviceUrl.DeviceID == EDeviceType.DT4_CM_EL_MBUS)
                 {
                     if (deviceUrl.isTCP) System.Threading.Thread.Sleep(200);
-                    // DeviceConnected here is the shared "none" identification, since ident was
-                    // cleared on entry.
+                    DeviceConnected = new CIdentification((ushort)0, (ushort)0);
                     DeviceConnected.deviceTypes.Add(EDeviceType.DT4_CM_EL_MBUS);
                     MBUSmeters meters;
                     meters = GetData<MBUSmeters>((int)0x01);
@@ -429,7 +428,7 @@ namespace QUADETOR.Lib
                                         {
                                             elem = e_uds.list[i].items[j];
                                             ba.counter = (ushort)(elem.RelativeAddr * 2);     // byte to ushort pointer
-                                            float value;
+                                            double value;
                                             switch (elem.convert)
                                             {
                                                 case UniversalElmeterData.DataSource.EConversionType.u16_be:

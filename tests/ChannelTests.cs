@@ -12,6 +12,7 @@ using QUADETOR.Communication;
 using QUADETOR.Lib;
 using QUADETOR.Structures;
 using QUADETOR.Structures.ESmodule;
+using QUADETOR.Structures.SMP;
 using Xunit;
 
 namespace ENVIS.Tests
@@ -154,6 +155,47 @@ namespace ENVIS.Tests
                 Assert.True(peer.Done.Wait(5000));
                 Assert.Equal(7, received); // only the good frame went out
             }
+        }
+
+        [Fact]
+        public void BodyTimeOutKeepsThePartialFrame()
+        {
+            byte[] partial = { 7, 0, 10, 1, 1, 2, 3 }; // header of a 10-byte body, then 3 of its bytes
+            using (TcpPeer peer = new TcpPeer(s => { TcpPeer.Read(s, 7); s.Send(partial); Thread.Sleep(1000); }))
+            {
+                TcpIpIO ch = new TcpIpIO("127.0.0.1", (ushort)peer.Port);
+                ch.open();
+                ch.setTimeOuts(300);
+                Assert.Null(ch.communicate(null, LongFrame(7, 0x01, 1), null));
+                Assert.Equal(partial, Assert.Single(ch.ANSpartial).bytes);
+                ch.close();
+                Assert.True(peer.Done.Wait(5000));
+            }
+        }
+
+        [Fact]
+        public void RefusedConnectionFailsTheConnect()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            DeviceManager devM = new DeviceManager();
+            devM.AssignDevice(new DeviceUrl("tcp://127.0.0.1:" + port + "/1"));
+            Assert.False(devM.Connect(false, false));
+            Assert.Equal(DeviceManager.EConnectionState.Disconect, devM.ConnectedState);
+        }
+
+        [Fact]
+        public void ShortFrameCarriesSelectionAndOneChecksumByte()
+        {
+            MessageQuadetorShort m = MessageQuadetorShort.getActualData(5, new SmpMsgCfgInt(0x0A0B0C1F));
+            Assert.Equal(new byte[] { 0x0A, 0x0B, 0x0C, 0x1F }, m.getMessageBodyQUADETORShort());
+            Assert.True(m.isAnswer());
+            Assert.Equal(m.bytes[7], m.messageCheckSum);
+            m.messageCheckSum = 0x42;
+            Assert.Equal(8, m.bytes.Length);
+            Assert.Equal(0x42, m.bytes[7]);
         }
 
         [Fact]

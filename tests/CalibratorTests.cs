@@ -73,11 +73,7 @@ namespace ENVIS.Tests
                 {
                     Assert.Equal(CalibratorsBasic.ETyp_Kalibratoru.Meatest_New, MeatestNewKalibrator.OpenPort(pair.A, 9600));
                     Assert.True(t.Wait(5000));
-                    // Each command first discards the output still queued, so on a line that
-                    // buffers output (as Linux ttys do) only the query and the last command
-                    // surely arrive.
-                    Assert.Contains("*IDN?", heard);
-                    Assert.Equal("PAC:FREQ 50", heard[heard.Count - 1]);
+                    Assert.Equal(new[] { "*REM", "*IDN?", "SYST:REM", "PAC:FREQ 50" }, heard);
                 }
                 finally
                 {
@@ -102,10 +98,12 @@ namespace ENVIS.Tests
                 CMKalibrator cal = new CMKalibrator();
                 Assert.True(cal.Connect(name, 9600));
                 Assert.Equal("NOVAR,CM,77", cal.Comunicate("*IDN?"));
+                Assert.Equal("Necekam Odpoved", cal.Comunicate("*RST"));
+                Assert.Equal("Necekam Odpoved", cal.Comunicate("VOLT 230"));
                 Assert.Equal("Necekam Odpoved", cal.Comunicate("OUT ON"));
                 Assert.True(t.Wait(5000));
                 cal.Disconnect();
-                Assert.Equal(new[] { "*IDN?", "OUT ON" }, heard);
+                Assert.Equal(new[] { "*IDN?", "*RST", "VOLT 230", "OUT ON" }, heard);
             }
         }
     }

@@ -68,7 +68,6 @@ namespace NovarKalibrator.Structures
             {
                 s = s.Trim();
                 serialPort.DiscardInBuffer();
-                serialPort.DiscardOutBuffer();
                 serialPort.WriteLine(s);
                 if (s.Length > 0 && s[s.Length - 1] == '?')
                 {

@@ -178,7 +178,6 @@ namespace QUADETOR.Structures.Calibrators
                 // Clears stale bytes so the ReadLine below returns the reply to this command and
                 // not to an earlier one.
                 Globls.Kalibrator.serialPort.DiscardInBuffer();
-                Globls.Kalibrator.serialPort.DiscardOutBuffer();
 
                 Globls.Kalibrator.serialPort.WriteLine(s);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Net.Sockets;
@@ -27,6 +28,14 @@ namespace ENVIS.Tests
                     if (answers.ContainsKey(line)) peer.WriteLine(answers[line]);
                 } while (line != last);
             });
+        }
+
+        /// <summary>How many descriptors of this process are open on the given port (through /proc).</summary>
+        static int OpenOn(string port)
+        {
+            ProcessStartInfo find = new ProcessStartInfo("sh", "-c 'find -L /proc/" + Process.GetCurrentProcess().Id + "/fd -samefile " + port + " 2>/dev/null'") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process p = Process.Start(find))
+                return p.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length;
         }
 
         [Fact]
@@ -87,7 +96,8 @@ namespace ENVIS.Tests
         public void NovarCalibratorTalksOverSerial()
         {
             // The port name goes into a device url, which takes 4 to 16 letters or digits: the
-            // link is made in the working directory under such a name.
+            // link is made in the working directory under such a name, in part in capitals as
+            // Windows names its ports.
             string name = "envisNV" + Guid.NewGuid().ToString("N").Substring(0, 8);
             using (SerialPair pair = SerialPair.Start(Environment.CurrentDirectory, name, name + "p"))
             {
@@ -98,11 +108,14 @@ namespace ENVIS.Tests
                 CMKalibrator cal = new CMKalibrator();
                 Assert.True(cal.Connect(name, 9600));
                 Assert.Equal("NOVAR,CM,77", cal.Comunicate("*IDN?"));
+                Assert.True(cal.Connect(name, 9600)); // the port already open is found again
+                Assert.Equal(1, OpenOn(name));
                 Assert.Equal("Necekam Odpoved", cal.Comunicate("*RST"));
                 Assert.Equal("Necekam Odpoved", cal.Comunicate("VOLT 230"));
                 Assert.Equal("Necekam Odpoved", cal.Comunicate("OUT ON"));
                 Assert.True(t.Wait(5000));
                 cal.Disconnect();
+                Assert.Equal(0, OpenOn(name));
                 Assert.Equal(new[] { "*IDN?", "*RST", "VOLT 230", "OUT ON" }, heard);
             }
         }

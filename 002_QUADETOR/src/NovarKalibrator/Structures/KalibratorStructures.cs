@@ -29,7 +29,7 @@ namespace NovarKalibrator.Structures
             this.DeviceAddress = DeviceAddress;
             foreach (MyDevice d in deviceList)
             {
-                if (d.device.ComName == portName)
+                if (d.device.ComName == portName.ToLower())
                 {
                     serialPort = d.serialPort;
                     return;

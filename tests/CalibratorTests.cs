@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using NovarKalibrator.Structures;
 using QUADETOR.Lib;
@@ -61,6 +64,44 @@ namespace ENVIS.Tests
                 }
                 finally
                 {
+                    FlukeKalibrator.Globls.cm.close();
+                    FlukeKalibrator.Globls.connected = false;
+                    RegENVIS.RemoveValue("Fluke", "IP");
+                    RegENVIS.RemoveValue("Fluke", "Port");
+                }
+            }
+        }
+
+        [Fact]
+        public void FlukeWritesTheFrequencyWithAPointUnderEveryCulture()
+        {
+            StringBuilder got = new StringBuilder();
+            using (TcpPeer peer = new TcpPeer(s =>
+            {
+                while (!got.ToString().EndsWith("\n")) got.Append((char)TcpPeer.Read(s, 1)[0]);
+                s.Send(Encoding.ASCII.GetBytes("Fluke,6105A,0,1.0\n"));
+                byte[] b = new byte[256];
+                for (int n; (n = s.Receive(b)) > 0; ) got.Append(Encoding.ASCII.GetString(b, 0, n));
+            }))
+            {
+                RegENVIS.writeStringArray("Fluke", "IP", new[] { "127.0.0.1" });
+                RegENVIS.writeInt("Fluke", "Port", peer.Port);
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                try
+                {
+                    Assert.True(FlukeKalibrator.OpenPort(18));
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo("cs-CZ");
+                    FlukeKalibrator.Gvalues.F = 49.5f;
+                    FlukeKalibrator.Gvalues.SlowValues = true; // SetSlowMode, with its two 4 s waits
+                    FlukeKalibrator.Gvalues.SlowValues = false;
+                    FlukeKalibrator.SetValues(49.5f, 230, 0.5f); // ranges as the slow mode left them: no waits
+                    FlukeKalibrator.Globls.cm.close();
+                    Assert.True(peer.Done.Wait(5000));
+                    Assert.Equal(2, got.ToString().Split('\n').Count(l => l == "FREQ 49.5"));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
                     FlukeKalibrator.Globls.cm.close();
                     FlukeKalibrator.Globls.connected = false;
                     RegENVIS.RemoveValue("Fluke", "IP");

@@ -199,7 +199,7 @@ namespace QUADETOR.Structures.Calibrators
                 SendCmd("PHASe1:CURRent ON");
             else
                 SendCmd("PHASe1:CURRent OFF");
-            SendCmd("FREQ " + Gvalues.F);
+            SendCmd("FREQ " + Gvalues.F.ToString(NumberFormatInfo.InvariantInfo));
 
 
             Gvalues.Urozsah = 2;
@@ -416,7 +416,7 @@ namespace QUADETOR.Structures.Calibrators
                 SendCmd("PHASe1:CURRent ON");
             else
                 SendCmd("PHASe1:CURRent OFF");
-            SendCmd("FREQ " + Gvalues.F);
+            SendCmd("FREQ " + Gvalues.F.ToString(NumberFormatInfo.InvariantInfo));
             
             if (Gvalues.Uenable)
             {
@@ -742,7 +742,7 @@ namespace QUADETOR.Structures.Calibrators
                 SendCmd("PHASe1:CURRent ON");
             else
                 SendCmd("PHASe1:CURRent OFF");
-            SendCmd("FREQ " + Gvalues.F);
+            SendCmd("FREQ " + Gvalues.F.ToString(NumberFormatInfo.InvariantInfo));
 
             if (Gvalues.Uenable)
             {

@@ -29,7 +29,7 @@ namespace NovarKalibrator.Structures
             this.DeviceAddress = DeviceAddress;
             foreach (MyDevice d in deviceList)
             {
-                if (d.device.ComName == portName)
+                if (d.device.ComName == portName.ToLower())
                 {
                     serialPort = d.serialPort;
                     return;
@@ -68,7 +68,6 @@ namespace NovarKalibrator.Structures
             {
                 s = s.Trim();
                 serialPort.DiscardInBuffer();
-                serialPort.DiscardOutBuffer();
                 serialPort.WriteLine(s);
                 if (s.Length > 0 && s[s.Length - 1] == '?')
                 {

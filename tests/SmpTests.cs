@@ -115,6 +115,12 @@ namespace ENVIS.Tests
             var n = new SmpNotebook(new ByteArray(nb));
             Assert.Equal("Plant A", n.objekt);
             Assert.Equal("Feeder 3", n.measName);
+            // Erased memory (0xFF) is unfilled: an empty name reads "DEFAULT", padding is trimmed.
+            nb = Enumerable.Repeat((byte)0xFF, 64).ToArray();
+            System.Text.Encoding.ASCII.GetBytes("Feeder 3").CopyTo(nb, 32);
+            n = new SmpNotebook(new ByteArray(nb));
+            Assert.Equal("DEFAULT", n.objekt);
+            Assert.Equal("Feeder 3", n.measName);
         }
 
         // Actual data frame: config word, 20-byte header, phase data, 64 harmonic orders of 5

@@ -69,12 +69,12 @@ namespace QUADETOR.Structures.SMP
             String str = "";
             for (int i = 0; i < 2; i++)
             {
-                // 0xFF bytes and '?' become spaces, so unfilled memory and characters that failed
-                // to decode are trimmed like padding.
+                // 0xFF bytes (decoded as U+FFFD) and '?' become spaces, so unfilled memory and
+                // characters that failed to decode are trimmed like padding.
                 if (i == 0)
-                    str = objekt.Replace((char)0xff, ' ');
+                    str = objekt.Replace((char)0xfffd, ' ');
                 else
-                    str = measName.Replace((char)0xff, ' ');
+                    str = measName.Replace((char)0xfffd, ' ');
 
                 str = str.Replace('?', ' ');
                 if (str.Length > 0)

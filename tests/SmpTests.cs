@@ -121,6 +121,16 @@ namespace ENVIS.Tests
             n = new SmpNotebook(new ByteArray(nb));
             Assert.Equal("DEFAULT", n.objekt);
             Assert.Equal("Feeder 3", n.measName);
+
+            // Multiplier entries are written as 1, 8 or 16, the counts that read back.
+            foreach (int count in new[] { 3, 9 })
+            {
+                var ic = new SmpInstallConfig { MTN = 5, NomU = 230f, Multiplier = new Multiplier[count] };
+                ic.Multiplier[0] = new Multiplier(2f, 3f, 1, null);
+                byte[] b = ic.toByteArray().bytes;
+                Assert.Equal(count == 3 ? 91 : 163, b.Length);
+                Assert.Equal(b, new SmpInstallConfig(new ByteArray(b)).toByteArray().bytes);
+            }
         }
 
         // Actual data frame: config word, 20-byte header, phase data, 64 harmonic orders of 5

@@ -255,9 +255,7 @@ namespace QUADETOR.Structures.SMP
 				// Written lengths are rounded up to 1, 8 or 16 entries, the sizes fromByteArray
 				// accepts; missing and null entries are written as 1, 1, 0.
 				num2 = ((num == 1) ? 1 : ((num <= 8) ? 8 : 16));
-				// The buffer is sized for the real count, not the rounded one, so 3 entries give
-				// 19 + 27 = 46 bytes while 8 are appended.
-				num3 = (num > 0) ? 19 + 9 * num : (int)SmpInstallConfig.GetLength();
+				num3 = (num > 0) ? 19 + 9 * num2 : (int)SmpInstallConfig.GetLength();
 			}
 			ByteArray byteArray = new ByteArray((ushort)num3);
 			byteArray.counter = 0;

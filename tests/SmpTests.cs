@@ -152,6 +152,8 @@ namespace ENVIS.Tests
             foreach (int samples in new[] { 64, 128 })
             {
                 byte[] f = ActFrame(samples);
+                for (int i = 7; i <= 12; i++) f[i] = (byte)i;    // flags, overfl, underfl, inputOutput
+                f[110] = 0; f[111] = 53; f[112] = f[113] = 0xFF;  // pst 0.53, then invalid
                 Assert.Equal(samples == 64 ? 3774 : 4798, f.Length);
                 var a = new SmpActData(new ByteArray(f));
                 Assert.Equal(64, a.msgCfgInt.HarmonicCount);
@@ -159,6 +161,8 @@ namespace ENVIS.Tests
                 Assert.Equal(5000, a.freq);
                 Assert.Equal(2300, a.uLN[0]);
                 Assert.Equal(0x1234, a.waveSamples[7][samples - 1]);
+                Assert.Equal(10000f, a.pst[1]);
+                if (samples == 64) Assert.Equal(f, a.toByteArray().bytes);
             }
             var s = new ByteArray((ushort)67);
             s.append_u16_BE(5, 4999);

@@ -747,21 +747,20 @@ namespace QUADETOR.Structures.SMP {
         }
 
         /// <summary>
-        /// Writes the fields in the same order fromByteArray reads them, but errCode and flags are
-        /// placed differently relative to overfl, underfl and inputOutput. Only the default
+        /// Writes the fields in the same order fromByteArray reads them. Only the default
         /// 64-sample waveform layout is produced, and no analog I/O, EN50160 or auxiliary blocks
         /// are written.
         /// </summary>
         public override ByteArray toByteArray() {
             ByteArray res = new ByteArray(SmpDevice.CommBufLength);
             res.counter = 0;
-            res.append_u32(this.msgCfgInt.Value);
+            res.append_u32_BE(this.msgCfgInt.Value);
             res.append_u8(this.configChange);
             res.append_u16_BE(this.errCode);
+            res.append_u16_BE(this.flags);
             res.append_u8(this.overfl);
             res.append_u8(this.underfl);
             res.append_u16_BE(this.inputOutput);
-            res.append_u16_BE(this.flags);
             res.append_u16_BE(this.freq);
             res.append_float_be(this.analogValue);
             res.append_u16_BE(this.iL[4]);
@@ -806,16 +805,15 @@ namespace QUADETOR.Structures.SMP {
                 }
 
                 for (byte phase = 0; phase < 3; phase++) {
-                    // Flicker is written in hundredths. A stored invalid value of 10000 becomes
-                    // 1000000, which does not fit in 16 bits, so it cannot round-trip to the 65535
-                    // marker.
+                    // Flicker is written in hundredths. A stored invalid value of 10000 is written
+                    // as the 65535 marker it was read from.
                     if (this.msgCfgInt.isPhase(phase))
-                        res.append_u16_BE((UInt16)(this.pst[phase] * 100f));
+                        res.append_u16_BE(this.pst[phase] == 10000 ? (UInt16)65535 : (UInt16)Math.Round(this.pst[phase] * 100f));
                 }
 
                 for (byte phase = 0; phase < 3; phase++) {
                     if (this.msgCfgInt.isPhase(phase))
-                        res.append_u16_BE((UInt16)(this.plt[phase] * 100f));
+                        res.append_u16_BE(this.plt[phase] == 10000 ? (UInt16)65535 : (UInt16)Math.Round(this.plt[phase] * 100f));
                 }
 
                 for (byte phase = 0; phase < 3; phase++) {

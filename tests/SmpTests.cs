@@ -172,6 +172,22 @@ namespace ENVIS.Tests
             Assert.Equal(2301, sh.uLN[0]);
         }
 
+        [Fact]
+        public void ElmerActData_EncodesItsWordsAccumulatorsAndThreeTimes()
+        {
+            // 369 bytes: address, 4 words and 48 accumulators, two times, 12 maxima with times, a time.
+            var ba = new ByteArray((ushort)369);
+            for (int i = 1; i < 201; i++) ba.bytes[i] = (byte)i;
+            ba.counter = 201;
+            for (int k = 0; k < 15; k++)
+            {
+                if (k > 1 && k < 14) ba.append_float_be(k);
+                ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0.AddMinutes(k)));
+            }
+            byte[] enc = new SmpElmerActData(ba).toByteArray().bytes;
+            Assert.Equal(ba.bytes.Skip(1).Take(216).Concat(ba.bytes.Skip(361)), enc);
+        }
+
         static SmpArcConfig MainConfig()
         {
             return new SmpArcConfig { uLN = 0x11, uLL = 0x01, iL = 0x01, pwr = 0x01, VA = 0x11, FreqAnal = 0x01,

@@ -369,9 +369,8 @@ namespace QUADETOR.Structures.SMP
         /// </summary>
         public override ByteArray toByteArray()
         {
-            // Initial size given as 104; the appended fields total 2 * 4 + 48 * 4 + 3 * 8 = 224
-            // bytes.
-            ByteArray str = new ByteArray((ushort)104);
+            // The appended fields total 2 * 4 + 48 * 4 + 3 * 8 = 224 bytes.
+            ByteArray str = new ByteArray((ushort)224);
                                
             str.append_u16_BE(MTN);
             str.append_u16_BE(MTNN);

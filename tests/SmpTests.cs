@@ -92,7 +92,7 @@ namespace ENVIS.Tests
             for (uint blk = 0; blk < 10; blk++)
             {
                 ba.append_u32_BE(1000 + blk); ba.append_u32_BE(blk);
-                ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0)); ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0));
+                ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0.AddMinutes(blk))); ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0));
             }
             ba.append_ByteArray(ac.toByteArray());
             var st = new SmpStatus(ba);
@@ -102,6 +102,7 @@ namespace ENVIS.Tests
             Assert.Equal(2, st.ArcConfig.NumberOfActiveFeeders);
             Assert.Equal(ac.getArchiveLength(), st.ArcConfig.getArchiveLength());
             Assert.Equal(ac.toByteArray().bytes, st.ArcConfig.toByteArray().bytes);
+            Assert.Equal(ba.bytes, st.toByteArray().bytes);
         }
 
         [Fact]

@@ -449,9 +449,8 @@ namespace QUADETOR.Structures.SMP
         }
 
         /// <summary>
-        /// Writes ErrCode and the main block with real values. It then writes nine blocks that each
-        /// hold zero counts and repeat the main archive times, then ArcConfig. 2 + 24 + 9*24 = 242
-        /// bytes come before ArcConfig.
+        /// Writes ErrCode and the main block, then the nine other archive blocks in the order
+        /// fromByteArray reads them, then ArcConfig. 2 + 24 + 9*24 = 242 bytes come before ArcConfig.
         /// </summary>
         public override ByteArray toByteArray()
         {
@@ -466,13 +465,18 @@ namespace QUADETOR.Structures.SMP
             but.append_u64_BE(QUADETORTime.timeToMiliseconds(MainStartRecTime));
 
 
+            UInt32[] maxRec = { S_ProfileMaxRec, M_ProfileMaxRec, LogMaxRec, PQMainMaxRec, PQEventMaxRec, ElmerMaxRec, PMaxMaxRec, PQeventWaveMaxRec, PQeventHalfWaveMaxRec };
+            Int32[] curRec = { S_ProfileCurRec, M_ProfileCurRec, LogCurRec, PQMainCurRec, PQEventCurRec, ElmerCurRec, PMaxCurRec, PQeventWaveCurRec, PQeventHalfWaveCurRec };
+            DateTime[] startTime = { S_ProfileStartRecTime, M_ProfileStartRecTime, LogStartRecTime, PQMainStartRecTime, PQEventStartRecTime, ElmerStartRecTime, PMaxStartRecTime, PQeventWaveStartRecTime, PQeventHalfWaveStartRecTime };
+            DateTime[] lastTime = { S_ProfileLastRecTime, M_ProfileLastRecTime, LogLastRecTime, PQMainLastRecTime, PQEventLastRecTime, ElmerLastRecTime, PMaxLastRecTime, PQeventWaveLastRecTime, PQeventHalfWaveLastRecTime };
+
             // Each pass writes 4 + 4 + 8 + 8 = 24 bytes.
             for (long i = 0; i < 9; i++)
             {
-                but.append_u32_BE(0);
-                but.append_u32_BE(0);
-                but.append_u64_BE(QUADETORTime.timeToMiliseconds(MainLastRecTime));
-                but.append_u64_BE(QUADETORTime.timeToMiliseconds(MainStartRecTime));
+                but.append_u32_BE(maxRec[i]);
+                but.append_u32_BE((UInt32)curRec[i]);
+                but.append_u64_BE(QUADETORTime.timeToMiliseconds(startTime[i]));
+                but.append_u64_BE(QUADETORTime.timeToMiliseconds(lastTime[i]));
             }
                     
             // Throws if ArcConfig is null, for example on an object built with the parameterless

@@ -246,9 +246,10 @@ namespace ENVIS.Tests
             data.AddRange(new byte[] { 1, 2, 3 });
             data.AddRange(ElmerRecord(2));
             data.AddRange(Enumerable.Repeat((byte)0xFF, 4));
+            data.AddRange(ElmerRecord(3));                 // ends at the last byte
             var raw = new SmpInfoRAWarchiveA { Data = data.ToArray() };
             var found = raw.GetElmer();
-            Assert.Equal(2, found.Count);
+            Assert.Equal(3, found.Count);
             Assert.Equal(T0.AddMinutes(2), found[1].TimeN);
             Assert.Equal(2u, found[1].I[0]);
         }

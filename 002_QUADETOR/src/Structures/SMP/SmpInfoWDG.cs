@@ -200,9 +200,7 @@ namespace QUADETOR.Structures.SMP
 
                 UInt16 crc;
 
-                // The bound stops len bytes short of the end, so a record ending exactly at the
-                // last byte is not found.
-                for (int f = 0; f < (Data.Length - len); f++)
+                for (int f = 0; f <= (Data.Length - len); f++)
                 {
                     if (Data[f] == 0)
                     {

@@ -68,18 +68,17 @@ namespace ENVIS.Tests
         }
 
         [Theory]
-        [InlineData((ushort)0x0030, (ushort)0x4000, EDeviceType.DT1_SMP_SMP, true)]
-        [InlineData((ushort)0x0018, (ushort)0x8000, EDeviceType.DT1_SMP_SIMON_PQ, true)]
-        // The PA33 marker carries no device code, so the device type is written back as 0.
-        [InlineData((ushort)0x0030, (ushort)0xA000, EDeviceType.DT1_PA33, false)]
-        public void Identify_DecodesFamilyAndReencodes(ushort propsType, ushort devType, EDeviceType expected, bool reencodes)
+        [InlineData((ushort)0x0030, (ushort)0x4000, EDeviceType.DT1_SMP_SMP)]
+        [InlineData((ushort)0x0018, (ushort)0x8000, EDeviceType.DT1_SMP_SIMON_PQ)]
+        [InlineData((ushort)0x0030, (ushort)0xA000, EDeviceType.DT1_PA33)]
+        public void Identify_DecodesFamilyAndReencodes(ushort propsType, ushort devType, EDeviceType expected)
         {
             byte[] bytes = Identify(1234, propsType, devType);
             var ident = new SmpIdentify(new ByteArray(bytes));
             Assert.True(ident.Identifycation.isDeviceType(expected));
             Assert.Equal(1234u, ident.DeviceNo);
             Assert.Equal(0x0102, ident.SoftwareVersion);
-            if (reencodes) Assert.Equal(bytes, ident.toByteArray().bytes);
+            Assert.Equal(bytes, ident.toByteArray().bytes);
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace QUADETOR.Lib
         DT1_NZR = 0x1D000000, // 486539264
 
         /// <summary> PA33 </summary>
-        DT1_PA33 = 0x19000000,
+        DT1_PA33 = 0x1900A000,
 
         /// <summary> SMC </summary>
         DT1_SMC	  = 0x1A000000,

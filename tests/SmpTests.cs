@@ -69,18 +69,17 @@ namespace ENVIS.Tests
         }
 
         [Theory]
-        [InlineData((ushort)0x0030, (ushort)0x4000, EDeviceType.DT1_SMP_SMP, true)]
-        [InlineData((ushort)0x0018, (ushort)0x8000, EDeviceType.DT1_SMP_SIMON_PQ, true)]
-        // The PA33 marker carries no device code, so the device type is written back as 0.
-        [InlineData((ushort)0x0030, (ushort)0xA000, EDeviceType.DT1_PA33, false)]
-        public void Identify_DecodesFamilyAndReencodes(ushort propsType, ushort devType, EDeviceType expected, bool reencodes)
+        [InlineData((ushort)0x0030, (ushort)0x4000, EDeviceType.DT1_SMP_SMP)]
+        [InlineData((ushort)0x0018, (ushort)0x8000, EDeviceType.DT1_SMP_SIMON_PQ)]
+        [InlineData((ushort)0x0030, (ushort)0xA000, EDeviceType.DT1_PA33)]
+        public void Identify_DecodesFamilyAndReencodes(ushort propsType, ushort devType, EDeviceType expected)
         {
             byte[] bytes = Identify(1234, propsType, devType);
             var ident = new SmpIdentify(new ByteArray(bytes));
             Assert.True(ident.Identifycation.isDeviceType(expected));
             Assert.Equal(1234u, ident.DeviceNo);
             Assert.Equal(0x0102, ident.SoftwareVersion);
-            if (reencodes) Assert.Equal(bytes, ident.toByteArray().bytes);
+            Assert.Equal(bytes, ident.toByteArray().bytes);
         }
 
         [Fact]
@@ -112,7 +111,7 @@ namespace ENVIS.Tests
             for (uint blk = 0; blk < 10; blk++)
             {
                 ba.append_u32_BE(1000 + blk); ba.append_u32_BE(blk);
-                ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0)); ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0));
+                ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0.AddMinutes(blk))); ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0));
             }
             ba.append_ByteArray(ac.toByteArray());
             var st = new SmpStatus(ba);
@@ -122,6 +121,7 @@ namespace ENVIS.Tests
             Assert.Equal(2, st.ArcConfig.NumberOfActiveFeeders);
             Assert.Equal(ac.getArchiveLength(), st.ArcConfig.getArchiveLength());
             Assert.Equal(ac.toByteArray().bytes, st.ArcConfig.toByteArray().bytes);
+            Assert.Equal(ba.bytes, st.toByteArray().bytes);
         }
 
         [Fact]
@@ -135,6 +135,22 @@ namespace ENVIS.Tests
             var n = new SmpNotebook(new ByteArray(nb));
             Assert.Equal("Plant A", n.objekt);
             Assert.Equal("Feeder 3", n.measName);
+            // Erased memory (0xFF) is unfilled: an empty name reads "DEFAULT", padding is trimmed.
+            nb = Enumerable.Repeat((byte)0xFF, 64).ToArray();
+            System.Text.Encoding.ASCII.GetBytes("Feeder 3").CopyTo(nb, 32);
+            n = new SmpNotebook(new ByteArray(nb));
+            Assert.Equal("DEFAULT", n.objekt);
+            Assert.Equal("Feeder 3", n.measName);
+
+            // Multiplier entries are written as 1, 8 or 16, the counts that read back.
+            foreach (int count in new[] { 3, 9 })
+            {
+                var ic = new SmpInstallConfig { MTN = 5, NomU = 230f, Multiplier = new Multiplier[count] };
+                ic.Multiplier[0] = new Multiplier(2f, 3f, 1, null);
+                byte[] b = ic.toByteArray().bytes;
+                Assert.Equal(count == 3 ? 91 : 163, b.Length);
+                Assert.Equal(b, new SmpInstallConfig(new ByteArray(b)).toByteArray().bytes);
+            }
         }
 
         // Actual data frame: config word, 20-byte header, phase data, 64 harmonic orders of 5
@@ -156,6 +172,8 @@ namespace ENVIS.Tests
             foreach (int samples in new[] { 64, 128 })
             {
                 byte[] f = ActFrame(samples);
+                for (int i = 7; i <= 12; i++) f[i] = (byte)i;    // flags, overfl, underfl, inputOutput
+                f[110] = 0; f[111] = 53; f[112] = f[113] = 0xFF;  // pst 0.53, then invalid
                 Assert.Equal(samples == 64 ? 3774 : 4798, f.Length);
                 var a = new SmpActData(new ByteArray(f));
                 Assert.Equal(64, a.msgCfgInt.HarmonicCount);
@@ -163,6 +181,8 @@ namespace ENVIS.Tests
                 Assert.Equal(5000, a.freq);
                 Assert.Equal(2300, a.uLN[0]);
                 Assert.Equal(0x1234, a.waveSamples[7][samples - 1]);
+                Assert.Equal(10000f, a.pst[1]);
+                if (samples == 64) Assert.Equal(f, a.toByteArray().bytes);
             }
             var s = new ByteArray((ushort)67);
             s.append_u16_BE(5, 4999);
@@ -170,6 +190,22 @@ namespace ENVIS.Tests
             var sh = new SmpActData(s);
             Assert.Equal(4999, sh.freq);
             Assert.Equal(2301, sh.uLN[0]);
+        }
+
+        [Fact]
+        public void ElmerActData_EncodesItsWordsAccumulatorsAndThreeTimes()
+        {
+            // 369 bytes: address, 4 words and 48 accumulators, two times, 12 maxima with times, a time.
+            var ba = new ByteArray((ushort)369);
+            for (int i = 1; i < 201; i++) ba.bytes[i] = (byte)i;
+            ba.counter = 201;
+            for (int k = 0; k < 15; k++)
+            {
+                if (k > 1 && k < 14) ba.append_float_be(k);
+                ba.append_u64_BE(QUADETORTime.timeToMiliseconds(T0.AddMinutes(k)));
+            }
+            byte[] enc = new SmpElmerActData(ba).toByteArray().bytes;
+            Assert.Equal(ba.bytes.Skip(1).Take(216).Concat(ba.bytes.Skip(361)), enc);
         }
 
         static SmpArcConfig MainConfig()
@@ -229,9 +265,10 @@ namespace ENVIS.Tests
             data.AddRange(new byte[] { 1, 2, 3 });
             data.AddRange(ElmerRecord(2));
             data.AddRange(Enumerable.Repeat((byte)0xFF, 4));
+            data.AddRange(ElmerRecord(3));                 // ends at the last byte
             var raw = new SmpInfoRAWarchiveA { Data = data.ToArray() };
             var found = raw.GetElmer();
-            Assert.Equal(2, found.Count);
+            Assert.Equal(3, found.Count);
             Assert.Equal(T0.AddMinutes(2), found[1].TimeN);
             Assert.Equal(2u, found[1].I[0]);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using QUADETOR.Communication;
 using QUADETOR.Structures;
@@ -76,6 +77,24 @@ namespace ENVIS.Tests
             SmyzNotebook nb = new SmyzNotebook(new ByteArray(m.getMessageBodyQUADETORShort()));
             Assert.Equal("Hall", nb.objekt);
             Assert.Equal("Meas", nb.nazevMereni);
+        }
+
+        /// <summary>The test host runs in Europe/Prague (tests/Tests.csproj): a summer and a winter time.</summary>
+        [Fact]
+        public void Smyz_LocalTimes_RoundTripInSummerAndWinter()
+        {
+            byte[] summer12 = { 0x21, 0x07, 0x01, 0x12, 0x00, 0x00 }, winter08 = { 0x21, 0x01, 0x15, 0x08, 0x00, 0x00 };
+            byte[] b = Block(52, 15, 47);
+            summer12.CopyTo(b, 28); winter08.CopyTo(b, 34);
+            SmyzStatus s = new SmyzStatus(new ByteArray(b));
+            Assert.Equal(new DateTime(2021, 7, 1, 11, 0, 0), s.LastRecTime);   // the meter keeps winter time
+            Assert.Equal(new DateTime(2021, 1, 15, 7, 0, 0), s.StartRecTime);
+            Assert.Equal(b, s.toByteArray().bytes);
+            Assert.Equal(winter08, s.SETSIMON().bytes.Skip(12).Take(6));
+
+            byte[] p = new byte[96];                                            // times left zero: "no time"
+            winter08.CopyTo(p, 0); summer12.CopyTo(p, 6); p[31] = 5;
+            Assert.Equal(p, new SmyzProfileStatus(new ByteArray(p)).toByteArray().bytes);
         }
 
         [Fact]

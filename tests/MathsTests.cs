@@ -127,7 +127,7 @@ namespace ENVIS.Tests
             Assert.Equal(1500UL, QUADETORTime.timeToMiliseconds(ms));
             Assert.Equal(ms, QUADETORTime.milisecondsToTime(1500));
 
-            Assert.Equal(new byte[] { 0x23, 0x06, 0x15, 0x14, 0x34, 0x56 }, QUADETORTime.dateTimeToSMYZtime(t));
+            Assert.Equal(new byte[] { 0x23, 0x06, 0x15, 0x14, 0x34, 0x56 }, QUADETORTime.dateTimeToSMYZtime(t.ToUniversalTime()));
             Assert.Equal(t.ToUniversalTime(), QUADETORTime.SMYZtimeToDateTime(new byte[] { 0x23, 0x06, 0x15, 0x14, 0x34, 0x56 }));
 
             Assert.Equal(new DateTime(2024, 5, 13), InCulture("cs-CZ", () => QUADETORTime.GetStartOfWeek(new DateTime(2024, 5, 19, 15, 0, 0))));

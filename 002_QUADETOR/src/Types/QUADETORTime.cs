@@ -192,7 +192,6 @@ namespace QUADETOR.Types
                 {
                     output = new DateTime(year, month, day, hour, minute, second);
                     // The device value is treated as local time and converted to UTC.
-                    // dateTimeToSMYZtime does not convert back.
                     output = output.ToUniversalTime();
                 }
                 return output;
@@ -210,6 +209,9 @@ namespace QUADETOR.Types
         }
         public static byte[] dateTimeToSMYZtime(DateTime time)
         {
+            if (time == DateTime.MinValue)
+                return new byte[6];
+            time = time.ToLocalTime();
             // Year - 2000 is expected to fit in two BCD digits (0-99).
             byte[] output = new Byte[] { ByteArray.decToBCD(time.Year - 2000), 
                                ByteArray.decToBCD(time.Month),

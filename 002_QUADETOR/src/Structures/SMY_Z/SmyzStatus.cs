@@ -71,10 +71,10 @@ namespace QUADETOR.Structures.SMY_Z
                 // The device time is treated as local time; an hour is added during daylight
                 // saving, then the value is stored as UTC. toByteArray reverses this by
                 // subtracting the hour.
-                this.LastRecTime = this.LastRecTime.IsDaylightSavingTime() ? this.LastRecTime.AddHours(1).ToUniversalTime() : this.LastRecTime.ToUniversalTime();
+                this.LastRecTime = this.LastRecTime.ToLocalTime().IsDaylightSavingTime() ? this.LastRecTime.AddHours(1).ToUniversalTime() : this.LastRecTime.ToUniversalTime();
             }
             if (this.StartRecTime != DateTime.MinValue) {
-                this.StartRecTime = this.StartRecTime.IsDaylightSavingTime() ? this.StartRecTime.AddHours(1).ToUniversalTime() : this.StartRecTime.ToUniversalTime();
+                this.StartRecTime = this.StartRecTime.ToLocalTime().IsDaylightSavingTime() ? this.StartRecTime.AddHours(1).ToUniversalTime() : this.StartRecTime.ToUniversalTime();
             }
             this.RecInt = new byte[2];
             // RecInt holds the record interval as two raw bytes in digit-per-nibble form; see

@@ -65,6 +65,7 @@ namespace ENVIS.Tests
             Assert.Equal(50600f, data.calculateU(data.U1), 1);
             Assert.Equal(200f, data.MTPc);
             Assert.Equal(50f, data.calculateTc(120));
+            Assert.True(float.IsNaN(data.getHarmI(0, 24)));
             Assert.Equal(act, data.toByteArray().bytes);
             Assert.Equal(cfg, conf.toByteArray().bytes);
         }

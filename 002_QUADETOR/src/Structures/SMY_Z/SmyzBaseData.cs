@@ -170,9 +170,9 @@ namespace QUADETOR.Structures.SMY_Z
 
 		public float getHarmI(byte phase, byte index)
 		{
-			// Current harmonic arrays are indexed up to 24, voltage arrays up to 23; phase is
-			// 0..2, anything else gives NaN.
-			if (index >= 25) return Single.NaN;
+			// Current and voltage harmonic arrays are indexed up to 23; phase is 0..2, anything
+			// else gives NaN.
+			if (index >= 24) return Single.NaN;
 			switch (phase)
 			{
 				case 0: return QUADETORConvert.calculateHarm(this.HarI1[index]);

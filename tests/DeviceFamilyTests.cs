@@ -118,6 +118,25 @@ namespace ENVIS.Tests
         }
 
         [Fact]
+        public void Smu_ProfileStatusAndModemString_RoundTrip()
+        {
+            DateTime t = new DateTime(2021, 3, 4, 9, 30, 45);
+            var f = new System.Collections.Generic.List<object>();
+            for (int i = 0; i < 8; i++) { f.Add(100f + i); f.Add(QUADETORTime.dateTimeToPackedTime(t.AddMinutes(i), true)); }
+            f.AddRange(new object[] { QUADETORTime.dateTimeToPackedTime(t, false), QUADETORTime.dateTimeToPackedTime(t.AddDays(1), false),
+                new byte[] { 1, 0, 1, 0 }, QUADETORTime.dateTimeToPackedTime(t.AddDays(-1), false) });
+            byte[] b = BE(f.ToArray());
+            SmuProfileStatus p = new SmuProfileStatus(new ByteArray(b));
+            Assert.Equal(t.AddMinutes(7), p.MmaxI[3].Time);
+            Assert.Equal(b, p.toByteArray().bytes);
+
+            SmuModemInitString m = new SmuModemInitString(new ByteArray(new byte[32]));
+            Assert.Equal("", m.modemInitString);
+            m.modemInitString = new string('A', 40);
+            Assert.Equal(new string('A', 31), new SmuModemInitString(m.toByteArray()).modemInitString);
+        }
+
+        [Fact]
         public void Smlmn_ActualDataAndConfig_RoundTrip()
         {
             object[] f = new object[34];

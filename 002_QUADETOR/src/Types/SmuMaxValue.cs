@@ -32,10 +32,8 @@ namespace QUADETOR.Types
         {
             structure.counter = 0;
             value = structure.read_float_be();
-            // Seconds are passed as 0 here, so the trailing seconds byte is read past but never
-            // applied to Time.
-            Time = QUADETORTime.packedTimeToDateTime(structure.read_ByteArray(4).bytes, 0);
-            structure.read_u8();
+            // The trailing byte holds the seconds, which the 4-byte packed time lacks.
+            Time = QUADETORTime.packedTimeToDateTime(structure.read_ByteArray(4).bytes, structure.read_u8());
         }
 
         public ByteArray toByteArray()

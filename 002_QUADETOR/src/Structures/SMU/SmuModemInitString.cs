@@ -42,12 +42,12 @@ namespace QUADETOR.Structures.SMU
             {
                 return _modemInitString;
             }
-            // Values are truncated to 64 characters, while the record holds only 32 bytes. A null
-            // value throws at t.Length.
+            // Values are truncated to 31 characters, so that they fit the 32-byte record with the
+            // terminator; an empty record (null) is kept as an empty string.
             set
             {
-                String t = value;
-                if (t.Length > 64) t = t.Substring(0, 64);
+                String t = value ?? "";
+                if (t.Length > 31) t = t.Substring(0, 31);
                 // The change is reported under the property name "Value", not "modemInitString".
                 SetPropertyValue("Value", ref _modemInitString, t);
             }

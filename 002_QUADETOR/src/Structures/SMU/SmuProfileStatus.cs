@@ -141,11 +141,10 @@ namespace QUADETOR.Structures.SMU
 
             str.counter = 0;
 
-            // Only the first three of the four S and M max values are written.
-            for (int i = 0; i < 3; i++)
-                str += SmaxI[i].toByteArray();
-            for (int i = 0; i < 3; i++)
-                str += MmaxI[i].toByteArray();
+            for (int i = 0; i < 4; i++)
+                str.append_ByteArray(SmaxI[i].toByteArray());
+            for (int i = 0; i < 4; i++)
+                str.append_ByteArray(MmaxI[i].toByteArray());
 
 
             str.append_ByteArray(QUADETOR.Types.QUADETORTime.dateTimeToPackedTime(SProfileTime, false));

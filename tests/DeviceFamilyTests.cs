@@ -155,12 +155,15 @@ namespace ENVIS.Tests
         }
 
         [Fact]
-        public void Novar_State_RoundTrip()
+        public void Novar_Blocks_RoundTrip()
         {
             byte[] b = Block(60, 0, 1, 2, 3, 4, 5, 49, 54, 55);
             NovState s = new NovState(new ByteArray(b));
             Assert.Equal((ushort)(b[6] << 8 | b[7]), s.MTP);
             Assert.Equal(b, s.toByteArray().bytes);
+            byte[] ess = Block(110), st = Block(34);
+            Assert.Equal(ess, new NovESSType(new ByteArray(ess)).toByteArray().bytes);
+            Assert.Equal(st, new NovStatus(new ByteArray(st)).toByteArray().bytes);
         }
 
         [Fact]

@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 namespace QUADETOR.Structures.Novar
 {
     /// <summary>
-    /// Status block of 38 bytes, read in the host byte order of read_u16.
+    /// Status block of 34 bytes, read in the host byte order of read_u16.
     /// </summary>
     public class NovStatus :  QuadetorStructure
     {
@@ -41,9 +41,8 @@ namespace QUADETOR.Structures.Novar
 
         public override void fromByteArray(ByteArray structure)
         {
-            // Rejects input shorter than 38 bytes: 1 + 14 + 3×2 + 1 + 6×2 = 34 bytes of fields, so
-            // the length check asks for more than the fields use.
-            ByteArray.checkNullAndLength(structure, "NovStatus", 38);
+            // Accepts exactly the 1 + 14 + 3×2 + 1 + 6×2 = 34 bytes of the fields.
+            ByteArray.checkNullAndLength(structure, "NovStatus", 34);
             // Resets the read position, so a ByteArray that was already read from can be parsed
             // again from its start.
             structure.counter = 0;
@@ -203,8 +202,6 @@ namespace QUADETOR.Structures.Novar
             this.Res1 = structure.read_u8();
             this.MaxT = (char)structure.read_u8();
             this.MinCos = (char)structure.read_u8();
-            // These three are read as 16-bit values but written back as floats, so a write
-            // followed by a read does not give back the same bytes.
             this.MaxAveP = structure.read_u16();
             this.MaxAveQ = structure.read_u16();
             this.MaxAveDeltaQ = structure.read_u16();
@@ -334,11 +331,9 @@ namespace QUADETOR.Structures.Novar
             arr.append_u8(this.Res1);
             arr.append_u8((byte)this.MaxT);
             arr.append_u8((byte)this.MinCos);
-            // The Int32 values are converted to float and appended as 4 bytes each, making 6 bytes
-            // more than were read, while the capacity stays at 110.
-            arr.append_float(this.MaxAveP);
-            arr.append_float(this.MaxAveQ);
-            arr.append_float(this.MaxAveDeltaQ);
+            arr.append_u16((ushort)this.MaxAveP);
+            arr.append_u16((ushort)this.MaxAveQ);
+            arr.append_u16((ushort)this.MaxAveDeltaQ);
             // Throws if AveP, AveQ, AvePQCounter or either 14-element array has not been set, so
             // an instance must be filled by fromByteArray first.
             arr.append_float(this.AveP[0]);

@@ -195,13 +195,14 @@ namespace ENVIS.Tests
             Assert.Equal(b, c.toByteArray().bytes);
         }
 
-        /// <summary>Long frame, address 5, ID 12345678, maker "ABC", electricity, two records.</summary>
-        static byte[] MbusTelegram(byte medium)
+        static readonly byte[] FabAndEnergy = {
+            0x0C, 0x78, 0x21, 0x43, 0x65, 0x87,                     // fabrication number 87654321 (BCD)
+            0x04, 0x03, 0xE8, 0x03, 0x00, 0x00 };                   // energy 1000 Wh
+
+        /// <summary>Long frame, address 5, ID 12345678, maker "ABC", the given medium and records.</summary>
+        static byte[] MbusTelegram(byte medium, byte[] records)
         {
-            byte[] body = {
-                0x08, 0x05, 0x72, 0x78, 0x56, 0x34, 0x12, 0x43, 0x04, 0x01, medium, 0x00, 0x00, 0x00, 0x00,
-                0x0C, 0x78, 0x21, 0x43, 0x65, 0x87,                 // fabrication number 87654321 (BCD)
-                0x04, 0x03, 0xE8, 0x03, 0x00, 0x00 };               // energy 1000 Wh
+            byte[] body = BE(new byte[] { 0x08, 0x05, 0x72, 0x78, 0x56, 0x34, 0x12, 0x43, 0x04, 0x01, medium, 0x00, 0x00, 0x00, 0x00 }, records);
             byte cs = 0;
             foreach (byte x in body) cs += x;
             return BE(new byte[] { 0x68, (byte)body.Length, (byte)body.Length, 0x68 }, body, new byte[] { cs, 0x16 });
@@ -210,7 +211,7 @@ namespace ENVIS.Tests
         [Fact]
         public void Mbus_Telegram_DecodesIntoElectricityMeter()
         {
-            MBUSmeters m = new MBUSmeters(new ByteArray(MbusTelegram(0x02)));
+            MBUSmeters m = new MBUSmeters(new ByteArray(MbusTelegram(0x02, FabAndEnergy)));
             Assert.Equal(12345678, m.decodedData.SecondaryAddres);
             Assert.Equal(87654321u, m.ident.DeviceNo);
             Assert.Equal(1000u, m.ElmerData.I[0]);
@@ -263,10 +264,11 @@ namespace ENVIS.Tests
         [Fact]
         public void Mbus_BadChecksumOrOtherMedium_GivesNoMeter()
         {
-            byte[] t = MbusTelegram(0x02);
+            byte[] t = MbusTelegram(0x02, FabAndEnergy);
             t[t.Length - 2]++;
             Assert.False(new MBUSdecoder().TryDecodeElmerData(new ByteArray(t)));
-            Assert.Null(new MBUSmeters(new ByteArray(MbusTelegram(0x07))).ident);
+            Assert.Null(new MBUSmeters(new ByteArray(t)).ident);
+            Assert.Null(new MBUSmeters(new ByteArray(MbusTelegram(0x07, FabAndEnergy))).ident);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace QUADETOR.Structures.MBUS
 
 			// Decoding runs first because the medium check and every value below come from
 			// decodedData.
-			decodedData.TryDecodeElmerData(ba);
+			if (!decodedData.TryDecodeElmerData(ba)) return;
 
 			// Non-electricity telegrams leave ident, notebookSMP and ElmerData null, so callers
 			// must check before use.

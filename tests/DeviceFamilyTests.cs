@@ -219,6 +219,16 @@ namespace ENVIS.Tests
         }
 
         [Fact]
+        public void Mbus_DateAndEightByteEnergy_AreRead()
+        {
+            // date 2021-03-15 (DIF 0x02, VIF 0x6C), then energy 2500 Wh in 8 bytes (DIF 0x07)
+            byte[] records = { 0x02, 0x6C, 0xAF, 0x23, 0x07, 0x03, 0xC4, 0x09, 0, 0, 0, 0, 0, 0 };
+            MBUSmeters m = new MBUSmeters(new ByteArray(MbusTelegram(0x02, records)));
+            Assert.Equal(new DateTime(2021, 3, 15), m.decodedData.Contain(MBUSdecoder.VDB.EContainedData.SystemTime)[0].containedDataValueDT);
+            Assert.Equal(2500u, m.ElmerData.I[0]);
+        }
+
+        [Fact]
         public void Zpa_Readout_Identifies()
         {
             ZPAidentify z = new ZPAidentify(new ByteArray(Encoding.ASCII.GetBytes("/ZPA4ZE312.v21\r\n\x02" + "C.1.0(10203040)\r\n!\r\n")));

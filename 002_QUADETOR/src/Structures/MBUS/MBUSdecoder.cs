@@ -318,9 +318,8 @@ namespace QUADETOR.Structures.MBUS
                         containedDataStorage = EContainedDataStorage.inInt;
                         break;
                     case EdataCoding.byte8:
-                        // An 8-byte value leaves the storage kind unset, so it keeps whatever was
-                        // in the field before.
                         num = (long)ba.read_u64();
+                        containedDataStorage = EContainedDataStorage.inInt;
                         break;
                     case EdataCoding.selectionForReadout:
                         containedDataStorage = EContainedDataStorage.inNone;
@@ -372,7 +371,7 @@ namespace QUADETOR.Structures.MBUS
                         int dd2 = (int)num;
                         // The byte-swapped value is unpacked as the M-Bus date format: day in bits
                         // 12-8, month in bits 3-0, year split over bits 15-13 and 7-4.
-                        int dd = (dd2 >> 24) + ((dd2 & 0xff0000) >> 8) + ((dd2 & 0xff00) << 8) + (dd2 << 24);
+                        int dd = ((dd2 & 0xff) << 8) + (dd2 >> 8);
                         int day0 = (dd >> 8) & 0x1F;
                         int month0 = (dd & 0x0F);
                         // Year low 3 bits come from bits 15-13, high 4 bits from bits 7-4; bits of

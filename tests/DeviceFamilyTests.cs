@@ -229,6 +229,12 @@ namespace ENVIS.Tests
         }
 
         [Fact]
+        public void WeekStatus_New_HasEveryValueOK()
+        {
+            Assert.True(new TWeekStatus().OKv.flicker);
+        }
+
+        [Fact]
         public void Zpa_Readout_Identifies()
         {
             ZPAidentify z = new ZPAidentify(new ByteArray(Encoding.ASCII.GetBytes("/ZPA4ZE312.v21\r\n\x02" + "C.1.0(10203040)\r\n!\r\n")));

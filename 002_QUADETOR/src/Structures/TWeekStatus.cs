@@ -97,7 +97,8 @@ namespace QUADETOR.Structures
                 uLN1 = uLN2 = uLN3 =
                 f = UNBuc =
                 HarmU = HarmU1 = HarmU2 = HarmU3 =
-                uTHD = uTHD1 = uTHD2 = uTHD3 = b;
+                uTHD = uTHD1 = uTHD2 = uTHD3 =
+                flicker = b;
             }
 
         }

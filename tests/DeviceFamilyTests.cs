@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using QUADETOR.Communication;
 using QUADETOR.Structures;
@@ -64,6 +65,7 @@ namespace ENVIS.Tests
             Assert.Equal(50600f, data.calculateU(data.U1), 1);
             Assert.Equal(200f, data.MTPc);
             Assert.Equal(50f, data.calculateTc(120));
+            Assert.True(float.IsNaN(data.getHarmI(0, 24)));
             Assert.Equal(act, data.toByteArray().bytes);
             Assert.Equal(cfg, conf.toByteArray().bytes);
         }
@@ -76,6 +78,24 @@ namespace ENVIS.Tests
             SmyzNotebook nb = new SmyzNotebook(new ByteArray(m.getMessageBodyQUADETORShort()));
             Assert.Equal("Hall", nb.objekt);
             Assert.Equal("Meas", nb.nazevMereni);
+        }
+
+        /// <summary>The test host runs in Europe/Prague (tests/Tests.csproj): a summer and a winter time.</summary>
+        [Fact]
+        public void Smyz_LocalTimes_RoundTripInSummerAndWinter()
+        {
+            byte[] summer12 = { 0x21, 0x07, 0x01, 0x12, 0x00, 0x00 }, winter08 = { 0x21, 0x01, 0x15, 0x08, 0x00, 0x00 };
+            byte[] b = Block(52, 15, 47);
+            summer12.CopyTo(b, 28); winter08.CopyTo(b, 34);
+            SmyzStatus s = new SmyzStatus(new ByteArray(b));
+            Assert.Equal(new DateTime(2021, 7, 1, 11, 0, 0), s.LastRecTime);   // the meter keeps winter time
+            Assert.Equal(new DateTime(2021, 1, 15, 7, 0, 0), s.StartRecTime);
+            Assert.Equal(b, s.toByteArray().bytes);
+            Assert.Equal(winter08, s.SETSIMON().bytes.Skip(12).Take(6));
+
+            byte[] p = new byte[96];                                            // times left zero: "no time"
+            winter08.CopyTo(p, 0); summer12.CopyTo(p, 6); p[31] = 5;
+            Assert.Equal(p, new SmyzProfileStatus(new ByteArray(p)).toByteArray().bytes);
         }
 
         [Fact]
@@ -98,6 +118,25 @@ namespace ENVIS.Tests
         }
 
         [Fact]
+        public void Smu_ProfileStatusAndModemString_RoundTrip()
+        {
+            DateTime t = new DateTime(2021, 3, 4, 9, 30, 45);
+            var f = new System.Collections.Generic.List<object>();
+            for (int i = 0; i < 8; i++) { f.Add(100f + i); f.Add(QUADETORTime.dateTimeToPackedTime(t.AddMinutes(i), true)); }
+            f.AddRange(new object[] { QUADETORTime.dateTimeToPackedTime(t, false), QUADETORTime.dateTimeToPackedTime(t.AddDays(1), false),
+                new byte[] { 1, 0, 1, 0 }, QUADETORTime.dateTimeToPackedTime(t.AddDays(-1), false) });
+            byte[] b = BE(f.ToArray());
+            SmuProfileStatus p = new SmuProfileStatus(new ByteArray(b));
+            Assert.Equal(t.AddMinutes(7), p.MmaxI[3].Time);
+            Assert.Equal(b, p.toByteArray().bytes);
+
+            SmuModemInitString m = new SmuModemInitString(new ByteArray(new byte[32]));
+            Assert.Equal("", m.modemInitString);
+            m.modemInitString = new string('A', 40);
+            Assert.Equal(new string('A', 31), new SmuModemInitString(m.toByteArray()).modemInitString);
+        }
+
+        [Fact]
         public void Smlmn_ActualDataAndConfig_RoundTrip()
         {
             object[] f = new object[34];
@@ -116,12 +155,15 @@ namespace ENVIS.Tests
         }
 
         [Fact]
-        public void Novar_State_RoundTrip()
+        public void Novar_Blocks_RoundTrip()
         {
             byte[] b = Block(60, 0, 1, 2, 3, 4, 5, 49, 54, 55);
             NovState s = new NovState(new ByteArray(b));
             Assert.Equal((ushort)(b[6] << 8 | b[7]), s.MTP);
             Assert.Equal(b, s.toByteArray().bytes);
+            byte[] ess = Block(110), st = Block(34);
+            Assert.Equal(ess, new NovESSType(new ByteArray(ess)).toByteArray().bytes);
+            Assert.Equal(st, new NovStatus(new ByteArray(st)).toByteArray().bytes);
         }
 
         [Fact]
@@ -153,13 +195,14 @@ namespace ENVIS.Tests
             Assert.Equal(b, c.toByteArray().bytes);
         }
 
-        /// <summary>Long frame, address 5, ID 12345678, maker "ABC", electricity, two records.</summary>
-        static byte[] MbusTelegram(byte medium)
+        static readonly byte[] FabAndEnergy = {
+            0x0C, 0x78, 0x21, 0x43, 0x65, 0x87,                     // fabrication number 87654321 (BCD)
+            0x04, 0x03, 0xE8, 0x03, 0x00, 0x00 };                   // energy 1000 Wh
+
+        /// <summary>Long frame, address 5, ID 12345678, maker "ABC", the given medium and records.</summary>
+        static byte[] MbusTelegram(byte medium, byte[] records)
         {
-            byte[] body = {
-                0x08, 0x05, 0x72, 0x78, 0x56, 0x34, 0x12, 0x43, 0x04, 0x01, medium, 0x00, 0x00, 0x00, 0x00,
-                0x0C, 0x78, 0x21, 0x43, 0x65, 0x87,                 // fabrication number 87654321 (BCD)
-                0x04, 0x03, 0xE8, 0x03, 0x00, 0x00 };               // energy 1000 Wh
+            byte[] body = BE(new byte[] { 0x08, 0x05, 0x72, 0x78, 0x56, 0x34, 0x12, 0x43, 0x04, 0x01, medium, 0x00, 0x00, 0x00, 0x00 }, records);
             byte cs = 0;
             foreach (byte x in body) cs += x;
             return BE(new byte[] { 0x68, (byte)body.Length, (byte)body.Length, 0x68 }, body, new byte[] { cs, 0x16 });
@@ -168,11 +211,27 @@ namespace ENVIS.Tests
         [Fact]
         public void Mbus_Telegram_DecodesIntoElectricityMeter()
         {
-            MBUSmeters m = new MBUSmeters(new ByteArray(MbusTelegram(0x02)));
+            MBUSmeters m = new MBUSmeters(new ByteArray(MbusTelegram(0x02, FabAndEnergy)));
             Assert.Equal(12345678, m.decodedData.SecondaryAddres);
             Assert.Equal(87654321u, m.ident.DeviceNo);
             Assert.Equal(1000u, m.ElmerData.I[0]);
             Assert.Equal("ABC ADR:5 SADR:12345678", m.notebookSMP.measName);
+        }
+
+        [Fact]
+        public void Mbus_DateAndEightByteEnergy_AreRead()
+        {
+            // date 2021-03-15 (DIF 0x02, VIF 0x6C), then energy 2500 Wh in 8 bytes (DIF 0x07)
+            byte[] records = { 0x02, 0x6C, 0xAF, 0x23, 0x07, 0x03, 0xC4, 0x09, 0, 0, 0, 0, 0, 0 };
+            MBUSmeters m = new MBUSmeters(new ByteArray(MbusTelegram(0x02, records)));
+            Assert.Equal(new DateTime(2021, 3, 15), m.decodedData.Contain(MBUSdecoder.VDB.EContainedData.SystemTime)[0].containedDataValueDT);
+            Assert.Equal(2500u, m.ElmerData.I[0]);
+        }
+
+        [Fact]
+        public void WeekStatus_New_HasEveryValueOK()
+        {
+            Assert.True(new TWeekStatus().OKv.flicker);
         }
 
         [Fact]
@@ -230,10 +289,11 @@ namespace ENVIS.Tests
         [Fact]
         public void Mbus_BadChecksumOrOtherMedium_GivesNoMeter()
         {
-            byte[] t = MbusTelegram(0x02);
+            byte[] t = MbusTelegram(0x02, FabAndEnergy);
             t[t.Length - 2]++;
             Assert.False(new MBUSdecoder().TryDecodeElmerData(new ByteArray(t)));
-            Assert.Null(new MBUSmeters(new ByteArray(MbusTelegram(0x07))).ident);
+            Assert.Null(new MBUSmeters(new ByteArray(t)).ident);
+            Assert.Null(new MBUSmeters(new ByteArray(MbusTelegram(0x07, FabAndEnergy))).ident);
         }
     }
 }

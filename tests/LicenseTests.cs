@@ -218,7 +218,8 @@ namespace ENVIS.Tests
         }
 
         // Job 3, licensed and used devices from the service: it holds no licence, so nothing is licensed and
-        // a licence file offered to it is refused; the used devices are counted from those it holds.
+        // a licence file offered to it is refused; the used devices are counted from those it holds, each type
+        // in a row of its own (licensed 0), which Remove counts and Undo brings back as it was.
         [Fact]
         public void ServiceListsNoLicenceAndRefusesLicenceFile()
         {
@@ -231,8 +232,16 @@ namespace ENVIS.Tests
                     devices.Add(new AvailableDevice { Identify = new SmpIdentify { Identifycation = new CIdentification((ushort)0x30, type) } });
                 WithLicenseDialog(devices, lf =>
                 {
-                    Assert.Equal(0, ((DataGridView)Get(lf, "DGV_Licensed")).Rows.Count);
+                    DataGridView dgv = (DataGridView)Get(lf, "DGV_Licensed");
+                    Func<string[]> used = () => dgv.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value + "/" + r.Cells[2].Value).ToArray();
+                    Assert.Equal(new[] { "SMP/PQ/V=0/2", "SML/M/N=0/1" }, used());
                     Assert.Equal(new[] { new uint[] { 0x4000, 0x30, 2 }, new uint[] { 0x1000, 0x30, 1 } }, (List<uint[]>)Get(lf, "UsedList"));
+                    dgv.ClearSelection();
+                    dgv.Rows[1].Selected = true;
+                    ((Button)Get(lf, "BTN_RmvLic")).PerformClick();
+                    Assert.Equal(new[] { "0", "SMP/PQ/V=0/2" }, new[] { ((Label)Get(lf, "LBL_RemDevs")).Text }.Concat(used()));
+                    lf.BTN_UndoChngs.PerformClick();
+                    Assert.Equal(new[] { "SMP/PQ/V=0/2", "SML/M/N=0/1" }, used());
                     Answer(lf.OFD_openlicfile, file, lf.BTN_loadlcsfile.PerformClick);
                     Label error = (Label)Get(lf, "LBL_Error");
                     WaitFor(() => error.Text == Translation.LicsNotLoad);

@@ -440,6 +440,9 @@ namespace Client
         private void BTN_UndoChngs_Click(object sender, EventArgs e)
         {
             // Restores the rows removed from DGV_Licensed with their usage, and resets the counter.
+            // The grid is emptied first: SetLicensedList keeps it when nothing is licensed, and the
+            // usage would be added twice.
+            DGV_Licensed.Rows.Clear();
             SetLicensedList(LicensedList);
             SetUsedList(UsedList);
             LBL_RemDevs.Text = "0";
@@ -700,9 +703,8 @@ namespace Client
                         rw[1] = dev[2].ToString();
                         row_exists = false;
 
-                        // Usage is only merged into rows already created by SetLicensedList. With
-                        // an empty licensed grid nothing happens, and no new row is ever added
-                        // here.
+                        // Usage is merged into the row SetLicensedList created for the type; a type
+                        // without one gets a row of its own with a licensed quantity of 0.
                         if (DGV_Licensed.Rows.Count > 0)
                         {
                             foreach (DataGridViewRow row in DGV_Licensed.Rows)
@@ -714,20 +716,17 @@ namespace Client
                                     break;
                                 }
                             }
+                        }
 
-                            if (row_exists)
-                            {
-                                // An empty Used cell counts as the column's NullValue "0", so the
-                                // first addition starts from zero (Mono's FormattedValue gives "").
-                                DGV_Licensed.Rows[rownum].Cells["Used"].Value = int.Parse((DGV_Licensed.Rows[rownum].Cells["Used"].Value ?? Used.DefaultCellStyle.NullValue).ToString()) + int.Parse(rw[1]);
-                            }
-                            else
-                            {
-                                // When no row matches, rownum still holds the index from an
-                                // earlier match, or 0. That row's Used value is written back
-                                // unchanged.
-                                DGV_Licensed.Rows[rownum].Cells["Used"].Value = int.Parse((DGV_Licensed.Rows[rownum].Cells["Used"].Value ?? Used.DefaultCellStyle.NullValue).ToString());
-                            }
+                        if (row_exists)
+                        {
+                            // An empty Used cell counts as the column's NullValue "0", so the
+                            // first addition starts from zero (Mono's FormattedValue gives "").
+                            DGV_Licensed.Rows[rownum].Cells["Used"].Value = int.Parse((DGV_Licensed.Rows[rownum].Cells["Used"].Value ?? Used.DefaultCellStyle.NullValue).ToString()) + int.Parse(rw[1]);
+                        }
+                        else
+                        {
+                            DGV_Licensed.Rows.Add(rw[0], "0", rw[1]);
                         }
                     }
 

@@ -165,6 +165,8 @@ namespace ENVIS.Tests
         [Theory]
         [InlineData("envis.example.com", "smtp.example.com", "WrongMailFormat")]
         [InlineData("envis@example.com", "no smtp host", "WrongSMTPFormat")]
+        [InlineData("x", "smtp.example.com", "WrongMailFormat")]
+        [InlineData("envis@example.com", "my smtp server!x.com", "WrongSMTPFormat")]
         public void WrongSenderOrSmtpShowsItsMessageAndSendsNothing(string sender, string smtp, string message)
         {
             using (FRM_ApplicationSetup setup = Open(1))

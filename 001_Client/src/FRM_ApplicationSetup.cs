@@ -307,9 +307,8 @@ namespace Client
             
             MailStruct _MailStruct = new MailStruct();
             _MailStruct.receiver = new List<string>();
-            // A sender of one character skips format validation because of the Length > 1 test, so
-            // it is stored as typed. SMTP is checked whenever it is non-empty.
-            if (TXB_sender.Text.Length > 1 && ParseEmail(TXB_sender.Text) == false)
+            // Sender and SMTP are each checked whenever they are non-empty.
+            if (TXB_sender.Text.Length > 0 && ParseEmail(TXB_sender.Text) == false)
             {
                 MessageBox.Show(Translation.WrongMailFormat);
                 _MailConfig = null;
@@ -374,7 +373,7 @@ namespace Client
         /// <returns></returns>
         private bool ParseSmtp(string smtp)
         {
-            string pattern = @"(([0-9]{1,3}\.){3}[0-9]{1,3}|([0-9a-zA-Z_!~*'()-]+\.)*([0-9a-zA-Z][0-9a-zA-Z-]{0,61})?[0-9a-zA-Z]\.[a-zA-Z]{2,6})$";
+            string pattern = @"^(([0-9]{1,3}\.){3}[0-9]{1,3}|([0-9a-zA-Z_!~*'()-]+\.)*([0-9a-zA-Z][0-9a-zA-Z-]{0,61})?[0-9a-zA-Z]\.[a-zA-Z]{2,6})$";
             System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(pattern);
             bool ret = reg.IsMatch(smtp);
             return ret;

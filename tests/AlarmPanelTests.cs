@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Client.Panels;
+using Client.Resources;
+using QUADETOR.Communication;
 using QUADETOR.Lib;
 using QUADETOR.Remoting.Message;
 using QUADETOR.Remoting.Structures;
@@ -100,6 +104,73 @@ namespace ENVIS.Tests
                     }
                 }
             }
+        }
+
+        static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>
+        /// The main window against the service stand-in holding one SMP, its alarm loop panel opened with the
+        /// operations panel's Alarms button once the device's alarm types are in.
+        /// </summary>
+        static void WithAlarmLoop(Action<AddAlarmLoopPanel> body)
+        {
+            string statePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            AvailableDevice dev = new AvailableDevice { Identify = Ident(0x0030, 0x4000), DeviceUrl = new DeviceUrl("tcp://127.0.0.1:10001/1") };
+            try
+            {
+                using (ServiceStandIn service = new ServiceStandIn(statePath, new List<AvailableDevice> { dev }))
+                {
+                    service.Main.operationsPanel.TS_BTN_Alarms.PerformClick();
+                    Assert.True(Ui.WaitFor(() => Find<DataGridView>(service.Main.alarmLoopPanel, "DGV_AlarmsDigit").Rows.Count > 0));
+                    body(service.Main.alarmLoopPanel);
+                }
+            }
+            finally
+            {
+                File.Delete(statePath);
+            }
+        }
+
+        // Job 5: in edit mode a click on an analog row's threshold [%] unlocks it and the value typed there is
+        // saved; with an alarm on and no notification chosen, Set asks once whether to continue anyway.
+        [Fact]
+        public void TypedThresholdIsSavedAfterOneQuestion()
+        {
+            WithAlarmLoop(panel =>
+            {
+                DataGridView dgv = Find<DataGridView>(panel, "DGV_AlarmsDigit");
+                panel.BTN_Edit.PerformClick();
+                int row = dgv.Rows.Cast<DataGridViewRow>().First(r => r.Cells["Thresh"] is AddAlarmLoopPanel.DataGridViewNumericUpDownCell).Index;
+                DataGridViewCell cell = dgv.Rows[row].Cells["Thresh"];
+                dgv.Rows[row].Cells["EnblD"].Value = true;
+                dgv.CurrentCell = cell;
+                typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dgv,
+                    new object[] { new DataGridViewCellMouseEventArgs(cell.ColumnIndex, row, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                Assert.True(dgv.BeginEdit(true));
+                dgv.EditingControl.Text = "110";
+                dgv.EndEdit();
+
+                List<string> asked = new List<string>();
+                using (Timer timer = new Timer { Interval = 100 })
+                {
+                    timer.Tick += delegate
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                        {
+                            asked.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                            box.Controls.OfType<Button>().First().PerformClick();
+                        }
+                    };
+                    timer.Start();
+                    panel.BTN_Set.PerformClick();
+                }
+                Assert.Equal(new[] { "You have not selected any notification method." + Environment.NewLine + "Do you want to continue anyway?" }, asked);
+                // the service's reply puts in a new cell holding the number it keeps
+                Assert.True(Ui.WaitFor(() => 110.Equals(dgv.Rows[row].Cells["Thresh"].Value)));
+            });
         }
 
         [Fact]

@@ -684,9 +684,11 @@ namespace Client.Panels
 
             DGV_AlarmsDigit.ReadOnly = rdonly;
             // These columns stay read-only even in edit mode. Numeric Thresh cells are unlocked
-            // one at a time by the click handlers.
+            // one at a time by the click handlers, so they are locked cell by cell: under Mono a
+            // cell of a read-only column stays read-only.
             DGV_AlarmsDigit.Columns["AlarmTypeD"].ReadOnly = true;
-            DGV_AlarmsDigit.Columns["Thresh"].ReadOnly = true;
+            foreach (DataGridViewRow row in DGV_AlarmsDigit.Rows)
+                row.Cells["Thresh"].ReadOnly = true;
             DGV_AlarmsDigit.Columns["ActualValueD"].ReadOnly = true;
 
             // Set and Cancel appear only in edit mode and Edit only outside it.

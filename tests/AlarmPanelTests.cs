@@ -173,6 +173,25 @@ namespace ENVIS.Tests
             });
         }
 
+        // Job 5: the longest repeat time that the spinners allow is saved as it is, and the countdown to the
+        // loop's next check shows its days, like the repeat time.
+        [Fact]
+        public void LongestRepeatTimeIsSavedAndCountedDownWithItsDays()
+        {
+            WithAlarmLoop(panel =>
+            {
+                RepeatTimePanel time = Find<RepeatTimePanel>(panel, "PANEL_repeattime");
+                NumericUpDown[] uds = { time.DaysUD, time.HoursUD, time.MinutesUD, time.SecondsUD };
+                Label countdown = Find<Label>(panel, "LBL_countdown");
+                panel.BTN_Edit.PerformClick();
+                foreach (NumericUpDown ud in uds)
+                    ud.Value = ud.Maximum;
+                panel.BTN_Set.PerformClick();
+                Assert.True(Ui.WaitFor(() => countdown.Text.StartsWith(time.DaysUD.Maximum + " " + Translation.Days + " 23:59:")), countdown.Text);
+                Assert.Equal(uds.Select(ud => ud.Maximum), uds.Select(ud => ud.Value));
+            });
+        }
+
         [Fact]
         public void EditAndRemoveShowOnlyOnTheArchiveTab()
         {

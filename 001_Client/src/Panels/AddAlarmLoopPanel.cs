@@ -291,10 +291,10 @@ namespace Client.Panels
                 {
                     toSet = 0;
                 }
-                // DateTime rejects negative ticks, which is why toSet is clamped to zero above.
-                // The remaining time is shown as a time of day: 300 s repeat with the last check
-                // 120 s ago gives 180 s, shown as "00:03:00".
-                LBL_countdown.Text = String.Format("{0:HH:mm:ss}", new DateTime(toSet));
+                // A check that is already due shows zero, which is why toSet is clamped above.
+                // The remaining time is shown with its days, like the repeat time: 1 day 2 h repeat
+                // with the last check 2 s ago shows "1 days 01:59:58".
+                LBL_countdown.Text = String.Format("{0} {1} {2:hh\\:mm\\:ss}", new TimeSpan(toSet).Days, Resources.Translation.Days, new TimeSpan(toSet));
                 //***Danger***
 
 

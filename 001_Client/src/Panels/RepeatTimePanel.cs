@@ -21,8 +21,9 @@ namespace Client.Panels
             flow.Dock = DockStyle.Fill;
             flow.WrapContents = false;
             flow.Controls.Add(NewLabel(Resources.Translation.RepTimeLoop));
-            // The largest loop time in seconds is int.MaxValue, which is 24855 whole days.
-            DaysUD = NewUD(flow, int.MaxValue / 86400);
+            // The largest loop time in seconds is int.MaxValue, so the days leave room for
+            // 23:59:59: 24854 days.
+            DaysUD = NewUD(flow, (int.MaxValue - 86399) / 86400);
             flow.Controls.Add(NewLabel(Resources.Translation.Days));
             HoursUD = NewUD(flow, 23);
             flow.Controls.Add(NewLabel(":"));

@@ -178,6 +178,27 @@ namespace ENVIS.Tests
             Assert.Null(ServiceState().MailStruct);
         }
 
+        // The alarm loop panel's Alarm settings button opens the dialog on its mail notification tab.
+        [Fact]
+        public void AlarmSettingsButtonOpensTheMailTab()
+        {
+            int tab = -1;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (FRM_ApplicationSetup setup in Application.OpenForms.OfType<FRM_ApplicationSetup>().ToList())
+                {
+                    tab = Get<DevExpress.XtraTab.XtraTabControl>(setup, "xtraTabControl1").SelectedTabPageIndex;
+                    setup.Close();
+                }
+            };
+            timer.Start();
+            main.operationsPanel.TS_BTN_Alarms.PerformClick();
+            main.alarmLoopPanel.BTN_AlarmSetting.PerformClick();
+            timer.Dispose();
+            Assert.Equal(1, tab);
+        }
+
         [Fact]
         public void DrivesAndLimitAreListedAndOKSendsTheLimit()
         {

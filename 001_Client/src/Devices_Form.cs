@@ -54,6 +54,7 @@ namespace Client
             operationsPanel.TS_BTN_Alarms.Click += (s, e) => ShowAlarms(true);
             alarmLoopPanel.BTN_back.Click += (s, e) => ShowAlarms(false);
             alarmLoopPanel.BTN_Set.Click += AlarmSet_Click;
+            alarmLoopPanel.BTN_AlarmSetting.Click += Settings_Click;
             // While the panel is read-only its timer asks every second for the loop's state, which
             // FillPanel shows with the countdown to the next check.
             alarmLoopPanel.timer1.Tick += (s, e) => RequestAlarms();
@@ -67,9 +68,13 @@ namespace Client
             queues.Received += Route;
         }
 
+        /// <summary>
+        /// The Configuration menu opens the settings on their first tab, the alarm loop's Alarm settings
+        /// button on the mail notification tab (1) that the loop's e-mail alerts use.
+        /// </summary>
         private void Settings_Click(object sender, EventArgs e)
         {
-            using (FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, Thread.CurrentThread.CurrentUICulture.Name, this, 0))
+            using (FRM_ApplicationSetup setup = new FRM_ApplicationSetup(null, Thread.CurrentThread.CurrentUICulture.Name, this, sender == alarmLoopPanel.BTN_AlarmSetting ? 1 : 0))
             {
                 if (setup.ShowDialog(this) == DialogResult.Retry)
                 {

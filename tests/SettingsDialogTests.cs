@@ -207,8 +207,10 @@ namespace ENVIS.Tests
                 // The user turns to the tab after the drives came in.
                 Get<DevExpress.XtraTab.XtraTabControl>(setup, "xtraTabControl1").SelectedTabPageIndex = 3;
                 Application.DoEvents();
-                Assert.Equal(DriveInfo.GetDrives().Count(d => d.DriveType == DriveType.Fixed && d.IsReady),
-                    Get<Control>(setup, "xtraScrollableControl1").Controls.Count);
+                Control drives = Get<Control>(setup, "xtraScrollableControl1");
+                Assert.Equal(DriveInfo.GetDrives().Count(d => d.DriveType == DriveType.Fixed && d.IsReady), drives.Controls.Count);
+                foreach (Control drive in drives.Controls)
+                    Assert.Matches("^[0-9.,]+ " + Translation.FreeOf + " [0-9.,]+ GB$", drive.Controls[1].Text);
                 DevExpress.XtraEditors.SpinEdit limit = Get<DevExpress.XtraEditors.SpinEdit>(setup, "spinEdit1");
                 Assert.Equal(100, limit.Value);
                 limit.Value = 2000;

@@ -21,7 +21,7 @@ namespace Client.Panels
             LBL_Name.SetBounds(4, 4, 150, 16);
             LBL_Name.Text = drive.VolumeLabel == drive.Name ? drive.Name : drive.Name + " " + drive.VolumeLabel;
             LBL_Space.SetBounds(160, 4, 190, 16);
-            LBL_Space.Text = string.Format("{0:0.0} GB free of {1:0.0} GB", drive.TotalFreeSpace / GB, drive.TotalSize / GB);
+            LBL_Space.Text = string.Format("{0:0.0} {1} {2:0.0} GB", drive.TotalFreeSpace / GB, Resources.Translation.FreeOf, drive.TotalSize / GB);
             PB_Used.SetBounds(4, 22, 340, 14);
             PB_Used.Maximum = 1000;
             if (drive.TotalSize > 0)

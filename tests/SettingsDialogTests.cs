@@ -165,6 +165,8 @@ namespace ENVIS.Tests
         [Theory]
         [InlineData("envis.example.com", "smtp.example.com", "WrongMailFormat")]
         [InlineData("envis@example.com", "no smtp host", "WrongSMTPFormat")]
+        [InlineData("x", "smtp.example.com", "WrongMailFormat")]
+        [InlineData("envis@example.com", "my smtp server!x.com", "WrongSMTPFormat")]
         public void WrongSenderOrSmtpShowsItsMessageAndSendsNothing(string sender, string smtp, string message)
         {
             using (FRM_ApplicationSetup setup = Open(1))
@@ -176,6 +178,27 @@ namespace ENVIS.Tests
             Assert.Null(ServiceState().MailStruct);
         }
 
+        // The alarm loop panel's Alarm settings button opens the dialog on its mail notification tab.
+        [Fact]
+        public void AlarmSettingsButtonOpensTheMailTab()
+        {
+            int tab = -1;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (FRM_ApplicationSetup setup in Application.OpenForms.OfType<FRM_ApplicationSetup>().ToList())
+                {
+                    tab = Get<DevExpress.XtraTab.XtraTabControl>(setup, "xtraTabControl1").SelectedTabPageIndex;
+                    setup.Close();
+                }
+            };
+            timer.Start();
+            main.operationsPanel.TS_BTN_Alarms.PerformClick();
+            main.alarmLoopPanel.BTN_AlarmSetting.PerformClick();
+            timer.Dispose();
+            Assert.Equal(1, tab);
+        }
+
         [Fact]
         public void DrivesAndLimitAreListedAndOKSendsTheLimit()
         {
@@ -184,8 +207,10 @@ namespace ENVIS.Tests
                 // The user turns to the tab after the drives came in.
                 Get<DevExpress.XtraTab.XtraTabControl>(setup, "xtraTabControl1").SelectedTabPageIndex = 3;
                 Application.DoEvents();
-                Assert.Equal(DriveInfo.GetDrives().Count(d => d.DriveType == DriveType.Fixed && d.IsReady),
-                    Get<Control>(setup, "xtraScrollableControl1").Controls.Count);
+                Control drives = Get<Control>(setup, "xtraScrollableControl1");
+                Assert.Equal(DriveInfo.GetDrives().Count(d => d.DriveType == DriveType.Fixed && d.IsReady), drives.Controls.Count);
+                foreach (Control drive in drives.Controls)
+                    Assert.Matches("^[0-9.,]+ " + Translation.FreeOf + " [0-9.,]+ GB$", drive.Controls[1].Text);
                 DevExpress.XtraEditors.SpinEdit limit = Get<DevExpress.XtraEditors.SpinEdit>(setup, "spinEdit1");
                 Assert.Equal(100, limit.Value);
                 limit.Value = 2000;

@@ -291,10 +291,10 @@ namespace Client.Panels
                 {
                     toSet = 0;
                 }
-                // DateTime rejects negative ticks, which is why toSet is clamped to zero above.
-                // The remaining time is shown as a time of day: 300 s repeat with the last check
-                // 120 s ago gives 180 s, shown as "00:03:00".
-                LBL_countdown.Text = String.Format("{0:HH:mm:ss}", new DateTime(toSet));
+                // A check that is already due shows zero, which is why toSet is clamped above.
+                // The remaining time is shown with its days, like the repeat time: 1 day 2 h repeat
+                // with the last check 2 s ago shows "1 days 01:59:58".
+                LBL_countdown.Text = String.Format("{0} {1} {2:hh\\:mm\\:ss}", new TimeSpan(toSet).Days, Resources.Translation.Days, new TimeSpan(toSet));
                 //***Danger***
 
 
@@ -684,9 +684,11 @@ namespace Client.Panels
 
             DGV_AlarmsDigit.ReadOnly = rdonly;
             // These columns stay read-only even in edit mode. Numeric Thresh cells are unlocked
-            // one at a time by the click handlers.
+            // one at a time by the click handlers, so they are locked cell by cell: under Mono a
+            // cell of a read-only column stays read-only.
             DGV_AlarmsDigit.Columns["AlarmTypeD"].ReadOnly = true;
-            DGV_AlarmsDigit.Columns["Thresh"].ReadOnly = true;
+            foreach (DataGridViewRow row in DGV_AlarmsDigit.Rows)
+                row.Cells["Thresh"].ReadOnly = true;
             DGV_AlarmsDigit.Columns["ActualValueD"].ReadOnly = true;
 
             // Set and Cancel appear only in edit mode and Edit only outside it.

@@ -153,20 +153,7 @@ namespace ENVIS.Tests
                 dgv.EditingControl.Text = "110";
                 dgv.EndEdit();
 
-                List<string> asked = new List<string>();
-                using (Timer timer = new Timer { Interval = 100 })
-                {
-                    timer.Tick += delegate
-                    {
-                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                        {
-                            asked.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
-                            box.Controls.OfType<Button>().First().PerformClick();
-                        }
-                    };
-                    timer.Start();
-                    panel.BTN_Set.PerformClick();
-                }
+                List<string> asked = Ui.ClickAnswering(panel.BTN_Set.PerformClick);
                 Assert.Equal(new[] { "You have not selected any notification method." + Environment.NewLine + "Do you want to continue anyway?" }, asked);
                 // the service's reply puts in a new cell holding the number it keeps
                 Assert.True(Ui.WaitFor(() => 110.Equals(dgv.Rows[row].Cells["Thresh"].Value)));

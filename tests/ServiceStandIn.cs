@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Client;
@@ -63,6 +65,26 @@ namespace ENVIS.Tests
                 Thread.Sleep(20);
             }
             return done();
+        }
+
+        /// <summary>Runs click; each message box it shows is answered with its first button (OK, Yes) and its text returned.</summary>
+        public static List<string> ClickAnswering(Action click)
+        {
+            List<string> texts = new List<string>();
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                    {
+                        texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                        box.Controls.OfType<Button>().First().PerformClick();
+                    }
+                };
+                timer.Start();
+                click();
+            }
+            return texts;
         }
     }
 }

@@ -67,23 +67,10 @@ namespace ENVIS.Tests
             Assert.True(Ui.WaitFor(done));
         }
 
-        /// <summary>Clicks OK; each message box it shows is answered with its first button (OK, Yes) and its text returned.</summary>
+        /// <summary>Clicks OK and answers the message boxes it shows (Ui.ClickAnswering); their texts are returned.</summary>
         private static List<string> ClickOK(FRM_ApplicationSetup setup)
         {
-            List<string> texts = new List<string>();
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += delegate
-            {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    texts.Add(Get<string>(box, "msgbox_text"));
-                    box.Controls.OfType<Button>().First().PerformClick();
-                }
-            };
-            timer.Start();
-            Get<Button>(setup, "BTN_OK").PerformClick();
-            timer.Dispose();
-            return texts;
+            return Ui.ClickAnswering(Get<Button>(setup, "BTN_OK").PerformClick);
         }
 
         /// <summary>What the service keeps, once the SETDRIVESINFO that OK sends last has been stored.</summary>

@@ -161,8 +161,10 @@ namespace ENVIS.Tests
                 Get<TextBox>(setup, "TXB_sender").Text = sender;
                 Get<TextBox>(setup, "SMTPTxb").Text = smtp;
                 Assert.Equal(new[] { Translation.ResourceManager.GetString(message) }, ClickOK(setup));
+                // the dialog stays open, so that the user can set it right
+                Assert.NotEqual(DialogResult.OK, setup.DialogResult);
             }
-            Assert.Null(ServiceState().MailStruct);
+            Assert.False(File.Exists(statePath));
         }
 
         // The alarm loop panel's Alarm settings button opens the dialog on its mail notification tab.

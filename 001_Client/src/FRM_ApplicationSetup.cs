@@ -19,6 +19,7 @@ namespace Client
         private int oldLanguageInd;
         public Devices_Form MainForm;
         private MailStruct _MailConfig;
+        private List<string> _MailReceivers;
         private bool change;
         public List<MyDriveInfo> _DriveSetting;
         public class LanguageStr 
@@ -212,6 +213,10 @@ namespace Client
                 MsgBody MessBody;
                 MessBody = new MsgBody();
                 MessBody.MailStruct = MailConfig;
+                if (MessBody.MailStruct == null)
+                {
+                    return;
+                }
                 if (MessBody.MailStruct != null)
                 {
                     MainForm.queues.Send("SETMAILNTF", MessBody);
@@ -285,8 +290,8 @@ namespace Client
             get
             {
                 // Reading MailConfig rebuilds the struct from the controls every time and may show
-                // a message box. On invalid input it yields null, which makes BTN_OK_Click skip
-                // the SETMAILNTF send.
+                // a message box. On invalid input it yields null, which makes BTN_OK_Click return
+                // and keep the form open.
                 refreshConfig();
                 return _MailConfig;
             }
@@ -305,8 +310,12 @@ namespace Client
         private void refreshConfig()
         {
             
+            if (_MailConfig != null)
+            {
+                _MailReceivers = _MailConfig.receiver;
+            }
             MailStruct _MailStruct = new MailStruct();
-            _MailStruct.receiver = new List<string>();
+            _MailStruct.receiver = _MailReceivers ?? new List<string>();
             // Sender and SMTP are each checked whenever they are non-empty.
             if (TXB_sender.Text.Length > 0 && ParseEmail(TXB_sender.Text) == false)
             {
@@ -440,7 +449,7 @@ namespace Client
 
         private void FRM_ApplicationSetup_Load(object sender, EventArgs e)
         {
-            if (MainForm != null)
+            if (MainForm != null && MainForm.queues != null)
             {
                 // Requests current mail and drive settings; the replies are expected to arrive
                 // through MailConfig and DriveSetting, which marshal to the UI thread with Invoke.

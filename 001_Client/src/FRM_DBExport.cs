@@ -32,10 +32,11 @@ namespace Client
             PNL_DBExport.GetSetting();
 
             // This button is never added to Controls; it serves only as the form's CancelButton,
-            // whose click runs the session-restoring handler.
+            // whose click closes the form; closing runs the session-restoring handler.
             Button btn = new Button();
-            btn.Click += new EventHandler(Close);
+            btn.Click += (s, e) => this.Close();
             this.CancelButton = btn;
+            this.FormClosing += Close;
         }
 
         private void Close(object sender, EventArgs e)
@@ -53,8 +54,6 @@ namespace Client
                 }
             }
             catch { }
-            // This call takes no arguments, so it resolves to Form.Close, not this handler.
-            this.Close();
 
         }
     }

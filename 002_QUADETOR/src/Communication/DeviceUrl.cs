@@ -428,13 +428,13 @@ namespace QUADETOR.Communication
             // address.
             bool ret = false;
 
-            // When only one side is TCP, the check falls to the COM branch, which reads BoundRate.
-            // That throws if the channel has no ':' part.
+            // When only one side is TCP, the check falls to the COM branch, which compares the
+            // whole channel.
             if (u.isTCP && this.isTCP)
             {
                 if (u.IP == this.IP)
                 {
-                    if (u.Tcp_Port == this.Tcp_Port)
+                    if (u.communicationChannel == this.communicationChannel)
                     {
                         if (String.IsNullOrEmpty(u.AltDevAddr) && String.IsNullOrEmpty(this.AltDevAddr))
                         {
@@ -448,7 +448,7 @@ namespace QUADETOR.Communication
 
                 }
             }
-            else if ((u.ComName == this.ComName) && (u.BoundRate == this.BoundRate))
+            else if (u.communicationChannel == this.communicationChannel)
             {
                 if (String.IsNullOrEmpty(u.AltDevAddr) && String.IsNullOrEmpty(this.AltDevAddr))
                 {

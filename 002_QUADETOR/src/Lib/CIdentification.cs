@@ -126,7 +126,7 @@ namespace QUADETOR.Lib
 		}
 
 		public CIdentification(EPropsType propsType, params EDeviceType[] devTypes) {
-			this.propsType = propsType;
+			_propsType = propsType;
 			deviceTypes.AddRange(devTypes);
 		}
 

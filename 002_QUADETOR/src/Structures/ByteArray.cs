@@ -147,7 +147,7 @@ namespace QUADETOR.Structures
 
         public void genSum(ushort start, ushort stop)
         {
-            _bytes[stop + 1] = calcSum(start, stop);
+            _bytes[stop] = calcSum(start, stop);
         }
         public void genSum()
         {
@@ -157,8 +157,8 @@ namespace QUADETOR.Structures
         public void genCrc(ushort start, ushort stop)
         {
             ushort crc = calcCrc(start, stop);
+            _bytes[stop] = (byte)(crc >> 8);
             _bytes[stop + 1] = (byte)(crc);
-            _bytes[stop + 2] = (byte)(crc >> 8);
         }
         public void genCrc()
         {

@@ -89,7 +89,8 @@ namespace QUADETOR.Structures.Calibrators
                 Globls.Kalibrator = new DeviceKalibrator();
             }
 
-            // Replaces any earlier port object without closing it first.
+            // Closes and replaces any earlier port object.
+            Close();
             Globls.Kalibrator.serialPort = new SerialPort(portName, portSpeed, parita, stopbity, bity);
             Globls.Kalibrator.serialPort.ReadTimeout = 2000;
             Globls.Kalibrator.serialPort.WriteTimeout = 2000;
@@ -100,8 +101,16 @@ namespace QUADETOR.Structures.Calibrators
             Comunicate("*REM");
             string identifikacia = Comunicate("*IDN?");
 
+            if (identifikacia == "Zadna Odpoved" || identifikacia == "Nejde Zapsat")
+            {
+                Close();
+                Globls.errorStatus = identifikacia;
+                Globls.connected = false;
+                return CalibratorsBasic.ETyp_Kalibratoru.Undefined;
+            }
+
             // Only a reply that contains MEATEST but not MEATEST,M133 counts as the old model; a
-            // no-reply text such as "Zadna Odpoved" falls through to the new-model commands.
+            // missing reply leaves the calibrator unconnected.
             if (!identifikacia.Contains("MEATEST,M133") && identifikacia.Contains("MEATEST"))
             {
                 // Stara verzia meatest.

@@ -24,7 +24,7 @@ namespace QUADETOR.Structures.Novar
 
         public uint RegMode;
         public byte AvgRegTime;
-        public RegParType[] RegPar = new RegParType[2];
+        public RegParType[] RegPar = new RegParType[] { new RegParType(), new RegParType() };
         public byte Group;
         public byte[] DischargeTime = new byte[2];
         public float[,] CLVal = new float[6, 18];

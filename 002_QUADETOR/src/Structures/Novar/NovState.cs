@@ -922,9 +922,9 @@ namespace QUADETOR.Structures.Novar
 			result.append_u8(Phase3.THDI);
 
 			// HarI must hold exactly 9 bytes to keep the later fields at the right offsets.
-			result.append_ByteArray(Phase1.HarI);
-			result.append_ByteArray(Phase2.HarI);
-			result.append_ByteArray(Phase3.HarI);
+			result.append_ByteArray(Phase1.HarI ?? EmptyHarI());
+			result.append_ByteArray(Phase2.HarI ?? EmptyHarI());
+			result.append_ByteArray(Phase3.HarI ?? EmptyHarI());
 
 			
 
@@ -936,6 +936,13 @@ namespace QUADETOR.Structures.Novar
 			result.append_u16_BE(Phase2.U50);
 			result.append_u16_BE(Phase3.U50);
 			return result;
+		}
+		private static byte[] EmptyHarI()
+		{
+			byte[] harI = new byte[9];
+			for (int i = 0; i < harI.Length; i++)
+				harI[i] = 255;
+			return harI;
 		}
 		public override byte GetCMD()
 		{

@@ -167,15 +167,19 @@ namespace QUADETOR.Structures
         cI = returnType.GetConstructor(new Type[] { typeof(Session) });
       }
 
-      // The parameterless constructor is used only when the target has no Session constructor and
-      // the source is an XPObject; any other source gets its Session passed as the argument.
-      if (cI == null && obj is XPObject)
+      // The parameterless constructor is used when the target has no Session constructor;
+      // otherwise the source's Session, or the default session, is passed as the argument.
+      if (cI == null)
       {
         cI = returnType.GetConstructor(new Type[] {  });
+        if (cI == null && returnType.IsInstanceOfType(obj))
+        {
+          return obj;
+        }
       }
       else
       {
-        param = new object[] { (obj as XPLiteObject).Session };
+        param = new object[] { obj is XPBaseObject ? (obj as XPBaseObject).Session : XpoDefault.Session };
       }
 
       message = cI.Invoke(param);
@@ -218,7 +222,12 @@ namespace QUADETOR.Structures
           // Constants cannot be set by reflection, so literal fields are skipped.
           if(!fO.IsLiteral)
           {
-            fO.SetValue(message, fi.GetValue(obj));
+            value = fi.GetValue(obj);
+            if(value != null && !fO.FieldType.IsInstanceOfType(value))
+            {
+              value = ConvertXPLite(value, fO.FieldType);
+            }
+            fO.SetValue(message, value);
           }
         }
       }

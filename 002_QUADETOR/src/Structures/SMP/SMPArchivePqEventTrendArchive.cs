@@ -137,9 +137,12 @@ namespace QUADETOR.Structures.SMP
                     // records.
                     if ((messageQuadetorLong.messageLength + 4 - 19) % 1220 == 0)
                     {
-                        // dataLength is not reset between messages, so once 1220 is chosen it
-                        // stays for every later message in the list.
+                        // dataLength is chosen again for each message in the list.
                         dataLength = 1220;
+                    }
+                    else
+                    {
+                        dataLength = 2420;
                     }
                     ByteArray baseStatus = messageQuadetorLong.read_ByteArray((ushort)4, (ushort)(4 + 15));
                     messageQuadetorLong.counter = 19;

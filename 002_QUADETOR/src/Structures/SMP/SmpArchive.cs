@@ -532,13 +532,7 @@ namespace QUADETOR.Structures.SMP
                     recordLength = (new SmpArchivePqOscilogram()).getArcLen();
                     break;
                 case eGetRangeFlag.PQEVENTARCHIVE:
-                    recordLength = (new SmpArchivePqEventTrendArchive()).getArcLen();
-                    // Same rule as above with 1220-byte records; it overrides the type's own
-                    // length only when the payload divides evenly.
-                    if ((answers[0].messageLength + 4 - 19) % 1220 == 0)
-                    {
-                        recordLength = 1220;
-                    }
+                    // Set for each message below.
                     break;
                 case eGetRangeFlag.DEBUG:
                     recordLength = (new SmpArchiveDebug()).getArcLen();
@@ -555,6 +549,13 @@ namespace QUADETOR.Structures.SMP
                     if (msg.bytes.Length < 20)
                     {
                         continue;
+                    }
+
+                    // Trend records are 1220 bytes long in a message whose payload divides evenly
+                    // by 1220, else the type's own length; this is judged for each message.
+                    if ((eGetRangeFlag)archiveType == eGetRangeFlag.PQEVENTARCHIVE)
+                    {
+                        recordLength = (msg.messageLength + 4 - 19) % 1220 == 0 ? (ushort)1220 : (new SmpArchivePqEventTrendArchive()).getArcLen();
                     }
 
                     ByteArray structure = msg.read_ByteArray(4, 19);

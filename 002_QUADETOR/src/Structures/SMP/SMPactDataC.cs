@@ -213,7 +213,7 @@ namespace QUADETOR.Structures.SMP
                     {
                         proben = config.Multiplier[i].ProbeType;
                         mul = config.Multiplier[i].Mul;
-                        mulN = config.Multiplier[i].Mul;
+                        mulN = config.Multiplier[i].MulN;
                     }
                     else
                     {
@@ -365,7 +365,7 @@ namespace QUADETOR.Structures.SMP
                         if (config.Multiplier != null && config.Multiplier.Length > i && config.Multiplier[i] != null)
                         {
                             mul = config.Multiplier[i].Mul;
-                            mulN = config.Multiplier[i].Mul;
+                            mulN = config.Multiplier[i].MulN;
                         }
                         else
                         {

@@ -141,6 +141,7 @@ namespace QUADETOR.Structures
                 // MAIN
                 main = new TCalibMain();
                 main.d = new TCalibMain.M_SMP();
+                header.TypOfCalibrTab = 1;
                 main.TypOfCalibrTab = header.TypOfCalibrTab;
                 main.Version = header.Version;
                 main.Len = basic.TABLE_1_LEN;

@@ -176,7 +176,7 @@ namespace QUADETOR.Types
                 else
                 {
                     Type typ = objekt.GetType();
-                    if (typ == typeof(DateTime) && Value is double)
+                    if (typ.GetProperty(strs[strs.Length - 1]).PropertyType == typeof(DateTime) && Value is double)
                     {
                         double d = (double)Value;
                         if (double.IsNaN(d) || double.IsInfinity(d))
@@ -893,6 +893,8 @@ namespace QUADETOR.Types
             int newi1 = i1 % 4 + 1;
             int newi2 = i1 / 4 + 1;
             string pre = "";
+            if (this.QuantityAtribute == null || this.QuantityAtribute.subgroup == null)
+            { return base.GetUserName(temp, SimonPQ); }
             string qaunt = this.QuantityAtribute.subgroup;
             // The "F<group>." prefix is added only when SimonPQ is set and the subgroup contains
             // no capital "U".

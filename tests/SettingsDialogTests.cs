@@ -11,6 +11,8 @@ using System.Xml.Serialization;
 using Client;
 using Client.Resources;
 using QUADETOR.Lib;
+using QUADETOR.Remoting.Message;
+using QUADETOR.Remoting.Structures;
 using log4net.Core;
 using Xunit;
 
@@ -130,6 +132,11 @@ namespace ENVIS.Tests
         [Fact]
         public void MailSettingsGoToTheServiceAndShowWhenReopened()
         {
+            // the receivers that the service holds are kept, as the dialog has no field for them
+            Msg set = new Msg();
+            set.hd.Req = "SETMAILNTF";
+            set.bd.MailStruct = new MailStruct { receiver = new List<string> { "alarm@example.com" } };
+            service.Service.Answer(set);
             using (FRM_ApplicationSetup setup = Open(1))
             {
                 Get<TextBox>(setup, "TXB_sender").Text = "envis@example.com";
@@ -147,6 +154,7 @@ namespace ENVIS.Tests
                 Assert.Equal("user", Get<TextBox>(setup, "UserTxb").Text);
                 Assert.Equal("secret", Get<TextBox>(setup, "PassTxb").Text);
             }
+            Assert.Equal(new[] { "alarm@example.com" }, ServiceState().MailStruct.receiver);
         }
 
         [Theory]

@@ -71,5 +71,21 @@ namespace ENVIS.Tests
             Assert.False(File.Exists(Path.Combine(dir, "EnvisService.state.xml")));
             Directory.Delete(dir, true);
         }
+
+        // Closing the window by its close box, as by Escape, puts back the default session.
+        [Fact]
+        public void ClosingTheWindowRestoresTheDefaultSession()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            DevExpress.Xpo.Session before = null;
+            WithExportWindow(dir, export =>
+            {
+                export.PNL_DBExport.DataSource = new System.Data.SqlClient.SqlConnection();
+                before = DevExpress.Xpo.XpoDefault.Session;
+                export.Close();
+            });
+            Assert.NotSame(before, DevExpress.Xpo.XpoDefault.Session);
+            Directory.Delete(dir, true);
+        }
     }
 }

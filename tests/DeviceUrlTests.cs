@@ -31,6 +31,8 @@ namespace ENVIS.Tests
             Assert.False(com.isTCP);
             Assert.Equal("com3", com.ComName);
             Assert.Equal(9600, com.BoundRate);
+            Assert.False(new DeviceUrl("com://com3/1").isSameDevice(com));
+            Assert.True(new DeviceUrl("tcp://127.0.0.1/1").isSameDevice(new DeviceUrl("tcp://127.0.0.1/1")));
 
             Assert.Throws<InvalidStructureException>(() => new DeviceUrl("udp://127.0.0.1/1"));
             Assert.Throws<InvalidStructureException>(() => new DeviceUrl("tcp://127.0.0.1:2101/x"));

@@ -143,6 +143,8 @@ namespace ENVIS.Tests
                 bad.bytes[5] ^= 0xFF;
                 Assert.False(bad.isAnswer());
                 Assert.Null(ch.communicate(null, bad, null));
+                bad.genCrc(0, 7);
+                Assert.True(bad.isAnswer());
                 MessageQuadetorShort badSum = MessageQuadetorShort.getIdentify(5);
                 badSum.bytes[3] ^= 0xFF;
                 Assert.Null(ch.communicate(badSum, null));
@@ -196,6 +198,8 @@ namespace ENVIS.Tests
             m.messageCheckSum = 0x42;
             Assert.Equal(8, m.bytes.Length);
             Assert.Equal(0x42, m.bytes[7]);
+            m.genSum(0, 7);
+            Assert.True(m.isAnswer());
         }
 
         [Fact]

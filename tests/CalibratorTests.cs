@@ -124,6 +124,13 @@ namespace ENVIS.Tests
                     Assert.Equal(CalibratorsBasic.ETyp_Kalibratoru.Meatest_New, MeatestNewKalibrator.OpenPort(pair.A, 9600));
                     Assert.True(t.Wait(5000));
                     Assert.Equal(new[] { "*REM", "*IDN?", "SYST:REM", "PAC:FREQ 50" }, heard);
+                    // Opened again, on a device that gives no reply: no calibrator, and no port left open.
+                    heard.Clear();
+                    t = ScpiPeer(peer, heard, "*IDN?", new Dictionary<string, string>());
+                    Assert.Equal(CalibratorsBasic.ETyp_Kalibratoru.Undefined, MeatestNewKalibrator.OpenPort(pair.A, 9600));
+                    Assert.False(MeatestNewKalibrator.Globls.connected);
+                    Assert.True(t.Wait(5000));
+                    Assert.Equal(0, OpenOn(pair.A));
                 }
                 finally
                 {

@@ -161,6 +161,12 @@ namespace ENVIS.Tests
             NovState s = new NovState(new ByteArray(b));
             Assert.Equal((ushort)(b[6] << 8 | b[7]), s.MTP);
             Assert.Equal(b, s.toByteArray().bytes);
+            // With phases, one of them missing: the phases after it keep their offsets.
+            s = new NovState(new ByteArray(Block(135, 0, 1, 2, 3, 4, 5, 49, 54, 55)));
+            s.Phase2 = null;
+            NovState r = new NovState(s.toByteArray());
+            Assert.Equal(s.Phase3.HarI, r.Phase3.HarI);
+            Assert.Equal(s.Phase3.U50, r.Phase3.U50);
             byte[] ess = Block(110), st = Block(34);
             Assert.Equal(ess, new NovESSType(new ByteArray(ess)).toByteArray().bytes);
             Assert.Equal(st, new NovStatus(new ByteArray(st)).toByteArray().bytes);

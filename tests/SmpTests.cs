@@ -151,6 +151,12 @@ namespace ENVIS.Tests
                 Assert.Equal(count == 3 ? 91 : 163, b.Length);
                 Assert.Equal(b, new SmpInstallConfig(new ByteArray(b)).toByteArray().bytes);
             }
+
+            // An SMP calibration table reads its values back from its image.
+            var uc = new UniversalConstants(EDeviceType.DT1_SMP);
+            ((UniversalConstants.TCalibMain.M_SMP)uc.main.d).KalibracniU = 1.5f;
+            var back = new UniversalConstants(new ByteArray(uc.toByteArray().bytes));
+            Assert.Equal(1.5f, Assert.IsType<UniversalConstants.TCalibMain.M_SMP>(back.main.d).KalibracniU);
         }
 
         // Actual data frame: config word, 20-byte header, phase data, 64 harmonic orders of 5

@@ -270,6 +270,11 @@ namespace ENVIS.Tests
             Assert.True(PropertyFunctions.SetMemberValue(back, "MTN", 400));
             Assert.Equal(400u, PropertyFunctions.GetMemberValue(back, "MTN"));
             Assert.False(PropertyFunctions.SetMemberValue(back, "MTN", "not a number"));
+
+            // A block is copied into a new one of the given type, its data object with it.
+            var main = new UniversalConstants.TCalibMain { d = new UniversalConstants.TCalibMain.M_SMP { KalibracniU = 1.5f } };
+            var copy = (UniversalConstants.TCalibMain)QuadetorStructure.ConvertXPLite(main, typeof(UniversalConstants.TCalibMain));
+            Assert.Equal(main.toByteArray().bytes, copy.toByteArray().bytes);
         }
 
         [Fact]

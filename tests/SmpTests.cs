@@ -261,6 +261,19 @@ namespace ENVIS.Tests
             Assert.Equal(new byte[] { 0, 100, 0, 30, 0, 10 }, m.Harm.HarmBA);
             Assert.Equal(66, m.Flicker.Plt[0]);
             Assert.Equal(rec, m.toByteArray().bytes);
+
+            // Event trend replies: each reply's records are split at its own length, 1220 or 2420.
+            Func<List<MessageQuadetorLong>> trendReplies = () => new List<MessageQuadetorLong> {
+                Reply(eGetRangeFlag.PQEVENTARCHIVE, TrendRecord(null)), Reply(eGetRangeFlag.PQEVENTARCHIVE, TrendRecord(new byte[1200])) };
+            var trend = SmpArchivePqEventTrendArchive.getRangeBase(trendReplies(), Request(null));
+            Assert.Equal(2, trend.Count);
+            Assert.NotNull(((SmpArchivePqEventTrendArchive)trend[1]).DataI);
+            Assert.Equal(2, SmpArchiveBase.ArchiveListFactory(trendReplies(), Request(null)).Count);
+        }
+
+        static byte[] TrendRecord(byte[] dataI)
+        {
+            return new SmpArchivePqEventTrendArchive { TimeOfEventN = T0, StartTime = T0, PhaseN = 1, Data = new byte[1200], DataI = dataI }.toByteArray().bytes;
         }
 
         [Fact]

@@ -343,6 +343,7 @@ namespace ENVIS.Tests
         class MemoryDevice : IQuadetorDeviceOperations
         {
             public byte[] IdentifyBytes, NotebookBytes, ModbusBytes;
+            public SmpInstallConfig Install;
             public Action During; // runs while the notebook is read
             public List<byte[]> Elmer = new List<byte[]>();
             public int ArchiveRequests;
@@ -355,6 +356,7 @@ namespace ENVIS.Tests
             public T GetData<T>(DeviceManager devM)
             {
                 if (During != null) During();
+                if (typeof(T) == typeof(SmpInstallConfig)) return (T)(object)Install;
                 return (T)(object)(typeof(T) == typeof(SmpNotebook) ? new SmpNotebook(new ByteArray(NotebookBytes)) : null);
             }
             public List<SmpArchiveBase> getSmpArchive(DownloadRequest DR)
@@ -401,6 +403,13 @@ namespace ENVIS.Tests
             Assert.Equal(4321u, devM.ident.DeviceNo);
             Assert.Equal("Feeder 3", devM.notebookSMP.measName);
             Assert.Contains((int)EArchiveType.ElmerArchive, devM.aList.GetAll());
+
+            // Live-data ratios: each feeder's neutral current takes its own multiplier, MulN.
+            dev.During = null;
+            dev.Install = new SmpInstallConfig { Multiplier = new[] { new Multiplier(2f, 3f, 0, null) } };
+            var act = new SmpActDataC(devM);
+            act.UpdateConfig();
+            Assert.Equal(new[] { 20f, 30f }, new[] { act.S_TI[0], act.S_TIN[0] });
 
             var dowM = new DownloadManager(devM, null, EZpusobStahovani.AllData, EDestinationStahovani.File, (int)EArchiveType.ElmerArchive);
             dowM.LogStart();

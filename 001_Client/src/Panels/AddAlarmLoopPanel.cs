@@ -376,15 +376,15 @@ namespace Client.Panels
                                     // typed into these cells are replaced.
                                     DataGridViewNumericUpDownCell cell = new DataGridViewNumericUpDownCell();
                                     DataGridViewTextBoxCell cell2 = new DataGridViewTextBoxCell();
-                                    DataGridViewTextBoxCell comboCellNumAct = new DataGridViewTextBoxCell();
+                                    DataGridViewTextBoxCell actualValueCell = new DataGridViewTextBoxCell();
 
 
 
                                     // Negative infinity is shown as no reading.
                                     if (!float.IsNegativeInfinity(al.ActualValue))
-                                        comboCellNumAct.Value = String.Format("{0} {1}", al.ActualValue, dangerUnit);
+                                        actualValueCell.Value = String.Format("{0} {1}", al.ActualValue, dangerUnit);
                                     else
-                                        comboCellNumAct.Value = String.Format("- {0}", dangerUnit);
+                                        actualValueCell.Value = String.Format("- {0}", dangerUnit);
 
                                     cell2.Value = al.TresholdValue;
                                     cell.Value = al.TresholdPercents;
@@ -405,7 +405,7 @@ namespace Client.Panels
                                     ReplaceCell(row, "Thresh", cell);
                                     DGV_AlarmsDigit.Columns["Thresh"].Visible = true;
                                     ReplaceCell(row, "EquD", cell2);
-                                    ReplaceCell(row, "ActualValueD", comboCellNumAct);
+                                    ReplaceCell(row, "ActualValueD", actualValueCell);
 
                                     // Analog equation: negative LowerThen gives "<", positive
                                     // gives ">", zero gives "=".
@@ -476,7 +476,7 @@ namespace Client.Panels
         {
             try
             {
-                bool resette = false;
+                bool anyAlarmEnabled = false;
                 AlarmsStruct ret = null; ret = new AlarmsStruct();
                 ret.LoopRepeatTime = GetTime();
                 ret.MailAlert = CHB_Email.Checked;
@@ -494,9 +494,9 @@ namespace Client.Panels
                     {
 
                         al.Enabled = (bool)row.Cells["EnblD"].Value;
-                        // resette becomes true if at least one alarm is enabled, and only then is
+                        // anyAlarmEnabled becomes true if at least one alarm is enabled, and only then is
                         // the missing-notification question asked.
-                        resette |= al.Enabled;
+                        anyAlarmEnabled |= al.Enabled;
 
                         try
                         {
@@ -622,7 +622,7 @@ namespace Client.Panels
                 // here, and Generate then returns null.
                 if (!ret.MailAlert && !ret.SNMPAlert && !ret.SMSMailAlert)
                 {
-                    if (resette)
+                    if (anyAlarmEnabled)
                     {
                         if (MessageBox.Show(Resources.Translation.Youdonothaveselectedanynotificationmethod + Environment.NewLine + Resources.Translation.Doyouwanttocontinueanyway + "?",
                             Resources.Translation.Continue, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)

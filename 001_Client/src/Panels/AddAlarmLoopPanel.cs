@@ -367,9 +367,9 @@ namespace Client.Panels
                                 }
                                 else
                                 {
-                                    // Type number 999 keeps the values the reset loop gave the
+                                    // The Invalid type keeps the values the reset loop gave the
                                     // row.
-                                    if ((int)al.AlarmType == 999) continue;
+                                    if (al.AlarmType == AlarmsTypes.AlarmTypes.Invalid) continue;
 
 
                                     // New cells are made on every refresh, so values the user

@@ -384,8 +384,7 @@ namespace Client
         {
             string pattern = @"^(([0-9]{1,3}\.){3}[0-9]{1,3}|([0-9a-zA-Z_!~*'()-]+\.)*([0-9a-zA-Z][0-9a-zA-Z-]{0,61})?[0-9a-zA-Z]\.[a-zA-Z]{2,6})$";
             System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(pattern);
-            bool ret = reg.IsMatch(smtp);
-            return ret;
+            return reg.IsMatch(smtp);
         }
         /// <summary>
         /// Checking passed string (emailAddress) contains valid email address (XXXXXXXXXX@XXXXXX.com).
@@ -401,8 +400,7 @@ namespace Client
                   + @"[a-zA-Z]{2,}))$";
            
             System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(pattern);
-            bool ret = reg.IsMatch(emailAddress);
-            return ret;
+            return reg.IsMatch(emailAddress);
 
         }
         public List<MyDriveInfo> DriveSetting

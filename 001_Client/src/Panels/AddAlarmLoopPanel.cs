@@ -477,7 +477,7 @@ namespace Client.Panels
             try
             {
                 bool anyAlarmEnabled = false;
-                AlarmsStruct ret = null; ret = new AlarmsStruct();
+                AlarmsStruct ret = new AlarmsStruct();
                 ret.LoopRepeatTime = GetTime();
                 ret.MailAlert = CHB_Email.Checked;
                 ret.SNMPAlert = CHB_Smnp.Checked;

@@ -134,7 +134,7 @@ namespace ENVIS.Tests
             }
         }
 
-        // Job 5: in edit mode a click on an analog row's threshold [%] unlocks it and the value typed there is
+        // In edit mode a click on an analog row's threshold [%] unlocks it and the value typed there is
         // saved; with an alarm on and no notification chosen, Set asks once whether to continue anyway.
         [Fact]
         public void TypedThresholdIsSavedAfterOneQuestion()
@@ -160,7 +160,7 @@ namespace ENVIS.Tests
             });
         }
 
-        // Job 5: the longest repeat time that the spinners allow is saved as it is, and the countdown to the
+        // The longest repeat time that the spinners allow is saved as it is, and the countdown to the
         // loop's next check shows its days, like the repeat time.
         [Fact]
         public void LongestRepeatTimeIsSavedAndCountedDownWithItsDays()

@@ -13,7 +13,7 @@ namespace ENVIS.Tests
 {
     public class ClientStartTests
     {
-        // Jobs 1 and 2: the main form's queues store mail settings in a service stand-in on a free loopback
+        // The main form's queues store mail settings in a service stand-in on a free loopback
         // port (registry ServicePort), and the settings dialog shows what GETMAILNTF brings back.
         [Fact]
         public void SettingsDialogShowsMailSettingsStoredInTheService()
@@ -45,7 +45,7 @@ namespace ENVIS.Tests
             }
         }
 
-        // Job 16: a Msg with a body survives the XML round trip, and the mail password travels encrypted and comes back as typed.
+        // A Msg with a body survives the XML round trip, and the mail password travels encrypted and comes back as typed.
         [Fact]
         public void MsgWithBodyRoundTripsThroughXml()
         {

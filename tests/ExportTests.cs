@@ -27,7 +27,7 @@ namespace ENVIS.Tests
             }
         }
 
-        // Job 4: the window shows the service's export job, and the job saved from it produces its file at the
+        // The window shows the service's export job, and the job saved from it produces its file at the
         // service, with the service's object list.
         [Fact]
         public void ExportJobSetInThePanelProducesItsFileAtTheService()

@@ -113,7 +113,7 @@ namespace ENVIS.Tests
                 throw error;
         }
 
-        // Job 3, compose: a type added twice is one row with the summed quantity, a row is removed, and a
+        // Compose: a type added twice is one row with the summed quantity, a row is removed, and a
         // quantity that is not positive goes back to 1 with the OnlyPosNmbr error.
         [Fact]
         public void RequestRowsSumUpAndBadQuantityGoesBackToOne()
@@ -145,7 +145,7 @@ namespace ENVIS.Tests
             }
         }
 
-        // Job 3, write: without a company name the message is shown and nothing is written; with it the
+        // Write: without a company name the message is shown and nothing is written; with it the
         // encrypted request carries the rows, the service machine's MACs and the company lines, once each.
         [Fact]
         public void RequestFileCarriesRowsMacsAndCompany()
@@ -184,7 +184,7 @@ namespace ENVIS.Tests
             }
         }
 
-        // Job 3, load: a request file's rows merge into the table; a damaged file shows the message.
+        // Load: a request file's rows merge into the table; a damaged file shows the message.
         [Fact]
         public void LoadedRequestMergesAndDamagedFileIsReported()
         {
@@ -217,7 +217,7 @@ namespace ENVIS.Tests
             }
         }
 
-        // Job 3, licensed and used devices from the service: it holds no licence, so nothing is licensed and
+        // Licensed and used devices from the service: it holds no licence, so nothing is licensed and
         // a licence file offered to it is refused; the used devices are counted from those it holds, each type
         // in a row of its own (licensed 0), which Remove counts and Undo brings back as it was.
         [Fact]

@@ -19,7 +19,7 @@ using Xunit;
 namespace ENVIS.Tests
 {
     /// <summary>
-    /// Job 2: the settings dialog as the main window opens it, against the service stand-in on a free
+    /// The settings dialog as the main window opens it, against the service stand-in on a free
     /// loopback port (registry ServicePort, read when the main window is made).
     /// </summary>
     public class SettingsDialogTests : IDisposable

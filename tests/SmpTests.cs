@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ENVIS.Tests
 {
-    /// <summary>SMP/SIMON/PA data blocks (job 10) and device session and archive download (job 11).</summary>
+    /// <summary>SMP/SIMON/PA data blocks and device session and archive download.</summary>
     public class SmpTests
     {
         static readonly DateTime T0 = new DateTime(2021, 3, 4, 5, 6, 7);

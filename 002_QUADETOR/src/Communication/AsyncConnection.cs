@@ -76,7 +76,7 @@ namespace QUADETOR.Communication
 		private void asyncConnect(object o)
 		{
 			DeviceUrl deviceUrl = o as DeviceUrl;
-			bool flag = false;
+			bool opened = false;
 			this.Konec = false;
 			this.Connecting = true;
 			AbstractChannel abstractChannel = CommunicationChannelFactory.GetAbstractChannel(deviceUrl);
@@ -100,16 +100,16 @@ namespace QUADETOR.Communication
 					}
 					// A stopped or failed open is judged only by isOpen; any exception counts as
 					// failure.
-					flag = abstractChannel.isOpen;
+					opened = abstractChannel.isOpen;
 				}
 				catch
 				{
 					asyncResult = null;
-					flag = false;
+					opened = false;
 				}
 			}
 			this.Connecting = false;
-			if (flag)
+			if (opened)
 			{
 				// Handlers run on the control's thread through Invoke, which blocks this worker
 				// until they return.

@@ -196,15 +196,15 @@ namespace QUADETOR.Structures.SMP
 		}
 		public override void fromByteArray(ByteArray structure)
 		{
-			int num = 9;
+			int entryLength = 9;
 			// Accepts only 24 bytes, or a header followed by 1, 8 or 16 multiplier entries: 28, 91
 			// or 163 bytes.
 			ByteArray.checkNullAndLength(structure, base.ClassInfo.FullName, new int[]
 			{
 				(int)SmpInstallConfig.GetLength(),
-				19 + num,
-				19 + 8 * num,
-				19 + 16 * num
+				19 + entryLength,
+				19 + 8 * entryLength,
+				19 + 16 * entryLength
 			});
 			structure.counter = 0;
 			this.MTN = structure.read_u16_BE();
@@ -217,7 +217,7 @@ namespace QUADETOR.Structures.SMP
 			this.NomPwr = structure.read_float_be();
 			// Shorter than one entry, so no multiplier is read and Multiplier keeps its previous
 			// value.
-			if (structure.bytes.Length < 19 + num)
+			if (structure.bytes.Length < 19 + entryLength)
 			{
 				structure.counter = 4;
 				structure.counter = 1;
@@ -226,13 +226,13 @@ namespace QUADETOR.Structures.SMP
 			{
 				// Entry count comes from the length, for example (91 - 19) / 9 = 8, and is capped
 				// at 16.
-				int num2 = (structure.bytes.Length - 19) / num;
-				if (num2 > 16)
+				int entryCount = (structure.bytes.Length - 19) / entryLength;
+				if (entryCount > 16)
 				{
-					num2 = 16;
+					entryCount = 16;
 				}
-				this.Multiplier = new QUADETOR.Structures.SMP.Multiplier[num2];
-				for (int i = 0; i < num2; i++)
+				this.Multiplier = new QUADETOR.Structures.SMP.Multiplier[entryCount];
+				for (int i = 0; i < entryCount; i++)
 				{
 					this.Multiplier[i] = new QUADETOR.Structures.SMP.Multiplier(structure.read_float_be(), structure.read_float_be(), structure.read_u8(), base.Session);
 				}
@@ -240,24 +240,24 @@ namespace QUADETOR.Structures.SMP
 		}
 		public override ByteArray toByteArray()
 		{
-			int num;
-			int num2;
-			int num3;
+			int count;
+			int writtenCount;
+			int length;
 			if (this.Multiplier == null)
 			{
-				num = 0;
-				num2 = 0;
-				num3 = (int)SmpInstallConfig.GetLength();
+				count = 0;
+				writtenCount = 0;
+				length = (int)SmpInstallConfig.GetLength();
 			}
 			else
 			{
-				num = this.Multiplier.Length;
+				count = this.Multiplier.Length;
 				// Written lengths are rounded up to 1, 8 or 16 entries, the sizes fromByteArray
 				// accepts; missing and null entries are written as 1, 1, 0.
-				num2 = ((num == 1) ? 1 : ((num <= 8) ? 8 : 16));
-				num3 = (num > 0) ? 19 + 9 * num2 : (int)SmpInstallConfig.GetLength();
+				writtenCount = ((count == 1) ? 1 : ((count <= 8) ? 8 : 16));
+				length = (count > 0) ? 19 + 9 * writtenCount : (int)SmpInstallConfig.GetLength();
 			}
-			ByteArray byteArray = new ByteArray((ushort)num3);
+			ByteArray byteArray = new ByteArray((ushort)length);
 			byteArray.counter = 0;
 			byteArray.append_u16_BE(this.MTN);
 			byteArray.append_u16_BE(this.MTNN);
@@ -267,13 +267,13 @@ namespace QUADETOR.Structures.SMP
 			byteArray.append_u8(this.MeasureMethod);
 			byteArray.append_float_be(this.NomU);
 			byteArray.append_float_be(this.NomPwr);
-			if (num > 0)
+			if (count > 0)
 			{
-				if (num > 16)
+				if (count > 16)
 				{
-					num = 16;
+					count = 16;
 				}
-				for (int i = 0; i < num; i++)
+				for (int i = 0; i < count; i++)
 				{
 					QUADETOR.Structures.SMP.Multiplier multiplier = this.Multiplier[i];
 					if (multiplier != null)
@@ -289,7 +289,7 @@ namespace QUADETOR.Structures.SMP
 						byteArray.append_u8(0);
 					}
 				}
-				for (int j = num; j < num2; j++)
+				for (int j = count; j < writtenCount; j++)
 				{
 					byteArray.append_float_be(1f);
 					byteArray.append_float_be(1f);
@@ -473,8 +473,8 @@ namespace QUADETOR.Structures.SMP
 			set
 			{
 				this._CurrencyCode = new byte[3];
-				int num = System.Math.Min(3, value.Length);
-				for (int i = 0; i < num; i++)
+				int count = System.Math.Min(3, value.Length);
+				for (int i = 0; i < count; i++)
 				{
 					this._CurrencyCode[i] = (byte)value[i];
 				}

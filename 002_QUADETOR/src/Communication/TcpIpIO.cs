@@ -349,7 +349,7 @@ namespace QUADETOR.Communication
                 }
                 List<MessageQuadetorLong> messages = new List<MessageQuadetorLong>(messageCount);
                 ushort n;
-                int queryBytesSend = 0;
+                int bytesReceived = 0;
                 byte[] data;
                 LastBavailable = 0;
                 DateTime start = DateTime.Now;
@@ -419,10 +419,10 @@ namespace QUADETOR.Communication
                             }
                             Thread.Sleep(10);
                         }
-                        // Counts received bytes, despite the name. The timeout handler below only
+                        // Counts received bytes. The timeout handler below only
                         // tries to recover the connection when this is still 0, meaning nothing
                         // was received.
-                        queryBytesSend += 4;
+                        bytesReceived += 4;
                         // With at least 4 bytes available, this reads exactly the header into
                         // data[0..3].
                         socket.Receive(data, 4, SocketFlags.Partial);
@@ -469,7 +469,7 @@ namespace QUADETOR.Communication
                             }
                             Thread.Sleep(10);
                         }
-                        queryBytesSend += n + 2;
+                        bytesReceived += n + 2;
                         socket.Receive(data, 4, n + 2, SocketFlags.None);
 
                         // Frame length is 4 header + n body + 2 trailing = n+6. For example, n=300
@@ -489,7 +489,7 @@ namespace QUADETOR.Communication
                     // Only when no byte of the reply arrived: a zero-byte non-blocking send is
                     // used to probe the connection. If the hostname now resolves to a different
                     // address, the connection is rebuilt.
-                    if (queryBytesSend == 0)
+                    if (bytesReceived == 0)
                     {
                         try
                         {
@@ -821,7 +821,7 @@ namespace QUADETOR.Communication
                     Log.Error("socket is closed");
                     return null;
                 }
-                int queryBytesSend = 0;
+                int bytesReceived = 0;
                 LastBavailable = 0;
                 DateTime start = DateTime.Now;
 
@@ -844,8 +844,8 @@ namespace QUADETOR.Communication
                     Thread.Sleep(10);
                 }
                 // Nothing after this line throws TimeoutException, so in the timeout handler
-                // queryBytesSend is always 0.
-                queryBytesSend += numberOfBytes;
+                // bytesReceived is always 0.
+                bytesReceived += numberOfBytes;
                 socket.Receive(data, 0, numberOfBytes, SocketFlags.Partial);
                 OnData_Received(new ByteArray(data));
                 return new ByteArray(data);
@@ -858,7 +858,7 @@ namespace QUADETOR.Communication
                 catch (TimeoutException e)
                 {
                     Log.Error((deviceUrl == null ? "" : deviceUrl.ToString()) + "Timeout occured.", e);
-                    if (queryBytesSend == 0)
+                    if (bytesReceived == 0)
                     {
                         try
                         {

@@ -18,8 +18,8 @@ namespace QUADETOR.Remoting.Structures
         #region Persistent Variables
 
         private List<string> emailAddressList;
-        private List<ToDB> mnameObject;
-        private List<MnameObject> mobject;
+        private List<ToDB> databases;
+        private List<MnameObject> mnameObjects;
         private int evaluatingTime;
 
         private bool showMain;
@@ -74,30 +74,26 @@ namespace QUADETOR.Remoting.Structures
                 emailAddressList = value;
             }
         }
-        /// <summary>
-        /// Despite the backing field name, this holds the ToDB entries and MnameObjects holds the
-        /// MnameObject entries.
-        /// </summary>
         public List<ToDB> Databases
         {
             get
             {
-                return mnameObject;
+                return databases;
             }
             set
             {
-                mnameObject = value;
+                databases = value;
             }
         }
         public List<MnameObject> MnameObjects
         {
             get
             {
-                return mobject;
+                return mnameObjects;
             }
             set
             {
-                mobject = value;
+                mnameObjects = value;
             }
         }
 

@@ -465,11 +465,11 @@ namespace QUADETOR.Structures.SMP
       // up to the degree are kept.
       ushort oldarchharmdegree = (ushort)(arcConfig.harm_degree & 0x3f);
       bool oldachcEven = ((arcConfig.harm_degree & 0x80) != 0) ? true : false;
-      bool oldachcOdd = ((arcConfig.harm_degree & 0x40) != 0) ? true : false;
+      bool oldHasAngles = ((arcConfig.harm_degree & 0x40) != 0) ? true : false;
 
       ushort newarchharmdegree = (ushort)(newArcConfig.harm_degree & 0x3f);
       bool newachcEven = ((newArcConfig.harm_degree & 0x80) != 0) ? true : false;
-      bool newachcOdd = ((newArcConfig.harm_degree & 0x40) != 0) ? true : false;
+      bool newHasAngles = ((newArcConfig.harm_degree & 0x40) != 0) ? true : false;
 
       // Loops run to the larger degree and feeder count so that every slot of either layout is
       // visited. Reads and writes must stay in the same order as the harmonic block layout or
@@ -532,7 +532,7 @@ namespace QUADETOR.Structures.SMP
             if (ba.counter < ba_length && 
               (arcConfig.harm & (0x10 << q)) != 0 && 
               (oldachcEven || (n % 2 == 0)) && 
-              n <= oldarchharmdegree && oldachcOdd && 
+              n <= oldarchharmdegree && oldHasAngles && 
               i < oldActiveFeeders && ba.counter < ba_length)
               val_u = ba.read_u16_BE();
             else
@@ -541,7 +541,7 @@ namespace QUADETOR.Structures.SMP
             if ((newArcConfig.harm & (0x10 << q)) != 0 && 
               (newachcEven || (n % 2 == 0)) && 
               n <= newarchharmdegree && 
-              newachcOdd && 
+              newHasAngles && 
               i < newActiveFeeders)
               outba.append_u16_BE(val_u);
           }

@@ -464,12 +464,12 @@ namespace QUADETOR.Structures.SMP
       // orders and bit 0x40 enables the load-phase block. With only even orders, n = 0, 2, 4 ...
       // up to the degree are kept.
       ushort oldarchharmdegree = (ushort)(arcConfig.harm_degree & 0x3f);
-      bool oldachcEven = ((arcConfig.harm_degree & 0x80) != 0) ? true : false;
-      bool oldHasAngles = ((arcConfig.harm_degree & 0x40) != 0) ? true : false;
+      bool oldachcEven = ((arcConfig.harm_degree & SmpArcConfig.Mharm_degreeEven) != 0) ? true : false;
+      bool oldHasAngles = ((arcConfig.harm_degree & SmpArcConfig.Mharm_degreeAngle) != 0) ? true : false;
 
       ushort newarchharmdegree = (ushort)(newArcConfig.harm_degree & 0x3f);
-      bool newachcEven = ((newArcConfig.harm_degree & 0x80) != 0) ? true : false;
-      bool newHasAngles = ((newArcConfig.harm_degree & 0x40) != 0) ? true : false;
+      bool newachcEven = ((newArcConfig.harm_degree & SmpArcConfig.Mharm_degreeEven) != 0) ? true : false;
+      bool newHasAngles = ((newArcConfig.harm_degree & SmpArcConfig.Mharm_degreeAngle) != 0) ? true : false;
 
       // Loops run to the larger degree and feeder count so that every slot of either layout is
       // visited. Reads and writes must stay in the same order as the harmonic block layout or

@@ -172,8 +172,8 @@ namespace QUADETOR.Structures.SMP
                 // the start.
                 ba.counter = 0;
 
-                ByteArray session = null;
-                SmpArchiveMain arc = new SmpArchiveMain(session, ba.read_ByteArray((UInt16)len), arcConfig);
+                ByteArray baseData = null;
+                SmpArchiveMain arc = new SmpArchiveMain(baseData, ba.read_ByteArray((UInt16)len), arcConfig);
                 return arc;
             }
             catch (Exception)

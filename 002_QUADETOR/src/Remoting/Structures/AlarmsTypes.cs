@@ -524,17 +524,17 @@ namespace QUADETOR.Remoting.Structures
         }
 
         /// <summary>
-        /// Returns a display label for the type and passes its unit out through value2. value2 is
+        /// Returns a display label for the type and passes its unit out through unit, which is
         /// set to "" before anything else, so the caller never gets back its own earlier value. If
         /// ident is null, or the type is not available for the device, the label falls back to the
         /// enum member name, such as "pwr_2", and the unit stays empty.
         /// </summary>
-        public static string AlarmTypeToString(QUADETOR.Structures.SMP.SmpIdentify ident, AlarmTypes etype, ref string value2)
+        public static string AlarmTypeToString(QUADETOR.Structures.SMP.SmpIdentify ident, AlarmTypes etype, ref string unit)
         {
             // The member name is the fallback label for any value that no case below matches. An
             // undefined numeric value gives its number as text.
             string result = etype.ToString();
-            value2 = "";
+            unit = "";
             if (ident != null)
             {
 
@@ -602,266 +602,266 @@ namespace QUADETOR.Remoting.Structures
                         }
                         else  if (((int)etype >= Start_SMP) && ((int)etype <= End_SMP))
                         {
-                            // An empty value2 for Pst, Plt, PF, cos φ and Analog means the
+                            // An empty unit for Pst, Plt, PF, cos φ and Analog means the
                             // quantity has no unit. It does not mean the case failed.
                             switch (etype)
                             {
                                 case AlarmTypes.uLL_0:
                                     result = "U12";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.uLL_1:
                                     result = "U23";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.uLL_2:
                                     result = "U31";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 // This label repeats the one used for uLL_1.
                                 case AlarmTypes.uLL_3:
                                     result = "U23";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.uLN_0:
                                     result = "U1";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.uLN_1:
                                     result = "U2";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.uLN_2:
                                     result = "U3";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.uLN_3:
                                     result = "UN";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.uTHD_0:
                                     result = "THDU1";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.uTHD_1:
                                     result = "THDU2";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.uTHD_2:
                                     result = "THDU3";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.uTHD_3:
                                     result = "THDUN";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.iTHD_0:
                                     result = "THDI1";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.iTHD_1:
                                     result = "THDI2";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.iTHD_2:
                                     result = "THDI3";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.iTHD_3:
                                     result = "THDIN";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.pst_0:
                                     result = "Pst1";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.pst_1:
                                     result = "Pst2";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.pst_2:
                                     result = "Pst3";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.pst_3:
                                     result = "PstN";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.plt_0:
                                     result = "Plt1";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.plt_1:
                                     result = "Plt2";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.plt_2:
                                     result = "Plt3";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.plt_3:
                                     result = "PltN";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.pwr_0:
                                     result = "P1";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwr_1:
                                     result = "P2";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwr_2:
                                     result = "P3";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwr_3:
                                     result = "PN";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwr_4:
                                     result = "3P";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwrfh_0:
                                     result = "P1 1.h";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwrfh_1:
                                     result = "P2 1.h";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwrfh_2:
                                     result = "P3 1.h";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwrfh_3:
                                     result = "PN 1.h";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.pwrfh_4:
                                     result = "3P 1.h";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.var_0:
                                     result = "Q1";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.var_1:
                                     result = "Q2";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.var_2:
                                     result = "Q3";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.var_3:
                                     result = "QN";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.var_4:
                                     result = "3Q";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.varfh_0:
                                     result = "Q1 1.h";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.varfh_1:
                                     result = "Q2 1.h";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.varfh_2:
                                     result = "Q3 1.h";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.varfh_3:
                                     result = "QN 1.h";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.varfh_4:
                                     result = "3Q 1.h";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.iL_0:
                                     result = "I1";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.iL_1:
                                     result = "I2";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.iL_2:
                                     result = "I3";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.iL_3:
                                     result = "IN";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.iL_4:
                                     result = "3IL";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.D_0:
                                     result = "D1";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.D_1:
                                     result = "D2";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.D_2:
                                     result = "D3";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.D_3:
                                     result = "DN";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.D_4:
                                     result = "3D";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.S_0:
                                     result = "S1";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.S_1:
                                     result = "S2";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.S_2:
                                     result = "S3";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.S_3:
                                     result = "SN";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.S_4:
                                     result = "3S";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.PF_0:
                                     result = "PF1";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.PF_1:
                                     result = "PF2";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.PF_2:
                                     result = "PF3";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.PF_3:
                                     result = "PFN";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.PF_4:
                                     result = "3PF";
-                                    value2 = "";
+                                    unit = "";
                                     break;
 
                                 case AlarmTypes.CosFi_0:
@@ -869,33 +869,33 @@ namespace QUADETOR.Remoting.Structures
                                     // phi (φ). The SMLMN and NOVAR cases write the same character
                                     // directly in the string.
                                     result = "cos " + (char)0x3C6 + "1";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.CosFi_1:
                                     result = "cos " + (char)0x3C6 + "2";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.CosFi_2:
                                     result = "cos " + (char)0x3C6 + "3";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.CosFi_3:
                                     result = "cos " + (char)0x3C6 + "N";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.CosFi_4:
                                     // The three-phase value puts the "3" before "cos", as in "3cos
                                     // φ", matching the 3P, 3Q and 3S labels.
                                     result = "3cos " + (char)0x3C6;
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.Analog:
                                     result = "Analog";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.frekvence:
                                     result = "f";
-                                    value2 = "Hz";
+                                    unit = "Hz";
                                     break;
                                 default:
                                     break;
@@ -916,168 +916,168 @@ namespace QUADETOR.Remoting.Structures
                             {
                                 case AlarmTypes.SMLMN_uLN1C:
                                     result = "U1";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.SMLMN_uLN2C:
                                     result = "U2";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.SMLMN_uLN3C:
                                     result = "U3";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.SMLMN_uLL1C:
                                     result = "U12";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.SMLMN_uLL2C:
                                     // This label reads "U13", while the SMP family uses "U31" for
                                     // its third line-to-line voltage.
                                     result = "U13";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.SMLMN_uLL3C:
                                     result = "U23";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.SMLMN_uTHD1C:
                                     result = "THDU1";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_uTHD2C:
                                     result = "THDU2";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_uTHD3C:
                                     result = "THDU3";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_iTHD1C:
                                     result = "THDI1";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_iTHD2C:
                                     result = "THDI2";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_iTHD3C:
                                     result = "THDI3";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_uTHDA1C:
                                     result = "THDU12";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_uTHDA2C:
                                     result = "THDU23";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_uTHDA3C:
                                     result = "THDU31";
-                                    value2 = "%";
+                                    unit = "%";
                                     break;
                                 case AlarmTypes.SMLMN_i1C:
                                     result = "I1";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.SMLMN_i2C:
                                     result = "I2";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.SMLMN_i3C:
                                     result = "I3";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.SMLMN_i4C:
                                     result = "I4";
-                                    value2 = "A";
+                                    unit = "A";
                                     break;
                                 case AlarmTypes.SMLMN_p1C:
                                     result = "P1";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.SMLMN_p2C:
                                     result = "P2";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.SMLMN_p3C:
                                     result = "P3";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
                                 case AlarmTypes.SMLMN_p3PC:
                                     result = "3P";
-                                    value2 = "W";
+                                    unit = "W";
                                     break;
 
                                 case AlarmTypes.SMLMN_PF1C:
                                     result = "PF1";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.SMLMN_PF2C:
                                     result = "PF2";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.SMLMN_PF3C:
                                     result = "PF3";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.SMLMN_PF3PC:
                                     result = "3PF";
-                                    value2 = "";
+                                    unit = "";
                                     break;
 
                                 case AlarmTypes.SMLMN_S1C:
                                     result = "S1";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.SMLMN_S2C:
                                     result = "S2";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.SMLMN_S3C:
                                     result = "S3";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
                                 case AlarmTypes.SMLMN_S3PC:
                                     result = "3S";
-                                    value2 = "VA";
+                                    unit = "VA";
                                     break;
 
                                 case AlarmTypes.SMLMN_var1C:
                                     result = "Q1";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.SMLMN_var2C:
                                     result = "Q2";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.SMLMN_var3C:
                                     result = "Q3";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.SMLMN_var3PC:
                                     result = "3Q";
-                                    value2 = "VAr";
+                                    unit = "VAr";
                                     break;
                                 case AlarmTypes.SMLMN_fi1C:
                                     result = "φ1";
-                                    value2 = "°";
+                                    unit = "°";
                                     break;
                                 case AlarmTypes.SMLMN_fi2C:
                                     result = "φ2";
-                                    value2 = "°";
+                                    unit = "°";
                                     break;
                                 case AlarmTypes.SMLMN_fi3C:
                                     result = "φ3";
-                                    value2 = "°";
+                                    unit = "°";
                                     break;
                                 case AlarmTypes.SMLMN_frequencyc:
                                     result = "f";
-                                    value2 = "Hz";
+                                    unit = "Hz";
                                     break;
                                 case AlarmTypes.SMLMN_temperaturec:
                                     result = "T";
-                                    value2 = "°C";
+                                    unit = "°C";
                                     break;
                                 default:
                                     break;
@@ -1100,213 +1100,213 @@ namespace QUADETOR.Remoting.Structures
                             {
                                 case AlarmTypes.NOVAR_Input:
                                     result = "Input";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.NOVAR_Phase1:
                                     result = "Phase 1";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.NOVAR_Phase2:
                                     result = "Phase 2";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.NOVAR_Phase3:
                                     result = "Phase 3";
-                                    value2 = "";
+                                    unit = "";
                                     break;
                                 case AlarmTypes.NOVAR_uC:
                                     result = "U";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                 case AlarmTypes.NOVAR_u50C:
                                     result = "U50";
-                                    value2 = "V";
+                                    unit = "V";
                                     break;
                                case  AlarmTypes.NOVAR_iC:
                                     result="I";
-                                    value2="A"; break;
+                                    unit="A"; break;
                                case  AlarmTypes.NOVAR_i50C:
                                     result="I50";
-                                    value2="A"; break;
+                                    unit="A"; break;
                               case   AlarmTypes.NOVAR_iRC:
                                     result="Ir";
-                                    value2="A"; break;
+                                    unit="A"; break;
                               case   AlarmTypes.NOVAR_iIC:
                                    result="Ii";
-                                   value2="A"; break;
+                                   unit="A"; break;
                               case   AlarmTypes.NOVAR_fiC:
                                    result="φI";
-                                   value2="°";
+                                   unit="°";
                                    break;
                               case   AlarmTypes.NOVAR_ThdIC:
                                    result="ThdI";
-                                   value2="%";
+                                   unit="%";
                                    break;
                               case   AlarmTypes.NOVAR_ThdUC:
                                    result="ThdU";
-                                   value2="%"; break;
+                                   unit="%"; break;
                               case   AlarmTypes.NOVAR_frC:
                                    result="f";
-                                   value2="Hz"; break;
+                                   unit="Hz"; break;
                               case   AlarmTypes.NOVAR_chlC:
                                    result="CHL";
-                                   value2="%"; break;
+                                   unit="%"; break;
                               case   AlarmTypes.NOVAR_deltaIC:
                                    result="deltaI";
-                                   value2="A"; break;
+                                   unit="A"; break;
                               case   AlarmTypes.NOVAR_TC:
                                    result="T";
-                                   value2="°C"; break;
+                                   unit="°C"; break;
                               case   AlarmTypes.NOVAR_Pfh3PC:
                                    result="3Pfh";
-                                   value2="W"; break;
+                                   unit="W"; break;
                               case   AlarmTypes.NOVAR_Qfh3PC:
                                    result="3Qfh";
-                                   value2="VAr"; break;
+                                   unit="VAr"; break;
                               case   AlarmTypes.NOVAR_Sfh3PC:
                                    result="3Sfh";
-                                   value2="VA"; break;
+                                   unit="VA"; break;
                               case   AlarmTypes.NOVAR_S3PC:
                                    result="3S";
-                                   value2="VA"; break;
+                                   unit="VA"; break;
                               case   AlarmTypes.NOVAR_CosFi:
                                    result="3Cos φ";
-                                   value2=""; break;
+                                   unit=""; break;
                               case   AlarmTypes.NOVAR_relayState1:
                                    result="Relay 1";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState2:
                                    result="Relay 2";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState3:
                                    result="Relay 3";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState4:
                                    result="Relay 4";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState5:
                                    result="Relay 5";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState6:
                                    result="Relay 6";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState7:
                                    result="Relay 7";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState8:
                                    result="Relay 8";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState9:
                                    result="Relay 9";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState10:
                                    result="Relay 10";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState11:
                                    result="Relay 11";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState12:
                                    result="Relay 12";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState13:
                                    result="Relay 13";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_relayState14:
                                    result="Relay 14";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI3:
                                    result="Ih, 3";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI5:
                                    result="Ih, 5";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI7:
                                    result="Ih, 7";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI9:
                                    result="Ih, 9";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI11:
                                    result="Ih, 11";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI13:
                                    result="Ih, 13";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI15:
                                    result="Ih, 15";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI17:
                                    result="Ih, 17";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmI19:
                                    result="Ih, 19";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU3:
                                    result="Uh, 3";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU5:
                                    result="Uh, 5";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU7:
                                    result="Uh, 7";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU9:
                                    result="Uh, 9";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU11:
                                    result="Uh, 11";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU13:
                                    result="Uh, 13";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU15:
                                    result="Uh, 15";
-                                   value2="";
+                                   unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU17:
                                        result="Uh, 17";
-                                       value2="";
+                                       unit="";
                                    break;
                               case   AlarmTypes.NOVAR_HarmU19:
                                        result="Uh, 19";
-                                       value2="";
+                                       unit="";
                                    break;
                               case   AlarmTypes.NOVAR_NovarPhase:
-                                   // The NovarPhase label is "A", with no unit in value2.
+                                   // The NovarPhase label is "A", with no unit.
                                    result="A";
-                                   value2=""; break;
+                                   unit=""; break;
                               case   AlarmTypes.NOVAR_Unom:
                                    result="Unom";
-                                   value2="V";
+                                   unit="V";
                                        break;
 
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data.SqlClient;
 
-using interfaces = QUADETOR.Structures;
 using types = QUADETOR.Types;
 using QUADETOR.Structures;
 using QUADETOR.Structures.SMP;

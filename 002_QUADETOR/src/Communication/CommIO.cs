@@ -183,7 +183,7 @@ namespace QUADETOR.Communication
                                 LastTotalRead = theByte;
                                 Answer_Timestart = DateTime.Now;
                             }
-                            if (((TimeSpan)(DateTime.Now - Answer_Timestart)).TotalMilliseconds >= timeOut)
+                            if ((DateTime.Now - Answer_Timestart).TotalMilliseconds >= timeOut)
                             {
                                 break;
                             }
@@ -309,7 +309,7 @@ namespace QUADETOR.Communication
                         int LastTotalRead = 0;
                         DateTime Answer_Timestart = DateTime.Now;
                         int i = 0x3;
-                        while (((TimeSpan)(DateTime.Now - Answer_Timestart)).TotalMilliseconds < timeOut && i < Answ_Length + 1)
+                        while ((DateTime.Now - Answer_Timestart).TotalMilliseconds < timeOut && i < Answ_Length + 1)
                         {
                             i += serialPort.Read(msgBuf, i, ((Answ_Length + 1) - i));
                             if (LastTotalRead != i)
@@ -396,7 +396,7 @@ namespace QUADETOR.Communication
                 byte[] msgBuf = new byte[numberOfBytes];
                 DateTime Answer_Timestart = DateTime.Now;
                 int totalRead = 0; int LastTotalRead = 0;
-                while (((TimeSpan)(DateTime.Now - Answer_Timestart)).TotalMilliseconds < timeOut && totalRead < numberOfBytes)
+                while ((DateTime.Now - Answer_Timestart).TotalMilliseconds < timeOut && totalRead < numberOfBytes)
                 {
                     totalRead += serialPort.Read(msgBuf, totalRead, (numberOfBytes) - totalRead);
                     if (LastTotalRead != totalRead)
@@ -437,7 +437,7 @@ namespace QUADETOR.Communication
                     DateTime startWaitingForBody = DateTime.Now;
                     while (serialPort.BytesToRead == 0)
                     {
-                        if (((TimeSpan)(DateTime.Now - startWaitingForBody)).TotalMilliseconds > Timeout_Byte)
+                        if ((DateTime.Now - startWaitingForBody).TotalMilliseconds > Timeout_Byte)
                         {
                             throw new TimeoutException("Timed out while reading message body.");
                         }

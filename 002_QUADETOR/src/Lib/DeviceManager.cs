@@ -367,15 +367,15 @@ namespace QUADETOR.Lib
                     DeviceConnected = new CIdentification((ushort)0, (ushort)0);
                     DeviceConnected.deviceTypes.Add(EDeviceType.DT4_CM_EL_MBUS);
                     MBUSmeters meters;
-                    meters = GetData<MBUSmeters>((int)0x01);
+                    meters = GetData<MBUSmeters>(0x01);
                     // A single retry of the first M-Bus request before giving up.
-                    if (meters == null) meters = GetData<MBUSmeters>((int)0x01);  // KLUDGE: try again
+                    if (meters == null) meters = GetData<MBUSmeters>(0x01);  // KLUDGE: try again
                     if (meters != null)
                     {
                         // Requests 0x02 and 0x03 overwrite meters, so the result of 0x03 decides
                         // success and is kept in identMBUS.
-                        meters = GetData<MBUSmeters>((int)0x02);
-                        meters = GetData<MBUSmeters>((int)0x03);
+                        meters = GetData<MBUSmeters>(0x02);
+                        meters = GetData<MBUSmeters>(0x03);
                         identMBUS = meters;
                     }
                     if (meters == null)

@@ -207,12 +207,12 @@ namespace QUADETOR.Structures
 
         public void append_u8(ushort where, byte what)
         {
-            _bytes[where] = (byte)(what);
+            _bytes[where] = what;
         }
 
         public void append_u8(byte what)
         {
-            _bytes[_counter] = (byte)(what);
+            _bytes[_counter] = what;
             _counter++;
         }
 
@@ -375,7 +375,7 @@ namespace QUADETOR.Structures
         {
             int high_x = _bytes[where] << 24 | _bytes[where + 1] << 16 | _bytes[where + 2] << 8 | _bytes[where + 3];
             int low_x = _bytes[where + 4] << 24 | _bytes[where + 5] << 16 | _bytes[where + 6] << 8 | _bytes[where + 7];
-            ulong value = (uint)low_x | (ulong)((ulong)high_x << 32);
+            ulong value = (uint)low_x | ((ulong)high_x << 32);
             return value;
         }
 
@@ -383,7 +383,7 @@ namespace QUADETOR.Structures
         {
             int high_x = _bytes[_counter] << 24 | _bytes[_counter + 1] << 16 | _bytes[_counter + 2] << 8 | _bytes[_counter + 3];
             int low_x = _bytes[_counter + 4] << 24 | _bytes[_counter + 5] << 16 | _bytes[_counter + 6] << 8 | _bytes[_counter + 7];
-            ulong value = (uint)low_x | (ulong)((ulong)high_x << 32);
+            ulong value = (uint)low_x | ((ulong)high_x << 32);
             _counter += 8;
             return value;
         }
@@ -398,25 +398,25 @@ namespace QUADETOR.Structures
 
         public ulong read_u64(ushort where)
         {
-            ulong value = (ulong)((ulong)_bytes[where + 7] << 56) | (ulong)((ulong)_bytes[where + 6] << 48) | (ulong)((ulong)_bytes[where + 5] << 40) | (ulong)((ulong)_bytes[where + 4] << 32) | (ulong)((ulong)_bytes[where + 3] << 24) | (ulong)((ulong)_bytes[where + 2] << 16) | (ulong)((ulong)_bytes[where + 1] << 8) | _bytes[where];
+            ulong value = ((ulong)_bytes[where + 7] << 56) | ((ulong)_bytes[where + 6] << 48) | ((ulong)_bytes[where + 5] << 40) | ((ulong)_bytes[where + 4] << 32) | ((ulong)_bytes[where + 3] << 24) | ((ulong)_bytes[where + 2] << 16) | ((ulong)_bytes[where + 1] << 8) | _bytes[where];
             return value;
         }
 
         public ulong read_u64()
         {
-            ulong value = (ulong)((ulong)_bytes[_counter + 7] << 56) | (ulong)((ulong)_bytes[_counter + 6] << 48) | (ulong)((ulong)_bytes[_counter + 5] << 40) | (ulong)((ulong)_bytes[_counter + 4] << 32) | (ulong)((ulong)_bytes[_counter + 3] << 24) | (ulong)((ulong)_bytes[_counter + 2] << 16) | (ulong)((ulong)_bytes[_counter + 1] << 8) | _bytes[_counter];
+            ulong value = ((ulong)_bytes[_counter + 7] << 56) | ((ulong)_bytes[_counter + 6] << 48) | ((ulong)_bytes[_counter + 5] << 40) | ((ulong)_bytes[_counter + 4] << 32) | ((ulong)_bytes[_counter + 3] << 24) | ((ulong)_bytes[_counter + 2] << 16) | ((ulong)_bytes[_counter + 1] << 8) | _bytes[_counter];
             _counter += 8;
             return value;
         }
 
         public uint read_u32_BE(ushort where)
         {
-            return (uint)((uint)_bytes[where] << 24 | (uint)_bytes[where + 1] << 16 | (uint)_bytes[where + 2] << 8 | (uint)_bytes[where + 3]);
+            return (uint)_bytes[where] << 24 | (uint)_bytes[where + 1] << 16 | (uint)_bytes[where + 2] << 8 | (uint)_bytes[where + 3];
         }
 
         public uint read_u32_BE()
         {
-            uint value = (uint)((uint)_bytes[_counter] << 24 | (uint)_bytes[_counter + 1] << 16 | (uint)_bytes[_counter + 2] << 8 | (uint)_bytes[_counter + 3]);
+            uint value = (uint)_bytes[_counter] << 24 | (uint)_bytes[_counter + 1] << 16 | (uint)_bytes[_counter + 2] << 8 | (uint)_bytes[_counter + 3];
             _counter += 4;
             return value;
         }
@@ -430,12 +430,12 @@ namespace QUADETOR.Structures
 
         public uint read_u32(ushort where)
         {
-            return (uint)((uint)_bytes[where + 3] << 24 | (uint)_bytes[where + 2] << 16 | (uint)_bytes[where + 1] << 8 | (uint)_bytes[where]);
+            return (uint)_bytes[where + 3] << 24 | (uint)_bytes[where + 2] << 16 | (uint)_bytes[where + 1] << 8 | (uint)_bytes[where];
         }
 
         public uint read_u32()
         {
-            uint value = (uint)((uint)_bytes[_counter + 3] << 24 | (uint)_bytes[_counter + 2] << 16 | (uint)_bytes[_counter + 1] << 8 | (uint)_bytes[_counter]);
+            uint value = (uint)_bytes[_counter + 3] << 24 | (uint)_bytes[_counter + 2] << 16 | (uint)_bytes[_counter + 1] << 8 | (uint)_bytes[_counter];
             _counter += 4;
             return value;
         }
@@ -521,7 +521,7 @@ namespace QUADETOR.Structures
 
         public unsafe float read_float_be(ushort where)
         {
-            int num = (int)(_bytes[where] << 24 | _bytes[where + 1] << 16 | _bytes[where + 2] << 8 | _bytes[where + 3]);
+            int num = _bytes[where] << 24 | _bytes[where + 1] << 16 | _bytes[where + 2] << 8 | _bytes[where + 3];
             return *((float*)(&num));
         }
 
@@ -531,13 +531,13 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public unsafe float read_float_modbus(ushort where)
         {
-            int num = (int)(_bytes[where + 1] << 24 | _bytes[where] << 16 | _bytes[where + 3] << 8 | _bytes[where + 2]);
+            int num = _bytes[where + 1] << 24 | _bytes[where] << 16 | _bytes[where + 3] << 8 | _bytes[where + 2];
             return *((float*)(&num));
         }
 
         public unsafe float read_float_be()
         {
-            int num = (int)(_bytes[_counter] << 24 | _bytes[_counter + 1] << 16 | _bytes[_counter + 2] << 8 | _bytes[_counter + 3]);
+            int num = _bytes[_counter] << 24 | _bytes[_counter + 1] << 16 | _bytes[_counter + 2] << 8 | _bytes[_counter + 3];
             _counter += 4;
             return *((float*)(&num));
         }
@@ -548,20 +548,20 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public unsafe float read_float_modbus()
         {
-            int num = (int)(_bytes[_counter + 1] << 24 | _bytes[_counter] << 16 | _bytes[_counter + 3] << 8 | _bytes[_counter + 2]);
+            int num = _bytes[_counter + 1] << 24 | _bytes[_counter] << 16 | _bytes[_counter + 3] << 8 | _bytes[_counter + 2];
             _counter += 4;
             return *((float*)(&num));
         }
 
         public unsafe float read_float(ushort where)
         {
-            int num = (int)(_bytes[where + 3] << 24 | _bytes[where + 2] << 16 | _bytes[where + 1] << 8 | _bytes[where]);
+            int num = _bytes[where + 3] << 24 | _bytes[where + 2] << 16 | _bytes[where + 1] << 8 | _bytes[where];
             return *((float*)(&num));
         }
 
         public unsafe float read_float()
         {
-            int num = (int)(_bytes[_counter + 3] << 24 | _bytes[_counter + 2] << 16 | _bytes[_counter + 1] << 8 | _bytes[_counter]);
+            int num = _bytes[_counter + 3] << 24 | _bytes[_counter + 2] << 16 | _bytes[_counter + 1] << 8 | _bytes[_counter];
             _counter += 4;
             return *((float*)(&num));
         }

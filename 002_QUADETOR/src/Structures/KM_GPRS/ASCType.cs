@@ -100,11 +100,11 @@ namespace QUADETOR.Structures.KM_GPRS
             ba.append_u8(Page); //1 
             ba.append_u8(NoOfbytes);//2
             
-            ba.append_u8((byte)ASModeWaitForAnswerTime);//3
-            ba.append_u8((byte)ASModeWaitAfterAnswerSentTime);//4
+            ba.append_u8(ASModeWaitForAnswerTime);//3
+            ba.append_u8(ASModeWaitAfterAnswerSentTime);//4
             
-            ba.append_u8((byte)ASAfterSynchroDelayTime);//5
-            ba.append_u8((byte)ASModeRefreshTime);//6
+            ba.append_u8(ASAfterSynchroDelayTime);//5
+            ba.append_u8(ASModeRefreshTime);//6
             
             ba.append_u8(Res4);//7
             ba.append_u8(Res5);//8

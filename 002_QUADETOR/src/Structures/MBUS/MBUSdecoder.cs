@@ -590,8 +590,8 @@ namespace QUADETOR.Structures.MBUS
 
         public void decodeRestOfHeader(ByteArray ba)
         {
-            version = (byte)ba.read_u8();
-            medium = (byte)ba.read_u8();
+            version = ba.read_u8();
+            medium = ba.read_u8();
             metercaledUpon=ba.read_u8();
             status=ba.read_u8();
             signature = ba.read_u16_BE();

@@ -57,7 +57,7 @@ namespace QUADETOR.Structures.SMP
                     a.counter = 19;
                     // Record count is the payload after the 19-byte header divided by 17, rounded
                     // down.
-                    for (int i = 0; i < (int)((a.messageLength + 4)
+                    for (int i = 0; i < ((a.messageLength + 4)
                         - 19) / length; i++)
                     {
                         try

@@ -60,32 +60,32 @@ namespace QUADETOR.Structures.SMP
         public UInt16 avg_f
         {
             get { return _avg_f; }
-            set { _avg_f = (UInt16)(value); }
+            set { _avg_f = value; }
         }
         public UInt16 min_f
         {
             get { return _min_f; }
-            set { _min_f = (UInt16)(value); }
+            set { _min_f = value; }
         }
         public UInt16 max_f
         {
             get { return _max_f; }
-            set { _max_f = (UInt16)(value); }
+            set { _max_f = value; }
         }
         public UInt16 avg_temp
         {
             get { return _avg_temp; }
-            set { _avg_temp = (UInt16)(value); }
+            set { _avg_temp = value; }
         }
         public UInt16 min_temp
         {
             get { return _min_temp; }
-            set { _min_temp = (UInt16)(value); }
+            set { _min_temp = value; }
         }
         public UInt16 max_temp
         {
             get { return _max_temp; }
-            set { _max_temp = (UInt16)(value); }
+            set { _max_temp = value; }
         }
         public Byte f_mostly
         {

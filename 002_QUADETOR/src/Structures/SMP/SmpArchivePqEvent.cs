@@ -156,7 +156,7 @@ namespace QUADETOR.Structures.SMP
                     // rounded down; a partial trailing record is never read. Example:
                     // messageLength 121 gives (125 - 19) / 25 = 4 records.
                     for (int i = 0;
-                        i < (int)((response.messageLength + 4) - 19) / length;
+                        i < ((response.messageLength + 4) - 19) / length;
                         i++)
                     {
                         try

@@ -64,7 +64,7 @@ namespace QUADETOR.Structures.SMY_Z
         public ulong GetElmerValue(int Tariff, int value)
         {
             int tmp = (Tariff * 4 + value) * 4;
-            ulong result = (ulong)((ulong)_elmerEnergy[tmp] << 24) + (ulong)((ulong)_elmerEnergy[tmp + 1] << 16) + (ulong)((ulong)_elmerEnergy[tmp + 2] << 8) + (ulong)_elmerEnergy[tmp + 3];
+            ulong result = ((ulong)_elmerEnergy[tmp] << 24) + ((ulong)_elmerEnergy[tmp + 1] << 16) + ((ulong)_elmerEnergy[tmp + 2] << 8) + (ulong)_elmerEnergy[tmp + 3];
             return result;
         }
 

@@ -566,10 +566,10 @@ namespace QUADETOR.Structures.SMY_Z
 
             // Bits 28–29 give the harmonic count and bits 30–31 the THD count, where a code of 2
             // means 3. Example: both codes 2 with 4 channels gives (3+3)*4 = 24.
-            int harmCount = (int)((int)(this.THDConf >> 28)& 3);
+            int harmCount = (int)(this.THDConf >> 28)& 3;
             if (harmCount == 2)
                 harmCount = 3;
-            int thdCount = (int)((int)(this.THDConf >> 30) & 3);
+            int thdCount = (int)(this.THDConf >> 30) & 3;
             if (thdCount == 2)
                 harmCount += 3;
             else
@@ -605,7 +605,7 @@ namespace QUADETOR.Structures.SMY_Z
             // clear. Each group adds 4.
             nPwr = (this.PwrConf & 4) != 4 ? this.PwrConf & 3 : 1;
             if (((this.RecordMode & 0x80) != 0x80) && ((this.PwrConf & 0x08) == 0x08)) nPwr *= 2;
-            result += ((int)nPwr) * 4;
+            result += nPwr * 4;
 
             // nPwr is reused here as the THD channel count, decoded the same way as in
             // getHarmLength.

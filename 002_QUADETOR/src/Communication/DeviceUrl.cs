@@ -130,9 +130,7 @@ namespace QUADETOR.Communication
                         case "MODBUS": DeviceID = EDeviceType.DT4_CM_MODBUS; break;
                         default: DeviceID = EDeviceType.DT1_None; break;
                     }
-                    string replacement = url.Remove(iIDPos, iStripPos - iIDPos + 1);
-
-                    return replacement;
+                    return url.Remove(iIDPos, iStripPos - iIDPos + 1);
                 }
             }
 

@@ -38,8 +38,7 @@ namespace QUADETOR.Lib
             {
                 DevExpress.Xpo.DB.ParameterValue[] identities = new DevExpress.Xpo.DB.ParameterValue[1];
                 identities[0] = new DevExpress.Xpo.DB.ParameterValue(0);
-                DevExpress.Xpo.DB.ModificationResult ret = new DevExpress.Xpo.DB.ModificationResult(identities);
-                return ret;
+                return new DevExpress.Xpo.DB.ModificationResult(identities);
             }
 
             public DevExpress.Xpo.DB.AutoCreateOption AutoCreateOption

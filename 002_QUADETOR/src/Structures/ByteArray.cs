@@ -375,8 +375,7 @@ namespace QUADETOR.Structures
         {
             int high_x = _bytes[where] << 24 | _bytes[where + 1] << 16 | _bytes[where + 2] << 8 | _bytes[where + 3];
             int low_x = _bytes[where + 4] << 24 | _bytes[where + 5] << 16 | _bytes[where + 6] << 8 | _bytes[where + 7];
-            ulong value = (uint)low_x | ((ulong)high_x << 32);
-            return value;
+            return (uint)low_x | ((ulong)high_x << 32);
         }
 
         public ulong read_u64_BE()
@@ -643,8 +642,7 @@ namespace QUADETOR.Structures
 
         public byte read_u8(ushort where)
         {
-            byte value = _bytes[where];
-            return value;
+            return _bytes[where];
         }
 
         public byte read_u8()

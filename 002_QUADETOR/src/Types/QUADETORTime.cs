@@ -151,8 +151,7 @@ namespace QUADETOR.Types
                 // exceed DateTime.MaxValue, and the resulting exception lands in the catch.
                 long longMiliseconds = checked((long)miliseconds * 10000);
                 longMiliseconds = longMiliseconds + thirdMilleniumStarts.Ticks;
-                DateTime time = new DateTime(longMiliseconds);
-                return time;
+                return new DateTime(longMiliseconds);
             }
             catch (Exception e)
             {
@@ -213,13 +212,12 @@ namespace QUADETOR.Types
                 return new byte[6];
             time = time.ToLocalTime();
             // Year - 2000 is expected to fit in two BCD digits (0-99).
-            byte[] output = new Byte[] { ByteArray.decToBCD(time.Year - 2000), 
+            return new Byte[] { ByteArray.decToBCD(time.Year - 2000), 
                                ByteArray.decToBCD(time.Month),
                                ByteArray.decToBCD(time.Day), 
                                ByteArray.decToBCD(time.Hour),
                                ByteArray.decToBCD(time.Minute), 
                                ByteArray.decToBCD(time.Second) };
-            return output;
 
         }
 

@@ -113,8 +113,7 @@ namespace QUADETOR.Structures.Novar
 
         public override ByteArray toByteArray()
         {
-            ByteArray structure = new ByteArray();
-            return structure;
+            return new ByteArray();
         }
 
         public override byte GetCMD()

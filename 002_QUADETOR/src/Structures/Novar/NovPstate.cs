@@ -87,8 +87,7 @@ namespace QUADETOR.Structures.Novar
         /// </summary>
         public override ByteArray toByteArray()
         {
-            ByteArray result = new ByteArray(0);
-            return result;
+            return new ByteArray(0);
         }
 
         public override byte GetCMD() { return 0x3E; }
@@ -136,8 +135,7 @@ namespace QUADETOR.Structures.Novar
 
         public override ByteArray toByteArray()
         {
-            ByteArray result = new ByteArray(0);
-            return result;
+            return new ByteArray(0);
         }
 
         public override byte GetCMD() { return 0x3F; }
@@ -176,8 +174,7 @@ namespace QUADETOR.Structures.Novar
 
         public override ByteArray toByteArray()
         {
-            ByteArray result = new ByteArray(0);
-            return result;
+            return new ByteArray(0);
         }
 
         public override byte GetCMD() { return 0x40; }

@@ -81,8 +81,7 @@ namespace QUADETOR.Structures.SMP
         public override ByteArray toByteArray()
         {
             // The whole 1000-byte buffer is sent, including bytes past the terminator.
-            ByteArray ba = new ByteArray(Data);
-            return ba;
+            return new ByteArray(Data);
         }
     }
 }

@@ -29,8 +29,7 @@ namespace QUADETOR.Structures.SMP
             }
             get
             {
-                int sum = data[0] * 256 + data[1];
-                return sum;
+                return data[0] * 256 + data[1];
             }
         }
 

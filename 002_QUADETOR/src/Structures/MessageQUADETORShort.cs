@@ -108,7 +108,7 @@ namespace QUADETOR.Structures
         /// </summary>
         public static MessageQuadetorShort getIdentify(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x01, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmIdentify, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -140,7 +140,7 @@ namespace QUADETOR.Structures
             // A null selection is replaced by a configuration whose value has all 32 bits set.
             if (msgCfgInt == null)
                 msgCfgInt = new SmpMsgCfgInt(0xffffffff);
-            byte[] bytes = { address, 0x07, 0x3A, 0x00, 0x00, 0x00, 0x00, 0x00 };
+            byte[] bytes = { address, 0x07, SmpMessageCmGetAllActData, 0x00, 0x00, 0x00, 0x00, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.append_u32_BE(3, msgCfgInt.Value);
             retVal.genSum();
@@ -161,7 +161,7 @@ namespace QUADETOR.Structures
             ByteArray bytes = new ByteArray(8);
             bytes.append_u64_BE(pin);
 
-            byte[] Creator = makeMessage(address, 0x54, (bytes + KalibrationPhase.toByteArray()).bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmKalibrationSIMON_I_2_SET, (bytes + KalibrationPhase.toByteArray()).bytes);
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
             retVal.genSum();
@@ -241,7 +241,7 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public static MessageQuadetorShort getSMYZStatus(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x14, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetStatus, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -253,7 +253,7 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public static MessageQuadetorShort getSMYZProfilStatus(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x36, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetProfileStatus, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -280,7 +280,7 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public static MessageQuadetorShort getSMYZNotebook(byte address, byte part)
         {
-            byte[] bytes = { address, 0x04, 0x1F, part, 0x00 };
+            byte[] bytes = { address, 0x04, SmpMessageCmGetNotebook, part, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -293,7 +293,7 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public static MessageQuadetorShort getConfig(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x26, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetInstallConfig, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -334,7 +334,7 @@ namespace QUADETOR.Structures
         {
             // Type 0x27 is shared with setSMLMNConfig, setSMYConfig and setPAConfig; only the body
             // layout differs.
-            byte[] Creator = makeMessage(address, 0x27, c.toByteArray().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetInstallConfig, c.toByteArray().bytes);
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
             retVal.genSum();
@@ -360,7 +360,7 @@ namespace QUADETOR.Structures
 
         public static MessageQuadetorShort setSMLMNConfig(byte address, SmlmnConfig c)
         {
-            byte[] Creator = makeMessage(address, 0x27, c.toByteArray().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetInstallConfig, c.toByteArray().bytes);
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
             retVal.genSum();
@@ -422,7 +422,7 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public static MessageQuadetorShort setSMYConfig(byte address, SmyzConfig c)
         {
-            byte[] Creator = makeMessage(address, 0x27, c.toByteArray().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetInstallConfig, c.toByteArray().bytes);
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
             retVal.genSum();
@@ -437,7 +437,7 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public static MessageQuadetorShort setPAConfig(byte address, PA33Config c)
         {
-            byte[] Creator = makeMessage(address, 0x27, c.toByteArray().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetInstallConfig, c.toByteArray().bytes);
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
             retVal.genSum();
@@ -452,7 +452,7 @@ namespace QUADETOR.Structures
         /// <returns></returns>
         public static MessageQuadetorShort setSMYOutputConfig(byte address, SmyzOutputConfig c)
         {
-            byte[] Creator = makeMessage(address, 49, c.toByteArray().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetOutputDeviceConfig, c.toByteArray().bytes);
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
             retVal.genSum();
@@ -468,7 +468,7 @@ namespace QUADETOR.Structures
         public static MessageQuadetorShort setSMYStatus(byte address, SmyzStatus c)
         {
             // The body comes from SETSIMON rather than toByteArray.
-            byte[] Creator = makeMessage(address, 35, c.SETSIMON().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetArcConfig, c.SETSIMON().bytes);
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
             retVal.genSum();
@@ -479,7 +479,7 @@ namespace QUADETOR.Structures
         public static MessageQuadetorShort setSMY_RTCtime(byte address, SmpRTCTime c)
         {
             // Uses the SMY-specific serialisation of the clock.
-            byte[] Creator = makeMessage(address, 16, c.toByteArray_SMY().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetRTC, c.toByteArray_SMY().bytes);
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
 
             retVal.genSum();
@@ -488,7 +488,7 @@ namespace QUADETOR.Structures
 
         public static MessageQuadetorShort setSMY_ElmerTarif(byte address, SmyzElmerTarif c)
         {
-            byte[] Creator = makeMessage(address, 51, c.toByteArray().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetElmerTarif, c.toByteArray().bytes);
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
 
             retVal.genSum();
@@ -497,21 +497,21 @@ namespace QUADETOR.Structures
 
         public static MessageQuadetorShort getSMYZOutputConfig(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x30, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetOutputDeviceConfig, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
         }
         public static MessageQuadetorShort getSMYZ_RTCtime(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x11, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetRTC, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
         }
         public static MessageQuadetorShort getSMYZ_ElmerTarif(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x32, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetElmerTarif, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -519,14 +519,14 @@ namespace QUADETOR.Structures
 
         public static MessageQuadetorShort getModemString(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x28, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetModemInitString, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
         }
         public static MessageQuadetorShort getSMYZElmerActData(byte address)
         {
-            byte[] bytes = { address, 0x03, 0x34, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetElmer, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -596,7 +596,7 @@ namespace QUADETOR.Structures
         public static MessageQuadetorShort getSMLMNConfig(byte address)
         {
             // Produces the same bytes as getConfig.
-            byte[] bytes = { address, 0x03, 0x26, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetInstallConfig, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -611,7 +611,7 @@ namespace QUADETOR.Structures
         public static MessageQuadetorShort getSMLMNActData(byte address)
         {
             // Same type 0x3A as getActualData, but without the 4-byte selection body.
-            byte[] bytes = { address, 0x03, 0x3A, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetAllActData, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -626,7 +626,7 @@ namespace QUADETOR.Structures
         public static MessageQuadetorShort getSMYZActData(byte address)
         {
             // Produces the same bytes as getSMLMNActData.
-            byte[] bytes = { address, 0x03, 0x3A, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetAllActData, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -644,7 +644,7 @@ namespace QUADETOR.Structures
         {
             // Nine bytes with length 8: type 0x16, archive type, a zero byte, start address high
             // then low, count, then the checksum slot.
-            byte[] bytes = { deviceAddress, 0x08, 0x16, archiveType, 0x00, 0, 0, 0, 0x00 };
+            byte[] bytes = { deviceAddress, 0x08, SmpMessageCmGetRecord, archiveType, 0x00, 0, 0, 0, 0x00 };
             // Only the low 16 bits of archiveStartAddress are sent. For example, 0x12345 goes out
             // as 0x23, 0x45.
             bytes[5] = (byte)(archiveStartAddress >> 8);
@@ -673,7 +673,7 @@ namespace QUADETOR.Structures
         public static MessageQuadetorShort getSMYZElmerTarif(byte address)
         {
             // Produces the same bytes as getSMYZ_ElmerTarif.
-            byte[] bytes = { address, 0x03, 0x32, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetElmerTarif, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -686,7 +686,7 @@ namespace QUADETOR.Structures
         public static MessageQuadetorShort getSMYZElmerConfig(byte address)
         {
             // Same type 0x34 as getSMYZElmerActData.
-            byte[] bytes = { address, 0x03, 0x34, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetElmer, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -700,7 +700,7 @@ namespace QUADETOR.Structures
         public static MessageQuadetorShort getSMYZtime(byte address)
         {
             // Produces the same bytes as getSMYZ_RTCtime.
-            byte[] bytes = { address, 0x03, 0x11, 0x00 };
+            byte[] bytes = { address, 0x03, SmpMessageCmGetRTC, 0x00 };
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes);
             retVal.genSum();
             return retVal;
@@ -715,7 +715,7 @@ namespace QUADETOR.Structures
             // what is written. The time encoding therefore has to fill the buffer up to the
             // checksum byte.
             bytes.append_u8((byte)(bytes.bytes.Length - 1));
-            bytes.append_u8(0x10);
+            bytes.append_u8(SmpMessageCmSetRTC);
             bytes.append_ByteArray(QUADETORTime.dateTimeToSMYZtime(time));
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(bytes.bytes);
@@ -737,7 +737,7 @@ namespace QUADETOR.Structures
 
             bytes.append_u8(address);
             bytes.append_u8(0x06);
-            bytes.append_u8(0x12);
+            bytes.append_u8(SmpMessageCmAdjustTime);
             // The seconds count runs from 0 to 3599 and is sent high byte first, using the local
             // clock. At 12 min 34 s past the hour it is 754, sent as 0x02 then 0xF2.
             bytes.append_u8((byte)(SmyzSeconds >> 8));
@@ -762,7 +762,7 @@ namespace QUADETOR.Structures
             SmyzNotebook notebook = new SmyzNotebook( new ByteArray(129));
             notebook.nazevMereni = nazevMereni;
             notebook.objekt = objekt;
-            byte[] Creator = makeMessage(address, 0x20, notebook.toByteArray().bytes);
+            byte[] Creator = makeMessage(address, SmpMessageCmSetNotebook, notebook.toByteArray().bytes);
 
             MessageQuadetorShort retVal = new MessageQuadetorShort(Creator);
             retVal.genSum();

@@ -464,12 +464,12 @@ namespace QUADETOR.Structures.SMP
      
         public override byte GetCMD()
         {
-            return 0x4E;
+            return Message.SmpMessageCmGetConfig;
         }
 
         public override byte SetCMD()
         {
-            return 0x4F;
+            return Message.SmpMessageCmSetConfig;
         }
 
         public override bool HasPin()

@@ -260,7 +260,7 @@ namespace QUADETOR.Structures.SMP
 
         public override byte GetCMD()
         {
-            return 0x01;
+            return Message.SmpMessageCmIdentify;
         }
 
         public override byte SetCMD()

@@ -162,11 +162,11 @@ namespace QUADETOR.Structures.SMP
         /**
          * \return команда для получения структуры.
          */
-        public override byte GetCMD() { return 0x1F; }
+        public override byte GetCMD() { return Message.SmpMessageCmGetNotebook; }
         /**
          * \return команда для установки структуры.
          */
-        public override byte SetCMD() { return 0x20; }
+        public override byte SetCMD() { return Message.SmpMessageCmSetNotebook; }
         /**
          * \return TRUE
          */

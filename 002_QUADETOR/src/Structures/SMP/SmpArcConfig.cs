@@ -246,7 +246,7 @@ public class SmpArcConfig : QuadetorStructure {
     // When the even flag in bit 7 is clear, only every second order counts: degree 40 gives 20
     // orders. Adding one and doubling gives 42 bytes per channel for degree 40, or 82 bytes for
     // degree 40 with the flag set.
-    cnt = ( harm_degree & 128) == 0 ? ( ( harm_degree & 63) / 2) : ( harm_degree & 63);
+    cnt = ( harm_degree & Mharm_degreeEven) == 0 ? ( ( harm_degree & 63) / 2) : ( harm_degree & 63);
     cnt += 1;
 
     cnt *= 2;
@@ -259,7 +259,7 @@ public class SmpArcConfig : QuadetorStructure {
     }
     // When the angle flag in bit 6 is set, each harmonic current channel gets a second block of
     // the same size. Interharmonics get no angle block.
-    if( ( harm_degree & 64) != 0) { // vypuste uhly
+    if( ( harm_degree & Mharm_degreeAngle) != 0) { // vypuste uhly
       for( i = 4; i<8; i++) { // harm U & I
         if( ( harm & ( (byte) 1 << i)) != 0)
           len += cnt;
@@ -288,7 +288,7 @@ public class SmpArcConfig : QuadetorStructure {
     }
     // Bit 0x10 (MMinMax) adds two more values per selected phase. For example, L1 and L2 with
     // MMinMax give 4 + 8 = 12 bytes.
-    if( ( uLN & 0x10) != 0) {
+    if( ( uLN & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( uLN & ( (byte) 1 << i)) != 0)
           len += 2;
@@ -302,7 +302,7 @@ public class SmpArcConfig : QuadetorStructure {
       if( ( uLL & ( (byte) 1 << i)) != 0)
         len += 2;
     }
-    if( ( uLL & 0x10) != 0) {
+    if( ( uLL & MMinMax) != 0) {
       for( i = 0; i<3; i++) {
         if( ( uLL & ( (byte) 1 << i)) != 0)
           len += 2;
@@ -322,7 +322,7 @@ public class SmpArcConfig : QuadetorStructure {
       if( ( iL & ( (UInt32) 1 << i)) != 0)
         len += 2;
     }
-    if( ( iL & 0x10) != 0) {
+    if( ( iL & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( iL & ( (UInt32) 1 << i)) != 0)
           len += 2;
@@ -344,7 +344,7 @@ public class SmpArcConfig : QuadetorStructure {
       if( ( iTHD & ( (byte) 1 << i)) != 0)
         len += 2;
     }
-    if( ( iTHD & 0x10) != 0) {
+    if( ( iTHD & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( iTHD & ( (byte) 1 << i)) != 0)
           len += 2;
@@ -360,7 +360,7 @@ public class SmpArcConfig : QuadetorStructure {
       if( ( uTHD & ( (byte) 1 << i)) != 0)
         len += 2;
     }
-    if( ( uTHD & 0x10) != 0) {
+    if( ( uTHD & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( uTHD & ( (byte) 1 << i)) != 0)
           len += 2;
@@ -381,16 +381,16 @@ public class SmpArcConfig : QuadetorStructure {
         len += 4;
         // Bit 0x20 (MImportExport) doubles each 4-byte power value. A phase with min/max and
         // import/export takes 3 × 8 = 24 bytes.
-        if( ( pwr & 0x20) != 0) {
+        if( ( pwr & MImportExport) != 0) {
           len += 4;
         }
       }
     }
-    if( ( pwr & 0x10) != 0) {
+    if( ( pwr & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( pwr & ( (byte) 1 << i)) != 0) {
           len += 4;
-          if( ( pwr & 0x20) != 0) {
+          if( ( pwr & MImportExport) != 0) {
             len += 4;
           }
         }
@@ -398,7 +398,7 @@ public class SmpArcConfig : QuadetorStructure {
       for( i = 0; i<4; i++) {
         if( ( pwr & ( (byte) 1 << i)) != 0) {
           len += 4;
-          if( ( pwr & 0x20) != 0) {
+          if( ( pwr & MImportExport) != 0) {
             len += 4;
           }
         }
@@ -407,16 +407,16 @@ public class SmpArcConfig : QuadetorStructure {
     for( i = 0; i<4; i++) {
       if( ( pwrfh & ( (byte) 1 << i)) != 0) {
         len += 4;
-        if( ( pwrfh & 0x20) != 0) {
+        if( ( pwrfh & MImportExport) != 0) {
           len += 4;
         }
       }
     }
-    if( ( pwrfh & 0x10) != 0) {
+    if( ( pwrfh & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( pwrfh & ( (byte) 1 << i)) != 0) {
           len += 4;
-          if( ( pwrfh & 0x20) != 0) {
+          if( ( pwrfh & MImportExport) != 0) {
             len += 4;
           }
         }
@@ -424,7 +424,7 @@ public class SmpArcConfig : QuadetorStructure {
       for( i = 0; i<4; i++) {
         if( ( pwrfh & ( (byte) 1 << i)) != 0) {
           len += 4;
-          if( ( pwrfh & 0x20) != 0) {
+          if( ( pwrfh & MImportExport) != 0) {
             len += 4;
           }
         }
@@ -433,16 +433,16 @@ public class SmpArcConfig : QuadetorStructure {
     for( i = 0; i<4; i++) {
       if( ( var & ( (byte) 1 << i)) != 0) {
         len += 4;
-        if( ( var & 0x20) != 0) {
+        if( ( var & MImportExport) != 0) {
           len += 4;
         }
       }
     }
-    if( ( var & 0x10) != 0) {
+    if( ( var & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( var & ( (byte) 1 << i)) != 0) {
           len += 4;
-          if( ( var & 0x20) != 0) {
+          if( ( var & MImportExport) != 0) {
             len += 4;
           }
         }
@@ -450,7 +450,7 @@ public class SmpArcConfig : QuadetorStructure {
       for( i = 0; i<4; i++) {
         if( ( var & ( (byte) 1 << i)) != 0) {
           len += 4;
-          if( ( var & 0x20) != 0) {
+          if( ( var & MImportExport) != 0) {
             len += 4;
           }
         }
@@ -459,16 +459,16 @@ public class SmpArcConfig : QuadetorStructure {
     for( i = 0; i<4; i++) {
       if( ( varfh & ( (byte) 1 << i)) != 0) {
         len += 4;
-        if( ( varfh & 0x20) != 0) {
+        if( ( varfh & MImportExport) != 0) {
           len += 4;
         }
       }
     }
-    if( ( varfh & 0x10) != 0) {
+    if( ( varfh & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( varfh & ( (byte) 1 << i)) != 0) {
           len += 4;
-          if( ( varfh & 0x20) != 0) {
+          if( ( varfh & MImportExport) != 0) {
             len += 4;
           }
         }
@@ -476,7 +476,7 @@ public class SmpArcConfig : QuadetorStructure {
       for( i = 0; i<4; i++) {
         if( ( varfh & ( (byte) 1 << i)) != 0) {
           len += 4;
-          if( ( varfh & 0x20) != 0) {
+          if( ( varfh & MImportExport) != 0) {
             len += 4;
           }
         }
@@ -489,7 +489,7 @@ public class SmpArcConfig : QuadetorStructure {
         len += 4;
       }
     }
-    if( ( VA & 0x10) != 0) {
+    if( ( VA & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( VA & ( (byte) 1 << i)) != 0) {
           len += 4;
@@ -506,7 +506,7 @@ public class SmpArcConfig : QuadetorStructure {
         len += 4;
       }
     }
-    if( ( D & 0x10) != 0) {
+    if( ( D & MMinMax) != 0) {
       for( i = 0; i<4; i++) {
         if( ( D & ( (byte) 1 << i)) != 0) {
           len += 4;
@@ -525,14 +525,14 @@ public class SmpArcConfig : QuadetorStructure {
     ushort len = 0;
     // Frequency takes 6 bytes, plus 4 more for min/max. The analog value takes 2 bytes, plus 4
     // more for min/max. Each min/max bit is only counted together with its average bit.
-    if( ( FreqAnal & 0x01) != 0) {
+    if( ( FreqAnal & MFreqAvg) != 0) {
       len += 6;
-      if( ( FreqAnal & 0x02) != 0)
+      if( ( FreqAnal & MFreqMinMax) != 0)
         len += 4;
     }
-    if( ( FreqAnal & 0x04) != 0) {
+    if( ( FreqAnal & MAnalogAvg) != 0) {
       len += 2;
-      if( ( FreqAnal & 0x08) != 0)
+      if( ( FreqAnal & MAnalogMinMax) != 0)
         len += 4;
     }
     return len;
@@ -552,7 +552,7 @@ public class SmpArcConfig : QuadetorStructure {
     }
     for( i = 0; i<3; i++) {  // Plt
       // Plt flags are in bits 4..6 (0x10, 0x20, 0x40), which is why the shift starts at 0x10.
-      if( ( flicker & ( (byte) 0x10 << i)) != 0)
+      if( ( flicker & ( MFlickerPlt1 << i)) != 0)
         len += 2;
     }
 

@@ -24,17 +24,17 @@ namespace QUADETOR.Structures.SMP
         public override void fromByteArray(ByteArray data, SmpArcConfig ac)
         {
             for (int i = 0; i < 3; i++)
-                if ((ac.flicker & (0x01 << i)) != 0) Pst[i] = data.read_u16_BE();
+                if ((ac.flicker & (SmpArcConfig.MFlickerPst1 << i)) != 0) Pst[i] = data.read_u16_BE();
             for (int i = 0; i < 3; i++)
-                if ((ac.flicker & (0x10 << i)) != 0) Plt[i] = data.read_u16_BE();
+                if ((ac.flicker & (SmpArcConfig.MFlickerPlt1 << i)) != 0) Plt[i] = data.read_u16_BE();
         }
 
         public override void toByteArray(ref ByteArray data, SmpArcConfig ac)
         {
             for (int i = 0; i < 3; i++)
-                if ((ac.flicker & (0x01 << i)) != 0) data.append_u16_BE(Pst[i]);
+                if ((ac.flicker & (SmpArcConfig.MFlickerPst1 << i)) != 0) data.append_u16_BE(Pst[i]);
             for (int i = 0; i < 3; i++)
-                if ((ac.flicker & (0x10 << i)) != 0) data.append_u16_BE(Plt[i]);
+                if ((ac.flicker & (SmpArcConfig.MFlickerPlt1 << i)) != 0) data.append_u16_BE(Plt[i]);
         }
     }
 }

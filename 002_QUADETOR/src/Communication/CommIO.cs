@@ -216,24 +216,24 @@ namespace QUADETOR.Communication
                 catch (TimeoutException hd)
                 {
                     Log.Error(serialPort.PortName + " :" + (deviceUrl == null ? "" : deviceUrl.ToString()) + "Timeout while receiving answer.", hd);
-                    string aa = "Request:" + request.toHexString();
+                    string dump = "Request:" + request.toHexString();
                     if (messages != null && ret != null)
                     {
-                        aa += "\nReply(" + messages.Count + "):" + ret.toHexString();
+                        dump += "\nReply(" + messages.Count + "):" + ret.toHexString();
                     }
-                    Log.Debug(aa);
+                    Log.Debug(dump);
                     ANSpartial = messages;
                     messages = null;
                 }
                 catch (Exception hd)
                 {
                     Log.Fatal(serialPort.PortName + " :" + (deviceUrl == null ? "" : deviceUrl.ToString()) + "Unsupported exception", hd);
-                    string aa = "Request:" + request.toHexString();
+                    string dump = "Request:" + request.toHexString();
                     if (messages != null && ret != null)
                     {
-                        aa += "\nReply(" + messages.Count + "):" + ret.toHexString();
+                        dump += "\nReply(" + messages.Count + "):" + ret.toHexString();
                     }
-                    Log.Debug(aa);
+                    Log.Debug(dump);
                     close();
                     messages = null;
                 }
@@ -485,18 +485,18 @@ namespace QUADETOR.Communication
             catch (TimeoutException hd)
             {
                 Log.Error(serialPort.PortName + " :" + (deviceUrl == null ? "" : deviceUrl.ToString()) + "Timeout while receiving answer.", hd);
-                string aa = "Request:" + request.toHexString();
+                string dump = "Request:" + request.toHexString();
 
-                Log.Debug(aa);
+                Log.Debug(dump);
 
                 return false;
             }
             catch (Exception hd)
             {
                 Log.Fatal(serialPort.PortName + " :" + (deviceUrl == null ? "" : deviceUrl.ToString()) + "Unsupported exception", hd);
-                string aa = "Request:" + request.toHexString();
+                string dump = "Request:" + request.toHexString();
 
-                Log.Debug(aa);
+                Log.Debug(dump);
                 close();
                 return false;
             }

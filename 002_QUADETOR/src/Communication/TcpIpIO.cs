@@ -575,7 +575,7 @@ namespace QUADETOR.Communication
 
         }
 
-        private void isTCPopen()
+        private void ReopenIfClosed()
         {
             lock (padlock)
             {

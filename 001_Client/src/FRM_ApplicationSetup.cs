@@ -213,14 +213,14 @@ namespace Client
                 MsgBody MessBody;
                 MessBody = new MsgBody();
                 MessBody.MailStruct = MailConfig;
-                if (MessBody.MailStruct == null)
-                {
-                    return;
-                }
                 if (MessBody.MailStruct != null)
                 {
                     MainForm.queues.Send("SETMAILNTF", MessBody);
                     log.Debug(string.Format("Message with mail setting send"));
+                }
+                else
+                {
+                    return;
                 }
 
                 MessBody = new MsgBody();

@@ -101,13 +101,9 @@ namespace QUADETOR.Structures.Calibrators
             Comunicate("*REM");
             string identifikacia = Comunicate("*IDN?");
 
+            // No reply ends in the failure path below, with the reply text as the error.
             if (identifikacia == "Zadna Odpoved" || identifikacia == "Nejde Zapsat")
-            {
-                Close();
-                Globls.errorStatus = identifikacia;
-                Globls.connected = false;
-                return CalibratorsBasic.ETyp_Kalibratoru.Undefined;
-            }
+                throw new System.IO.IOException(identifikacia);
 
             // Only a reply that contains MEATEST but not MEATEST,M133 counts as the old model; a
             // missing reply leaves the calibrator unconnected.

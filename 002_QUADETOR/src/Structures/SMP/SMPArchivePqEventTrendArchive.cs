@@ -69,6 +69,15 @@ namespace QUADETOR.Structures.SMP
             return 2420;
         }
 
+        /// <summary>
+        /// Length of the records in one reply, judged for each reply: 1220 bytes when its payload
+        /// divides evenly by 1220, else getArcLen().
+        /// </summary>
+        public static ushort getRecordLength(MessageQuadetorLong reply)
+        {
+            return (reply.messageLength + 4 - 19) % 1220 == 0 ? (ushort)1220 : new SmpArchivePqEventTrendArchive().getArcLen();
+        }
+
         public SmpArchivePqEventTrendArchive() { }
         public SmpArchivePqEventTrendArchive(Session session) : base(session)
         {
@@ -122,7 +131,7 @@ namespace QUADETOR.Structures.SMP
         public static List<SmpArchiveBase> getRangeBase(List<MessageQuadetorLong> answers, DownloadRequest DR)
         {
             List<SmpArchiveBase> retVal = new List<SmpArchiveBase>();
-            ushort dataLength = new SmpArchivePqEventTrendArchive().getArcLen();
+            ushort dataLength;
             foreach (MessageQuadetorLong messageQuadetorLong in answers)
             {
                 try
@@ -135,15 +144,7 @@ namespace QUADETOR.Structures.SMP
                     // is not a multiple of 1220, some long-record payloads also divide by 1220,
                     // for example 12200 = 10*1220 = 5*2440. Such a payload is then read as short
                     // records.
-                    if ((messageQuadetorLong.messageLength + 4 - 19) % 1220 == 0)
-                    {
-                        // dataLength is chosen again for each message in the list.
-                        dataLength = 1220;
-                    }
-                    else
-                    {
-                        dataLength = 2420;
-                    }
+                    dataLength = getRecordLength(messageQuadetorLong);
                     ByteArray baseStatus = messageQuadetorLong.read_ByteArray((ushort)4, (ushort)(4 + 15));
                     messageQuadetorLong.counter = 19;
                     // Record count is payload / dataLength, with any remainder ignored; 2440 bytes

@@ -551,11 +551,9 @@ namespace QUADETOR.Structures.SMP
                         continue;
                     }
 
-                    // Trend records are 1220 bytes long in a message whose payload divides evenly
-                    // by 1220, else the type's own length; this is judged for each message.
                     if ((eGetRangeFlag)archiveType == eGetRangeFlag.PQEVENTARCHIVE)
                     {
-                        recordLength = (msg.messageLength + 4 - 19) % 1220 == 0 ? (ushort)1220 : (new SmpArchivePqEventTrendArchive()).getArcLen();
+                        recordLength = SmpArchivePqEventTrendArchive.getRecordLength(msg);
                     }
 
                     ByteArray structure = msg.read_ByteArray(4, 19);

@@ -115,10 +115,11 @@ namespace ENVIS.Tests
             {
                 TcpIpIO ch = new TcpIpIO("127.0.0.1", (ushort)peer.Port);
                 ch.open();
-                List<MessageQuadetorLong> ans = ch.communicate(null, LongFrame(5, 0x01, 1, 2, 3), null);
+                byte[] body = Enumerable.Range(0, 8000).Select(i => (byte)i).ToArray();
+                List<MessageQuadetorLong> ans = ch.communicate(null, LongFrame(5, 0x01, body), null);
                 Assert.Single(ans);
-                Assert.Equal(new byte[] { 3, 2, 1 }, ans[0].getMessageBodyQUADETORLong());
-                Assert.Equal(3, ans[0].messageLength);
+                Assert.Equal(body.Reverse(), ans[0].getMessageBodyQUADETORLong());
+                Assert.Equal(8000, ans[0].messageLength);
                 Assert.True(ans[0].isAnswer());
 
                 List<MessageQuadetorShort> sans = ch.communicate(MessageQuadetorShort.getIdentify(5), null);

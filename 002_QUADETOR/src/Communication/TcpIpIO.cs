@@ -20,7 +20,7 @@ namespace QUADETOR.Communication
         /// Size of the receive buffer for one long message: 4 header bytes plus a body clamped to
         /// at most 10000 bytes, plus 2 more.
         /// </summary>
-        private const uint TCP_BUFLEN = 7400;
+        private const uint TCP_BUFLEN = 10006;
 
         public readonly string ipRegex = @"(([0-1]?[0-9]{1,2}\.)|(2[0-4][0-9]\.)|(25[0-5]\.)){3}(([0-1]?[0-9]{1,2})|(2[0-4][0-9])|(25[0-5]))";
 

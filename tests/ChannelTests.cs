@@ -146,6 +146,9 @@ namespace ENVIS.Tests
                 Assert.Null(ch.communicate(null, bad, null));
                 bad.genCrc(0, 7);
                 Assert.True(bad.isAnswer());
+                bad.bytes[5] ^= 0xFF;
+                bad.genCrc_BE();
+                Assert.True(bad.isAnswer());
                 MessageQuadetorShort badSum = MessageQuadetorShort.getIdentify(5);
                 badSum.bytes[3] ^= 0xFF;
                 Assert.Null(ch.communicate(badSum, null));

@@ -165,7 +165,7 @@ namespace QUADETOR.Structures
             append_u16_BE((ushort)(_bytes.Length-2),calcCrc(0,(ushort)(_bytes.Length - 2)));
         }
         public void genCrc_BE() {
-			append_u16((ushort)(_bytes.Length - 2), calcCrc(0, (ushort)(_bytes.Length - 2)));
+			append_u16_BE((ushort)(_bytes.Length - 2), calcCrc(0, (ushort)(_bytes.Length - 2)));
 		}
 
         public byte calcSum(ushort start, ushort stop)

@@ -190,6 +190,10 @@ namespace ENVIS.Tests
             devM.AssignDevice(new DeviceUrl("tcp://127.0.0.1:" + port + "/1"));
             Assert.False(devM.Connect(false, false));
             Assert.Equal(DeviceManager.EConnectionState.Disconect, devM.ConnectedState);
+            // Before any device is assigned, a connect in the background fails the same way.
+            devM = new DeviceManager();
+            Assert.False(devM.Connect(true, false));
+            Assert.Equal(DeviceManager.EConnectionState.Disconect, devM.ConnectedState);
         }
 
         [Fact]

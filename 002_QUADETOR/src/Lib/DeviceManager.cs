@@ -624,6 +624,7 @@ namespace QUADETOR.Lib
             }
             if (Asynchronous)
             {
+                if (cm == null) return false;
                 // The state is set before queueing so a second Connect call sees Connecting at
                 // once.
                 ConnectedState = EConnectionState.Connecting;

@@ -322,7 +322,7 @@ namespace QUADETOR.SMO
             Server Server = getServer(serverName, userName, password);
             Database db = Server.Databases[databaseName];
 
-            if (!db.IsAccessible) return false;
+            if (db == null || !db.IsAccessible) return false;
             if (!db.IsUpdateable) return false;
             if (!db.IsMember("db_owner"))
             {

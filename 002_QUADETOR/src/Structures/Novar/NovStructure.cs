@@ -24,7 +24,7 @@ namespace QUADETOR.Structures.Novar
         private UInt16 _DeviceNo;
 
         public NovStatus(Session session)
-            : base()
+            : base(session)
         {
         }
 

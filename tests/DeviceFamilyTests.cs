@@ -227,10 +227,16 @@ namespace ENVIS.Tests
         [Fact]
         public void Mbus_DateAndEightByteEnergy_AreRead()
         {
-            // date 2021-03-15 (DIF 0x02, VIF 0x6C), then energy 2500 Wh in 8 bytes (DIF 0x07)
-            byte[] records = { 0x02, 0x6C, 0xAF, 0x23, 0x07, 0x03, 0xC4, 0x09, 0, 0, 0, 0, 0, 0 };
+            // date 2021-03-15 (DIF 0x02, VIF 0x6C), then energy 2500 Wh in 8 bytes (DIF 0x07), an idle
+            // filler, 10:30 in summer time (DIF 0x04, VIF 0x6D), the real 1.5 (DIF 0x05, VIF 0xFD 0x3A),
+            // then manufacturer-specific data to the end (DIF 0x0F)
+            byte[] records = { 0x02, 0x6C, 0xAF, 0x23, 0x07, 0x03, 0xC4, 0x09, 0, 0, 0, 0, 0, 0, 0x2F,
+                0x04, 0x6D, 0x1E, 0x8A, 0xAF, 0x23, 0x05, 0xFD, 0x3A, 0x00, 0x00, 0xC0, 0x3F, 0x0F, 0x6C, 0x04 };
             MBUSmeters m = new MBUSmeters(new ByteArray(MbusTelegram(0x02, records)));
-            Assert.Equal(new DateTime(2021, 3, 15), m.decodedData.Contain(MBUSdecoder.VDB.EContainedData.SystemTime)[0].containedDataValueDT);
+            var times = m.decodedData.Contain(MBUSdecoder.VDB.EContainedData.SystemTime);
+            Assert.Equal(new DateTime(2021, 3, 15), times[0].containedDataValueDT);
+            Assert.Equal(new DateTime(2021, 3, 15, 10, 30, 0), times[1].containedDataValueDT);
+            Assert.Equal(1.5f, m.decodedData.Contain(MBUSdecoder.VDB.EContainedData.DimensionLess)[0].containedDataValueF);
             Assert.Equal(2500u, m.ElmerData.I[0]);
         }
 

@@ -305,7 +305,7 @@ namespace QUADETOR.Structures.MBUS
                         containedDataStorage = EContainedDataStorage.inInt;
                         break;
                     case EdataCoding.real4:
-                        fnum = (float)ba.read_float_be();
+                        fnum = (float)ba.read_float();
                         containedDataStorage = EContainedDataStorage.inFloat;
                         break;
                     case EdataCoding.byte6:
@@ -387,13 +387,13 @@ namespace QUADETOR.Structures.MBUS
                     int dd3 = (int)num;
                     int dd4 = (dd3 >> 24) + ((dd3 & 0xff0000) >> 8) + ((dd3 & 0xff00) << 8) + (dd3 << 24);
 
-                    int sekunda = dd4 >> 24;
-                    int minuta = (dd4 >> 16)&0xFF;
+                    int sekunda = (dd4 >> 24) & 0x3F;
+                    int minuta = (dd4 >> 16) & 0x1F;
                     int day = (dd4 >> 8) & 0x1F;
                     int month = (dd4 & 0x0F);
                     int year = ((dd4 >> 13) & 0x07) + ((dd4 >> 4) & 0xF) * 8;
-                    // The minute and second values are passed as DateTime's hour and minute
-                    // arguments, as the code stands.
+                    // The first byte holds the minute and the second the hour; the masks leave out
+                    // the invalid-time, summer-time and century bits.
                     containedDataValueDT = new DateTime(year + 2000, month, day, minuta,sekunda,0);
                     containedDataStorage = EContainedDataStorage.inDatetime;
                     return;
@@ -644,6 +644,10 @@ namespace QUADETOR.Structures.MBUS
                             return false;
                         return true;
                     }
+                    // An idle filler (DIF 0x2F) has no VIF and no data; manufacturer-specific data
+                    // (DIF 0x0F or 0x1F) runs to the end of the records.
+                    if (ba.bytes[ba.counter] == 0x2F) { ba.counter++; continue; }
+                    if ((ba.bytes[ba.counter] & 0xEF) == 0x0F) { ba.counter = (ushort)(len + 4); continue; }
                     VDB vdb=new VDB(ba);
                     vdbs.Add(vdb);
                 }

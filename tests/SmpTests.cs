@@ -190,6 +190,11 @@ namespace ENVIS.Tests
                 Assert.Equal(10000f, a.pst[1]);
                 if (samples == 64) Assert.Equal(f, a.toByteArray().bytes);
             }
+            // Current phasors of 100 in positive sequence, 150 degrees behind U1 (4096 counts a radian).
+            byte[] p = ActFrame(64);
+            short[] fi = { -10723, 6434, -2145 };
+            for (int i = 0; i < 3; i++) { p[2719 + 2 * i] = 100; p[2734 + 2 * i] = (byte)(fi[i] >> 8); p[2735 + 2 * i] = (byte)fi[i]; }
+            Assert.InRange(new SmpActData(new ByteArray(p)).fiUnbI, -150.5f, -149.5f);
             var s = new ByteArray((ushort)67);
             s.append_u16_BE(5, 4999);
             s.append_u16_BE(7, 2301);

@@ -372,7 +372,7 @@ namespace QUADETOR.Structures.SMP
 		private ushort _interval;
 		private byte _ExternalInput;
 		private float[][] _ConversionRate;
-		private byte[] _CurrencyCode;
+		private byte[] _CurrencyCode = new byte[3];
 		private byte[] _TarifCalendar;
 		/// <summary>
 		/// Created on first read as 3 rows of 6 zero bytes. The setter checks only the outer length

@@ -152,6 +152,11 @@ namespace ENVIS.Tests
                 Assert.Equal(b, new SmpInstallConfig(new ByteArray(b)).toByteArray().bytes);
             }
 
+            // A new energy-meter record keeps its tariff calendar at the end of its 152 bytes.
+            var em = new SmpElectricityMeterConfig();
+            em.TarifCalendar[91] = 7;
+            Assert.Equal(7, em.toByteArray().bytes[151]);
+
             // An SMP calibration table reads its values back from its image.
             var uc = new UniversalConstants(EDeviceType.DT1_SMP);
             ((UniversalConstants.TCalibMain.M_SMP)uc.main.d).KalibracniU = 1.5f;

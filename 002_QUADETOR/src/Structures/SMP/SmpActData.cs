@@ -330,13 +330,12 @@ namespace QUADETOR.Structures.SMP {
                 }
                 return k;
             } else {
-                // Atan only returns values in -pi/2..pi/2, so the quadrant of the sum is lost.
                 // fiU1 is converted from 4096-per-radian counts so the angle is relative to
                 // voltage phase 1.
                 if (f3 > f2) {
-                    k = (Single)Math.Atan(y3 / x3) - fiU1 / 4096;
+                    k = (Single)Math.Atan2(y3, x3) - fiU1 / 4096;
                 } else {
-                    k = (Single)Math.Atan(y / f) - fiU1 / 4096;
+                    k = (Single)Math.Atan2(y, f) - fiU1 / 4096;
                 }
 
                 // Angles above 90 degrees (1.570796 rad) are folded to pi minus the angle before
